@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Human body categories.
+/// </summary>
+public enum HumanType
+{
+	None,
+	Grunt,
+	Elite,
+	Titan,
+	Silhouette,
+	SilhouetteSmall
+}

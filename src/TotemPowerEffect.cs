@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Action run when a totem power fires.
+/// </summary>
+public interface TotemPowerEffect {
+	void DoEffect();
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class armor : equipment {
+
+	public int defense;
+	public int type;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// All behaviour comes from mobBehaviour.
+/// </summary>
+public class felina : mobBehaviour
+{
+
+}

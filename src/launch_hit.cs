@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// A one-shot stomp: on the act phase it knocks up and damages nearby units not on the attacker's
+/// team, then removes itself.
+/// </summary>
+public class launch_hit : statusCondition
+{
+    public unit attacker;
+    public float radius = 20f;
+    public int damage = 2;
+
+    public override void DoPlanUpdate()
+    {
+        self.RemoveStatus(this);
+    }
+
+    public override void DoActUpdate()
+    {
+        // A unit that is still airborne does nothing this update, so the stomp waits until it
+        // lands.
+        if (self.status.knockedUp)
+        {
+            return;
+        }
+        tools.CreateFromResources("earthstomp_effect").transform.position = self.Position();
+        soundPlayer.PlaySound(39);
+        Collider2D[] array = Physics2D.OverlapCircleAll(self.Position(), radius, (int)abilityPrefabs.inst.justHitBoxMask);
+        bool flag = false;
+        for (int i = 0; i < array.Length; i++)
+        {
+            unit component = array[i].transform.parent.GetComponent<unit>();
+            if (component != null && component.team != attacker.team)
+            {
+                float num = 50f;
+                float num2;
+                // Relative distance from the center: 0 at the center and 1 at the radius edge.
+                // Launch speed runs from 100 at the center down to 50 at the edge.
+                num2 = (component.Position() - self.Position()).magnitude / radius;
+                num *= 1f + (1f - num2);
+                component.AddKnockUpVelocity(num);
+                component.Damage(this, damage, self);
+            }
+        }
+        camScript.inst.StartRumble(3f, 0.5f, 20f);
+        self.RemoveStatus(this);
+    }
+}

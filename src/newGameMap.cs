@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class newGameMap : MonoBehaviour {
+	/// <summary>
+	/// Map state assigned to this object.
+	/// </summary>
+	public mapState newGameMapState;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Colors stored per team for use elsewhere.
+/// </summary>
+public class teamColorsHolder : MonoBehaviour
+{
+
+    public Color[] teamColors;
+    
+}

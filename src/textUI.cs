@@ -1,0 +1,10 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour.
+/// </summary>
+public class textUI : MonoBehaviour
+{
+    string s;
+}
