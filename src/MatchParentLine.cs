@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 public class MatchParentLine : MonoBehaviour {
 	public Vector3 displace;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 public class MatchScale : MonoBehaviour {
 	public GameObject toMatch;

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using TacticalTutorial;
+using static TacticalTutorial;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 

@@ -4,8 +4,6 @@ using System.Text;
 
 using UnityEngine;
 using UnityEngine.UI;
-using GlobalExtensions;
-using Dobro.Text.RegularExpressions;
 using UnityEngine.Networking;
 using System.Security.Cryptography;
 using UnityEngine.SceneManagement;
@@ -18,7 +16,6 @@ using System.Xml.Serialization;
 using System.Threading;
 using System;
 
-using Sirenix.OdinInspector;
 public class NetGamesClient : MonoBehaviour
 {
     public static readonly bool DEBUG_DONT_REQUIRE_RESTSTATES = true;

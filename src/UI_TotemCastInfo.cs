@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using XInputDotNetPure;
 
 /// <summary>
 /// Tooltip for totem powers, shown while the cursor is over an ability button or a timed battle

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FullSerializer;
 
 /// <summary>
 /// Ordered record of the events in one turn.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 using System.Collections.Generic;
 
 public class matchParentAlpha : MonoBehaviour {

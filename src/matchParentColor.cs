@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 [ExecuteInEditMode]
 public class matchParentColor : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 
 public class matchParentText : MonoBehaviour {
 	public bool matchParentAlpha,toLower,toUpper;

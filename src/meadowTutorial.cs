@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using SimpleJSON;
 using System.Collections.Generic;
 
 public class meadowTutorial : MonoBehaviour {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using XInputDotNetPure;
 
 /// <summary>
 /// Overlay camera, kept as a static instance. It caches the cursor's world position and handles GUI

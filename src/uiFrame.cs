@@ -1,5 +1,4 @@
 using UnityEngine;
-using XInputDotNetPure;
  
 /// <summary>
 /// Four edge sprites forming a border around the screen. It fades in to its starting colour in

@@ -1,5 +1,4 @@
 using UnityEngine;
-using XInputDotNetPure;
 
 /// <summary>
 /// Puts the object at a fraction of the screen, e.g. (0.5, 0.5) is the centre, rounded with depth

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using XInputDotNetPure;
 
 /// <summary>
 /// Sliding timeline strip. It shows flags for living friendlies and active timed effects, and
