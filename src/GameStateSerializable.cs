@@ -155,7 +155,7 @@ public class QuickSerializedEntity : SerializedEntity
 		}
 	}
 
-	public int Int(int index, bool set, int toSet)
+	public int Int(int index, bool set = false, int toSet = 0)
 	{
 		int defaultInt = 0;
 		if(set)

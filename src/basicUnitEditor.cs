@@ -147,7 +147,7 @@ public class basicUnitEditor : MonoBehaviour
 				cu.team = 0;
 			RefreshJobs ();
 		}
-		colorButton.GetComponent<SpriteRenderer> ().color = manager.GetTeamColor (cu.team, showingFriendly: true, showingHostile:false);
+		colorButton.GetComponent<SpriteRenderer> ().color = manager.GetTeamColor (cu.team, commandable: true, potentialAlly: false);
 		IncrementDecrement (class0Decrement, class0Increment,0);
 		IncrementDecrement (class1Decrement, class1Increment,1);
 		// The third slot is editable only while the second slot holds a class.

@@ -6,7 +6,8 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public float length { get; internal set; }
+		// Placeholder clips hold no sound.
+		public float length { get { return 0f; } }
 	}
 
 	public class AudioSource : Behaviour

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: keys, mouse buttons, virtual buttons, axes, typed text and the mouse
-// position, as the host (StandIn.KeyDown, MouseDown, Type, ...) set them between frames. A press reads as
+// position and touches, as the host (StandIn.KeyDown, MouseDown, Type, Input.touches, ...) set them between frames. A press reads as
 // "down" during the one frame after it.
 using System.Collections.Generic;
 
@@ -66,9 +66,22 @@ namespace UnityEngine
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
 		public static float GetAxisRaw(string name) { return GetAxis(name); }
 
+		// The fingers on a touch screen, as the host sets them (none by default).
+		public static Touch[] touches = new Touch[0];
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int index) { return touches[index]; }
+
 		public static bool anyKey { get { return keys.held.Count + mouse.held.Count > 0; } }
 		public static bool anyKeyDown { get { return keys.down.Count + mouse.down.Count > 0; } }
 	}
+
+	public struct Touch
+	{
+		public Vector2 position;
+		public TouchPhase phase;
+	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public enum KeyCode
 	{

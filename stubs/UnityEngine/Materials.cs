@@ -56,7 +56,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { floats[id] = value; }
 
-		public Vector4 GetVector(string name) { return vectors.TryGetValue(Shader.PropertyToID(name), out Vector4 v) ? v : default; }
 		public void SetVector(string name, Vector4 value) { vectors[Shader.PropertyToID(name)] = value; }
 
 		public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(Shader.PropertyToID(name), out Vector2 v) ? v : Vector2.zero; }
@@ -67,8 +66,9 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width { get; internal set; }
-		public int height { get; internal set; }
+		internal int widthValue, heightValue;
+		public int width { get { return widthValue; } }
+		public int height { get { return heightValue; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
 	}
 
@@ -82,8 +82,8 @@ namespace UnityEngine
 		{
 			if (width <= 0 || height <= 0) throw new ArgumentException("Texture2D: width and height must be positive");
 			pixels = new Color[width * height];
-			this.width = width;
-			this.height = height;
+			widthValue = width;
+			heightValue = height;
 		}
 
 		// Coordinates outside the texture wrap round, as with Unity's default wrap mode (Repeat).
@@ -110,7 +110,7 @@ namespace UnityEngine
 		public static RenderTexture active;
 
 		RenderTexture() { }
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth) { widthValue = width; heightValue = height; }
 
 		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
 		public static void ReleaseTemporary(RenderTexture temp) { }
@@ -120,21 +120,25 @@ namespace UnityEngine
 	{
 		Sprite() { }
 
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
+		Texture2D textureValue;
+		Rect rectValue;
+		Vector2 pivotValue;
+		float pixelsPerUnitValue = 100f;
+		public Texture2D texture { get { return textureValue; } }
+		public Rect rect { get { return rectValue; } }
 		// In pixels from the rect's bottom-left corner.
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
+		public Vector2 pivot { get { return pivotValue; } }
+		public float pixelsPerUnit { get { return pixelsPerUnitValue; } }
 
 		// As Unity's: pivot is given as a fraction of the rect (0.5, 0.5 is the centre).
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
 			return new Sprite
 			{
-				texture = texture,
-				rect = rect,
-				pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-				pixelsPerUnit = pixelsPerUnit,
+				textureValue = texture,
+				rectValue = rect,
+				pivotValue = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
+				pixelsPerUnitValue = pixelsPerUnit,
 				name = texture != null ? texture.name : "",
 			};
 		}

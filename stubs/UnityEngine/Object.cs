@@ -162,6 +162,7 @@ namespace UnityEngine
 			{
 				if (standIn && (f.Name == "owner" || f.DeclaringType == typeof(Object))) continue;
 				object v = f.GetValue(src);
+				if (standIn && v is Delegate) { f.SetValue(dst, null); continue; }
 				if (standIn && !(v is Object) && !(v is IList)) continue;
 				if (CopyValue(v, f.FieldType, map, depth, out object copy)) f.SetValue(dst, copy);
 			}

@@ -59,9 +59,7 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level;
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int index) { level = index; }
+		public static int GetQualityLevel() { return 0; }
 	}
 
 	public static class GUI

@@ -105,7 +105,16 @@ namespace UnityEngine
 			get { return rotation * new Vector3(0f, 1f, 0f); }
 			set { rotation = Quaternion.Euler(0f, 0f, (float)System.Math.Atan2(-value.x, value.y) * Mathf.Rad2Deg); }
 		}
-		public Vector3 forward { get { return rotation * new Vector3(0f, 0f, 1f); } }
+		// Setting forward turns the transform to look along the vector, with no roll (as LookRotation with up = y).
+		public Vector3 forward
+		{
+			get { return rotation * new Vector3(0f, 0f, 1f); }
+			set
+			{
+				Vector3 d = value.normalized;
+				rotation = Quaternion.Euler(-(float)System.Math.Asin(d.y) * Mathf.Rad2Deg, (float)System.Math.Atan2(d.x, d.z) * Mathf.Rad2Deg, 0f);
+			}
+		}
 
 		public Vector3 TransformPoint(Vector3 p)
 		{

@@ -12,6 +12,12 @@ namespace UnityEngine.SceneManagement
 	{
 		public string name { get; internal set; }
 		public int buildIndex { get; internal set; }
+		// Each load of a scene is a new scene, as Unity's handles are.
+		internal int handle;
+		public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
+		public static bool operator !=(Scene a, Scene b) { return !(a == b); }
+		public override bool Equals(object o) { return o is Scene s && s == this; }
+		public override int GetHashCode() { return handle; }
 	}
 
 	public static class SceneManager
@@ -22,6 +28,7 @@ namespace UnityEngine.SceneManagement
 
 		static Scene active = new Scene { name = "", buildIndex = -1 };
 		static Scene? pending;
+		static int loads;
 		static AsyncOperation pendingOperation;
 
 		public static Scene GetActiveScene() { return active; }
@@ -52,6 +59,7 @@ namespace UnityEngine.SceneManagement
 			pending = null;
 			foreach (GameObject root in StandIn.Roots())
 				if (!root.keptOnLoad) root.DestroyNow();
+			s.handle = ++loads;
 			active = s;
 			Time.LevelLoaded();
 			op.finished = true;

@@ -12,17 +12,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
 
-	public class UnityEvent
-	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
-	}
+	public class UnityEvent { }
 }
 
 namespace UnityEngine.UI

@@ -1,0 +1,3 @@
+[System.Serializable]
+public class Net_Match_List {
+}

@@ -1,0 +1,10 @@
+using System.Text.RegularExpressions;
+
+public static class TestEmail {
+	/// <summary>
+	/// Something@something.something, with no spaces and a single '@'.
+	/// </summary>
+	public static bool IsEmail(string s) {
+		return s != null && Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+	}
+}
