@@ -35,7 +35,7 @@ public class DisplayIfPromotionAvailable : MonoBehaviour
 
         if (fgm.inst != null)
         {
-            Adventurer[] party = fgm.GetParty();
+            partyMember[] party = fgm.GetParty();
 
             for (int q = 0; q < party.Length; q++)
             {

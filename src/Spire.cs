@@ -14,7 +14,7 @@ public class Spire : MonoBehaviour, TotemPowerEffect
 		}
 		tools.CreateFromResources("SpireEffect").transform.position = base.transform.position;
 		// Hits only units on the team opposite the player, excluding cannons.
-		List<unit> list = ability.UnitsInCircle(base.transform.position, radius, includeCannons: false, 1 - player.Team());
+		List<unit> list = ability.UnitsInCircle(base.transform.position, radius, false, 1 - player.Team());
 		for (int i = 0; i < list.Count; i++)
 		{
 			// Fixed 7 damage plus a 50 knock-up to every unit in the radius.

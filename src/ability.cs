@@ -5,6 +5,9 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 
 public class ability{
+	protected static T Instantiate<T>(T original) where T : Object { return Object.Instantiate(original); }
+	protected static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Object.Instantiate(original, position, rotation); }
+	protected static void Destroy(Object obj) { Object.Destroy(obj); }
 
 	//inspector variables
 	public bool enabled = true;
@@ -954,7 +957,7 @@ public class ability{
 	protected virtual void _CancelAim(){
 		//cancel aiming, this is the hands-down easiest way to cancel from an ability (how about the annoying aim-using ones?)
 	}
-	public void SetWeaponSprite(Sprite s){
+	public void SetWeaponSprite(Sprite s = null){
 		if(parent.drawer != null && parent.drawer.wep != null)
 			parent.drawer.wep.GetComponent<SpriteRenderer>().sprite = s;
 	}

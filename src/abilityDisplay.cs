@@ -77,7 +77,7 @@ public class abilityDisplay : MonoBehaviour
 		{
 			Sprite s = null;
 			// Only the first icon slot can show an item's weapon; every other slot is cleared.
-			if (i == 0 && be is battleWeapon && (((battleWeapon)be).wepType != toolType.nothing))
+			if (i == 0 && be is battleWeapon && (((battleWeapon)be).wepType != toolType.none))
 			{
 				s = ((battleWeapon)be).Icon();
 			}
@@ -161,7 +161,7 @@ public class abilityDisplay : MonoBehaviour
 			Sprite s = null;
 			if (a.weapons.Count > i)
 			{
-				for (; upto < a.weapons.Count && (a.weapons[upto] == toolType.nothing || a.weapons[upto] == toolType.total); upto++) ;
+				for (; upto < a.weapons.Count && (a.weapons[upto] == toolType.none || a.weapons[upto] == toolType.total); upto++) ;
 				if (upto < a.weapons.Count)
 				{
 					string wep = a.weapons[upto].ToString();

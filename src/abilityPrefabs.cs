@@ -7,6 +7,9 @@ public class abilityPrefabs : MonoBehaviour
 {
 	public static abilityPrefabs inst;
 
+	/// <summary>Indices of hitEffects, for SpawnHitEffect.</summary>
+	public static class HitEffectType { public const int slashHit = 1; }
+
 	public GameObject unitObject;
 
 	public GameObject[] hitEffects;
@@ -149,7 +152,7 @@ public class abilityPrefabs : MonoBehaviour
 	/// </summary>
 	/// <returns>The bow.</returns>
 	/// <param name="angle">Angle.</param>
-	public Sprite GetBow(float angle, bool launched)
+	public Sprite GetBow(float angle, bool launched = false)
 	{
 		if(launched)
 		{

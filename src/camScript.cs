@@ -695,7 +695,7 @@ public class camScript : camSnapper
 	/// A new shake starts only if it is stronger than the one now fading; currentRumbleMag is never
 	/// reset to zero, so it keeps the last shake's final value.
 	/// </summary>
-	public void StartRumble(float maxMagnitude, float duration, float frequency)
+	public void StartRumble(float maxMagnitude, float duration = 0.5f, float frequency = 30f)
 	{
 		if (!(currentRumbleMag >= maxMagnitude))
 		{

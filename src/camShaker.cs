@@ -45,7 +45,7 @@ public class camShaker : MonoBehaviour
 	/// Restarts the shake and cancels any running one, so two shakes never overwrite rumbleVec
 	/// together.
 	/// </summary>
-	public void StartRumble(float maxMagnitude, float duration, float frequency)
+	public void StartRumble(float maxMagnitude, float duration = 0.5f, float frequency = 30f)
 	{
 		if (rumbleRtn != null)
 		{

@@ -68,7 +68,7 @@ public class camSnapper : MonoBehaviour
 		truePos = v - offset;
 	}
 
-	public void doRumble(float mag, float length)
+	public void doRumble(float mag, float length = 0.5f)
 	{
 		StartCoroutine(rumble(mag, length));
 	}

@@ -9,7 +9,7 @@ public class damageable : MonoBehaviour
 	{
 	}
 
-	public virtual void CannonHit(smallCannon sc)
+	public virtual void CannonHit(smallCannon sc = null)
 	{
 	}
 }

@@ -130,7 +130,7 @@ public class debugLeveler : MonoBehaviour
                     soundPlayer.PlaySound(26);
 
                     // Refresh rebuilds every button, including the one being iterated over.
-                    fgm.inst.currentSave.saveCaravan.IncorporateAllyStats(theNewBroSquad, null);
+                    fgm.inst.currentSave.saveCaravan.IncorporateAllyStats(theNewBroSquad, (unit)null);
 
                     Refresh();
                 }

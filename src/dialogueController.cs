@@ -353,7 +353,7 @@ public class dialogueController : MonoBehaviour
 
         if (da.speech.Length > 0)
         {
-            dScreen.StartDialogue(da.left, da.speech);
+            dScreen.StartDialogue(da.left, da.speech, false);
         }
         else
         {

@@ -126,7 +126,7 @@ public class dodge : ability
     public override void AimUpdate()
     {
         this.sr.GetComponent<Renderer>().enabled = true;
-        if (unit.mouseClick && !this.uiCam.overlapGUI)
+        if (unit.mouseClick && !uiCam.overlapGUI)
         {
             this.FinishAiming();
             this.sr.GetComponent<Renderer>().enabled = false;
@@ -152,7 +152,7 @@ public class dodge : ability
                 }
                 this.reticle.transform.position = tools.RoundVector(targetPoint, -80f);
             }
-            if (unit.mouseClick && !this.uiCam.overlapGUI)
+            if (unit.mouseClick && !uiCam.overlapGUI)
             {
                 this.pressing = true;
             }
@@ -163,7 +163,7 @@ public class dodge : ability
     {
         this.velocity = (this.clickPos - base.parent.truePos).normalized;
         this.moveTimer = this.moveFullTimer;
-        this.soundPlayer.PlaySound(33);
+        soundPlayer.PlaySound(33);
         if (this.velocity.y > 0f)
         {
             base.parent.facingUp = true;
@@ -275,7 +275,7 @@ public class dodge : ability
         // Clear acting first so a second hit in the same frame is not dodged again.
         this.acting = false;
         this.aura.GetComponent<Renderer>().enabled = false;
-        this.soundPlayer.PlaySound(33);
+        soundPlayer.PlaySound(33);
         base.parent.AddKnockUpVelocity(100f);
         // The push goes toward the aimed clickPos, which gives the dodge its direction.
         base.parent.AddKnockBackVelocity((this.clickPos - base.parent.truePos).normalized * 60f);

@@ -67,7 +67,7 @@ public class earthstomp : ability
         this.reticle.transform.position = base.parent.transform.position;
         this.reticle.GetComponent<radialReticle>().degreesPerSecond = -45f;
         this.sr.GetComponent<Renderer>().enabled = false;
-        if (unit.mouseClick && !this.uiCam.overlapGUI)
+        if (unit.mouseClick && !uiCam.overlapGUI)
         {
             this.FinishAiming();
             this.sr.GetComponent<Renderer>().enabled = false;
@@ -80,7 +80,7 @@ public class earthstomp : ability
         // Upward launch, then after about one 30 fps frame it is reversed so the unit drops back
         // quickly.
         base.parent.status.SetKnockUpVelocity(300f, false);
-        this.soundPlayer.PlaySound(39);
+        soundPlayer.PlaySound(39);
         for (float i = 0.033333335f; i > 0f; i -= unit.fdt())
         {
             yield return 1;
@@ -94,7 +94,7 @@ public class earthstomp : ability
             yield return 1;
         }
         tools.CreateFromResources("earthstomp_effect").transform.position = base.parent.Position();
-        this.soundPlayer.PlaySound(39);
+        soundPlayer.PlaySound(39);
         Collider2D[] array = Physics2D.OverlapCircleAll(base.parent.Position(), this.radius, (int)abilityPrefabs.inst.justHitBoxMask);
         bool flag = false;
         for (int i = 0; i < array.Length; i++)

@@ -138,7 +138,7 @@ public class ember : ability
             this.reticle.transform.position = tools.RoundVector(targetPoint, -80f);
             this.reticle.GetComponent<radialReticle>().parent = this.parent;
         }
-        if (unit.mouseClick && !this.uiCam.overlapGUI)
+        if (unit.mouseClick && !uiCam.overlapGUI)
         {
             // clickPos is read from the reticle, so it already includes both the clamp and the
             // obstacle stop.
@@ -182,7 +182,7 @@ public class ember : ability
         // Starts 7 units up to match the hand height; the vial counts as landed at height 1 or
         // lower.
         this.vialY = 7f;
-        this.soundPlayer.PlaySound(19);
+        soundPlayer.PlaySound(19);
     }
 
     public override void ActUpdate()

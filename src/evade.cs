@@ -139,7 +139,7 @@ public class evade : ability
 	{
 		this.velocity = (this.clickPos - base.parent.truePos).normalized;
 		this.moveTimer = this.moveFullTimer;
-		this.soundPlayer.PlaySound(33);
+		soundPlayer.PlaySound(33);
 		if (this.velocity.y > 0f)
 		{
 			base.parent.facingUp = true;
@@ -228,7 +228,7 @@ public class evade : ability
 		this.stepTimer -= unit.fdt();
 		if (this.stepTimer < 0f)
 		{
-			this.soundPlayer.PlaySound(16);
+			soundPlayer.PlaySound(16);
 			this.stepTimer = 0.16f;
 		}
 		// Check for walls before moving, so this frame's step never passes through an obstacle.

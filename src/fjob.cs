@@ -72,5 +72,6 @@ public enum fjob
 	Grappler,
 	Monk,
 	Gunman,
-	Hornram
+	Hornram,
+	Random
 }

@@ -269,7 +269,7 @@ public class partyMember
     public int speed = 0;
     public int range = 0;
     public int experience = 0;
-    public fjob job = fjob.None;
+    public fjob job = fjob.NONE;
 
     public fjob[] prevJobs;
 
@@ -453,7 +453,7 @@ public class partyMember
         ret.level = level;
         charValues cv = characterManager.GetCharValues(character);
         // A member with no job takes the character's beginning job and its previous jobs.
-        if(job == fjob.None)
+        if(job == fjob.NONE)
         {
             job = cv.beginningJob;
             prevJobs = cv.prevJobs;

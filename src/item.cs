@@ -142,6 +142,7 @@ public class battleAccessory : battleEquipable
 [XmlInclude(typeof(donut))]
 public class battleConsumable : battleEquipable
 {
+    protected static T Instantiate<T>(T original) where T : UnityEngine.Object { return UnityEngine.Object.Instantiate(original); }
     public bool used = false;
 
     public bool destroyOnUse = true;

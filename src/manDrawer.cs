@@ -358,7 +358,7 @@ public class manDrawer : MonoBehaviour {
 		bodySprite.sprite = FetchArmorSprite(0);
 		skinSprite.color = current.skinColor;
 
-		if (spriteRef.GetSkinShowing(current.jobType))
+		if (spriteRef.GetSkinShowing((int)current.jobType))
 		{
 			skinSprite.color = current.skinColor;
 			skinSprite.sprite = spriteRef.GetNude(0);
@@ -368,7 +368,7 @@ public class manDrawer : MonoBehaviour {
 			skin.transform.localScale = Vector3.zero;
 		}
 		skin.name = "skin";
-		legs.sprite = spriteRef.GetLegs(-1,false,current.jobType);
+		legs.sprite = spriteRef.GetLegs(-1,false,(int)current.jobType);
 		hair.GetComponent<SpriteRenderer>().sprite = spriteRef.GetHairStyle(current.hairType);
 		hair.GetComponent<SpriteRenderer>().color = current.hairColor;
 		hair.name = "hair3";

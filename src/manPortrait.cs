@@ -77,7 +77,7 @@ public class manPortrait : MonoBehaviour
 		
 		// Armor is added only for a job; its color comes from usub's team, so usub must be set
 		// whenever jobType is not None.
-		if(subject.jobType != fjob.None)
+		if(subject.jobType != fjob.NONE)
 		{
 			armr = spriteRef.GetSpriteObject("spriteObject").GetComponent<SpriteRenderer>();
 			armr.transform.position = transform.position + new Vector3(0,-5,-3);

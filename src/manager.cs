@@ -7,6 +7,13 @@ using System.Collections.Generic;
  */
 public class manager : MonoBehaviour
 {
+	// Other names the battle code gives transition's states.
+	public const int PLAYER = transition.PLANNING_PHASE, planState = transition.PLANNING_PHASE, ACTING = transition.ACTION_PHASE, actionState = transition.ACTION_PHASE;
+	public class state : transition { }
+	public class gameState : transition { }
+	public class GameState : transition { }
+	public class TurnState : transition { }
+
 	public static bool preventTurnEnd;
 	public static bool multiplayer;
 	public static bool menu;
@@ -72,7 +79,7 @@ public class manager : MonoBehaviour
 
 	public float minHeight = 300f;
 
-	private gameState lastReplay;
+	private global::gameState lastReplay;
 
 	public bool hasReplay;
 
@@ -1466,7 +1473,7 @@ public class manager : MonoBehaviour
 
 		if(real_turn)
 		{
-			lastReplay = new gameState(true);
+			lastReplay = new global::gameState(true);
 			hasReplay = true;
 		}
 

@@ -96,7 +96,7 @@ public class MultiplayerCosts {
 
 		if (m.previousJobs != null){
 			for (int i = 0; i < m.previousJobs.Length; i++){
-				if (m.previousJobs[i] != JobType.None) cost += cost_promotion;
+				if (m.previousJobs[i] != fjob.NONE) cost += cost_promotion;
 			}
 		}
 

@@ -50,7 +50,7 @@ public class particleBouncer : MonoBehaviour
 		{
 			// While in acting-only mode, the simulation pauses outside the acting state or when no
 			// manager exists.
-			if (manager.inst == null || manager.GetCurrentState () == default(manager.state))
+			if (manager.inst == null || manager.GetCurrentState () == manager.state.planning)
 			{
 				return;
 			}

@@ -345,11 +345,11 @@ public class player : MonoBehaviour {
 		if (highlighting != null) {
 			CursorControl.hovering = true;
 			if (FInput.GetButton ("Win", false) && FInput.GetButtonDown ("Alt", false))
-				highlighting.Damage ((object)this, highlighting.health + 1 + highlighting.repMan.Defense (), null);
+				highlighting.Damage ((object)this, highlighting.health + 1 + highlighting.repMan.Defense (), (unit)null);
 			if (FInput.GetButton ("Win", false) && Input.GetMouseButtonDown (2))
 				highlighting.team = 1 - highlighting.team;
 			if (FInput.GetButton ("Win", false) && FInput.GetMouseButtonDown (0))
-				highlighting.Damage ((object)this, 1, null);
+				highlighting.Damage ((object)this, 1, (unit)null);
 		}
 		if (manager.GetCurrentState () == 1)
 			enemySelected = null;

@@ -72,7 +72,7 @@ public class script_hommelTower : MonoBehaviour
         // leaves them off.
         nextGuy.LastSpawned().aggroTarget = hommel;
         nextGuy.LastSpawned().onlyAggro = hommel;
-        manager.inst.TryPlanningPhase(fast: false);
+        manager.inst.TryPlanningPhase(false);
         nextGuy.LastSpawned().aggroTarget = hommel;
         nextGuy.LastSpawned().onlyAggro = hommel;
 
@@ -160,7 +160,7 @@ public class script_hommelTower : MonoBehaviour
         logan.powers[1].enabled = true;
 
         manager.cannotExecute = false;
-        manager.inst.TryPlanningPhase(fast: false);
+        manager.inst.TryPlanningPhase(false);
         // Winning is allowed only after the second wave has spawned and planning has resumed.
         manager.inst.canWin = true;
             yield break;

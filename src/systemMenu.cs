@@ -360,7 +360,7 @@ public class systemMenu : MonoBehaviour {
 				StartCoroutine(FlickerSave());
 			}
 			if (forfeit.ClickOff() ) {
-				List<unit> TTT = manager.AllUnits();
+				unit[] TTT = manager.AllUnits();
 				foreach (unit T in TTT) {
 					if (T != null && !T.Dead() && T.team == player.Team()) {
 						T.Die(null, true, false );

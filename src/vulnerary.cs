@@ -109,7 +109,7 @@ public class vulnerary : battleConsumable
 		Vector2 goal = (Vector2)user.parent.transform.position + dirRay.normalized * range;
 
 		// Heals the first ally in the sweep, excluding the user; enemies are skipped.
-		List<unit> tmp = user.UnitCast(user.parent.transform.position, goal, 2f);
+		List<unit> tmp = user.UnitCast(user.parent.transform.position, goal, 2f, true, false);
         
         if (tmp != null)
         {
