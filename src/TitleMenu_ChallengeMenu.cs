@@ -230,7 +230,7 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 			// A name needs at least 3 characters and must not already exist on disk. The button is
 			// kept visible while it is flickering, even when it is disabled.
 			bool flag = this.createTextField.Text().Length > 2;
-			if (flamChallengeLoader.Exists(this.createTextField.Text()))
+			if (flamChallengeLoader.Exists(this.createTextField.Text() + ".flch"))
 			{
 				flag = false;
 			}

@@ -105,13 +105,13 @@ public class TitleMenu_LoadGameMenu : MonoBehaviour {
     }
     
 	/// <summary>
-	/// Both sounds start in the same frame before handing the save to fgm.
+	/// Both sounds start in the same frame before handing the save to fgm to play.
 	/// </summary>
 	public void LoadSave(gameSave gs)
     {
         soundPlayer.PlayClip(loadSound);
         soundPlayer.PlayClip(loadSound2);
-        fgm.LoadSave(gs);
+        fgm.LoadSave(gs, true);
     }
 
     /// <summary>

@@ -156,7 +156,7 @@ public class gameSaveLoader  {
             dp = oldDataPath + oldVersion;
         }
 
-        string saveName2 = s.saveName + ".flam";
+        string saveName2 = s.GetFullName() + ".flam";
 
 		if(Exists(saveName2, oldVersion))
         {

@@ -191,7 +191,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	void Awake()
 	{
 		gameObject.tag = "unit";
-		if (queue == null)
+		if (queue == null || queue.Length == 0)
 		{
 			queue = new order[MAX_ORDERS];
 			queue[0] = new order(transform.position, null, 0f);
@@ -311,7 +311,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void SetHome(Vector2 position, int point = 0)
 	{
-		if (queue == null)
+		if (queue == null || queue.Length == 0)
 		{
 			queue = new order[MAX_ORDERS];
 		}
@@ -938,6 +938,10 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (action != null)
 		{
 			action.Apply(this);
+			if (Stunned())
+			{
+				StopActing();
+			}
 		}
 
 		int defense = defenseCleaved ? 0 : Defense();

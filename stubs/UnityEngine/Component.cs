@@ -11,6 +11,8 @@ namespace UnityEngine
 		internal void Attach(GameObject go) { owner = go; }
 
 		public GameObject gameObject { get { return owner; } }
+		// A component's name is its GameObject's, as in Unity.
+		public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
 		public Transform transform { get { return owner.transform; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public bool CompareTag(string t) { return owner.CompareTag(t); }

@@ -75,8 +75,8 @@ namespace UnityEngine
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if (GetComponent(r.type) == null) AddComponent(r.type);
 			var c = (Component)Activator.CreateInstance(type, true);
+			SerializationDefaults(c);
 			c.Attach(this);
-			c.name = name;
 			components.Add(c);
 			if (c is MonoBehaviour mb && Live && activeInHierarchy) mb.Activate();
 			return c;

@@ -16,7 +16,7 @@ namespace UnityEngine
 		string objectName;
 		internal bool destroyed;
 
-		public string name { get { return objectName ?? ""; } set { objectName = value; } }
+		public virtual string name { get { return objectName ?? ""; } set { objectName = value; } }
 		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() { return id; }
@@ -60,7 +60,11 @@ namespace UnityEngine
 		}
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return StandIn.AllObjects().Where(type.IsInstanceOfType).ToArray();
+			// The array's element type is the type asked for, as Unity's is, so callers may cast it.
+			Object[] found = StandIn.AllObjects().Where(type.IsInstanceOfType).ToArray();
+			var typed = (Object[])Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return typed;
 		}
 
 		public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false); }
@@ -117,7 +121,7 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				Type t = c.GetType();
 				Component copy = IsStandIn(t) ? (Component)c.MemberwiseClone() : (Component)Activator.CreateInstance(t, true);
-				copy.ResetIdentity(go, c.name);
+				copy.ResetIdentity(go);
 				if (copy is Behaviour b) b.enabledValue = ((Behaviour)c).enabled;
 				go.components.Add(copy);
 				map[c] = copy;
@@ -130,10 +134,9 @@ namespace UnityEngine
 			return go;
 		}
 
-		internal void ResetIdentity(GameObject owner, string n)
+		internal void ResetIdentity(GameObject owner)
 		{
 			id = ++nextId;
-			objectName = n;
 			destroyed = false;
 			if (this is Component comp) comp.Attach(owner);
 		}
@@ -153,6 +156,35 @@ namespace UnityEngine
 					if (IsStandIn(k) || f.IsPublic || f.IsDefined(typeof(SerializeField), false)) list.Add(f);
 				}
 			return serialized[t] = list.ToArray();
+		}
+
+		// What Unity's serializer gives a new script's empty serialized fields: "" for a string, an empty array
+		// or List, and a new instance of a [Serializable] class.
+		internal static void SerializationDefaults(object o, int depth = 0)
+		{
+			if (IsStandIn(o.GetType()) || depth > 7) return;
+			foreach (var f in SerializedFields(o.GetType()))
+			{
+				Type t = f.FieldType;
+				if (f.GetValue(o) != null || !Serializable(t)) continue;
+				if (t == typeof(string)) f.SetValue(o, "");
+				else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+				else if (t.IsGenericType) f.SetValue(o, Activator.CreateInstance(t));
+				else if (!typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null)
+				{
+					object inst = Activator.CreateInstance(t);
+					SerializationDefaults(inst, depth + 1);
+					f.SetValue(o, inst);
+				}
+			}
+		}
+
+		static bool Serializable(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
+			if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+				|| (t.IsSerializable && t.Assembly != typeof(object).Assembly && !t.IsAbstract && !t.IsInterface && t != typeof(object) && !typeof(Delegate).IsAssignableFrom(t));
 		}
 
 		static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
