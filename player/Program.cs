@@ -12,6 +12,7 @@ namespace Host
 
 		public static int Main(string[] args)
 		{
+			StandIn.realTime = true;
 			Scenes.Start();
 			Console.WriteLine(Help);
 			Console.WriteLine(View.Show());

@@ -14,12 +14,11 @@ public class LinkToKnowledge_Ability : MonoBehaviour {
 	}
 
 	void Update() {
-		if (string.IsNullOrEmpty(_ability) || col == null || !FInput.GetMouseButtonDown(1)) {
+		if (_ability.Length == 0 || !FInput.GetMouseButtonDown(1)) {
 			return;
 		}
-		menuButton mb = GetComponentInParent<menuButton>();
-		Camera c = mb != null ? mb.Cam() : Camera.main;
-		if (c != null && col.OverlapPoint(c.ScreenToWorldPoint(FInput.mousePosition))) {
+		Camera c = GetComponentInParent<menuButton>().Cam();
+		if (col.OverlapPoint(c.ScreenToWorldPoint(FInput.mousePosition))) {
 			KnowledgeMenu.OpenFromInspect(_ability);
 		}
 	}

@@ -14,13 +14,7 @@ public static class NewPostBattleScreen {
 
 	public static void Go() {
 		active = true;
-		postBattleScreen screen = winner.inst != null ? winner.inst.postBat : null;
-		if (screen == null) {
-			screen = Object.FindObjectOfType<postBattleScreen>();
-		}
-		if (screen != null) {
-			screen.gameObject.SetActive(true);
-			screen.StartUp();
-		}
+		winner.inst.postBat.gameObject.SetActive(true);
+		winner.inst.postBat.StartUp();
 	}
 }

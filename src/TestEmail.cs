@@ -5,6 +5,6 @@ public static class TestEmail {
 	/// Something@something.something, with no spaces and a single '@'.
 	/// </summary>
 	public static bool IsEmail(string s) {
-		return s != null && Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+		return Regex.IsMatch(s, @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
 	}
 }

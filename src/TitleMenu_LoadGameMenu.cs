@@ -105,7 +105,7 @@ public class TitleMenu_LoadGameMenu : MonoBehaviour {
     }
     
 	/// <summary>
-	/// Both sounds start in the same frame before handing the save to fgm to play.
+	/// Both sounds start in the same frame before handing the save to fgm.
 	/// </summary>
 	public void LoadSave(gameSave gs)
     {

@@ -11,7 +11,7 @@ using UnityEngine;
 public class Tooltip : MonoBehaviour {
 	public static Tooltip inst;
 	public static bool EXIT;
-	public static bool PauseGame;
+	public static bool PauseGame { get { return ShowingImportantTip(); } }
 
 	public Camera cam;
 	public GameObject mainBox;
@@ -73,9 +73,7 @@ public class Tooltip : MonoBehaviour {
 	/// Shows what an enemy type's tattle tips tell about it.
 	/// </summary>
 	public static void Tattle(EnemyTypeInfo info) {
-		if (info.tattle != null && info.tattle.Count > 0) {
-			Set(info.tattle, true);
-		}
+		Set(info.tattle, true);
 	}
 
 	public static void Clear() {
@@ -158,7 +156,6 @@ public class Tooltip : MonoBehaviour {
 			EXIT = false;
 			Close();
 		}
-		PauseGame = showing && important;
 		if (!showing || openedFrame == Time.frameCount || !FInput.GetMouseButtonDown(0)) {
 			return;
 		}
@@ -174,6 +171,5 @@ public class Tooltip : MonoBehaviour {
 		} else if (important ? clickToContinue : canClickOut) {
 			Close();
 		}
-		PauseGame = showing && important;
 	}
 }

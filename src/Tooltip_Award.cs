@@ -17,8 +17,7 @@ public class Tooltip_Award : MonoBehaviour {
 
 	public void Do(string note)
 	{
-		string[] spl = note.Split(':');
-		string award = spl.Length > 1 ? spl[1] : string.Empty;
+		string award = note.Split(':')[1];
 
 		badge.sprite = Resources.Load<Sprite>("Badges/" + award);
 		badgeName.text = award;

@@ -18,12 +18,8 @@ public class TotemMenu : MonoBehaviour {
 	/// How many totem powers the current save has unlocked.
 	/// </summary>
 	public static int NumTotemsAvailable() {
-		gameSave gs = fgm.CurrentSave();
-		if (gs == null) {
-			return 0;
-		}
 		int n = 0;
-		foreach (string f in gs.facts) {
+		foreach (string f in fgm.CurrentSave().facts) {
 			if (f.StartsWith("totemunlocked_")) {
 				n++;
 			}

@@ -10,7 +10,7 @@ public static class alliesPresent
 	/// at the given level; addToList then adds it to the party. existing, if given, becomes the
 	/// unit instead of a new one.
 	/// </summary>
-	public static unit SpawnAlly(flamChar fc, Vector2 point, int level = 15, bool facingUp = true, bool facingLeft = false, bool addToList = true, unit existing = null)
+	public static unit SpawnAlly(flamChar fc, Vector2 point, int level, bool facingUp, bool facingLeft, bool addToList = true, unit existing = null)
 	{
 		caravan c = fgm.GetCaravan();
 		man m;

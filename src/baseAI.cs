@@ -175,6 +175,7 @@ public class baseAI : MonoBehaviour {
 
 	public void EvaluateQueuePoint(int numQueuePoints)
 	{
+        EvaluateQueuePointChild(numQueuePoints);
     }
 
     protected virtual void EvaluateQueuePointChild(int numQueuePoints)

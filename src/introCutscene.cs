@@ -9,10 +9,4 @@ public class introCutscene : MonoBehaviour {
 	void Awake() {
 		inst = this;
 	}
-
-	void OnDestroy() {
-		if (inst == this) {
-			inst = null;
-		}
-	}
 }

@@ -1,17 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// The item-get notice; like allyGetNotifier, it counts as active until its notice is over.
+/// The item-get notice; it counts as active while it is in the scene.
 /// </summary>
 public class itemNotifier : MonoBehaviour {
 	public static itemNotifier inst;
-	public bool active = true;
 
 	void Awake() {
 		inst = this;
 	}
 
 	public static bool CurrentlyActive() {
-		return inst != null && inst.active;
+		return inst != null;
 	}
 }

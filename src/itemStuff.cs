@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Gives the player an item found in the world: it goes to the caravan, and the notice prefab
-/// itemNotifier shows it in its itemDisplay until the player dismisses it and it destroys itself.
+/// Gives the player an item found in the world: it goes to the caravan, and a new notice from the
+/// prefab itemNotifier shows it in its itemDisplay.
 /// </summary>
 public static class itemStuff
 {

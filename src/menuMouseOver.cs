@@ -46,22 +46,14 @@ public class menuMouseOver : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Claims the shared box while hovered, claimed again in LateUpdate because fgm clears it each frame.
+	/// Claims the shared box while hovered. fgm clears the claim in its Update, so it is made here.
 	/// </summary>
-	void Claim() {
+	void LateUpdate() {
 		if (Hovered() && !string.IsNullOrEmpty(defaultText)) {
 			current = this;
 		} else if (current == this) {
 			current = null;
 		}
-	}
-
-	void Update() {
-		Claim();
-	}
-
-	void LateUpdate() {
-		Claim();
 		if (current == null && box != null) {
 			box.gameObject.SetActive(false);
 		}

@@ -29,14 +29,8 @@ public class saveLoad
 		return File.Exists(path);
 	}
 
-	/// <summary>
-	/// A missing file is ignored.
-	/// </summary>
 	public static void Delete(string path)
 	{
-		if (File.Exists(path))
-		{
-			File.Delete(path);
-		}
+		File.Delete(path);
 	}
 }

@@ -289,10 +289,6 @@ public static class tools
 
 	public static void SetAlpha(this Graphic g, float a)
 	{
-		if (g == null)
-		{
-			return;
-		}
 		Color c = g.color;
 		c.a = a;
 		g.color = c;

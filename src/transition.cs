@@ -25,11 +25,10 @@ public class transition
 	/// <summary>Held by a script: no phase begins.</summary>
 	public const int Summary = 4;
 
-	/// <summary>The phase the screen last turned to.</summary>
-	public static int shown = -1;
-
+	/// <summary>
+	/// The screen's transition into a phase; nothing is drawn here.
+	/// </summary>
 	public static void TransitionTo(int state)
 	{
-		shown = state;
 	}
 }

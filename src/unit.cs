@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// A battle unit, made from a man (repMan) or a mob (mobStats). The manager drives it: each tick
-/// UpdateCallFromManager and DoLateUpdate, and at each phase PlanningPhase, Commence and EndAct.
-/// In the planning phase the player drags it or the AI lays a path: every order of the queue is a
-/// point, queue[0] being the spot where the turn starts (GetHome), and truePos follows the end of
-/// the path. In the acting phase it goes back home and walks the queue at moveSpeed, starting the
+/// A battle unit. While planning, queue[0] is where the turn starts (GetHome) and truePos follows
+/// the end of the planned path; while acting, it walks the queue at moveSpeed, starting the
 /// abilities queued at each point.
 /// </summary>
 public class unit : MonoBehaviour, SerializedBehaviour
@@ -25,9 +22,9 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	}
 
 	/// <summary>
-	/// Seconds of one acting phase; a unit's movement budget is what it covers in that time.
+	/// A unit's movement budget is what it covers in this many seconds.
 	/// </summary>
-	public static readonly float TURN_SECONDS = 5f;
+	static readonly float TURN_SECONDS = 5f;
 	public static readonly float DIST_BETWEEN_ORDERS = 5f;
 	static readonly int MAX_ORDERS = 400;
 	static readonly float WAIT_SECONDS = 0.5f;
@@ -107,7 +104,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	public ability usingPower;
 	public bool usedAbility;
 	public float abilityBufferTimer;
-	public float totalBufferTimer = 0.5f;
+	public float totalBufferTimer;
 	public List<GameObject> destroy_on_reset = new List<GameObject>();
 	public ParticleSystem blockadeParticlesOnMe;
 	public bool cannoneerDeployed;
@@ -123,7 +120,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	public bool noDrawer;
 	public Vector2 dragDisplace;
 	public Vector2 groupMoveDisplace;
-	public float moveSpeed = 30f;
+	public float moveSpeed;
 	public float spendingLeft;
 	public float overrideTotalSpending = -1f;
 	public float timeIntoTurn;
@@ -138,8 +135,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	public bool inGateway;
 
 	/// <summary>
-	/// Turns the unit loses: set by a stunning hit, it stops the unit at once and keeps it from
-	/// planning or moving through its next whole turn per count.
+	/// Whole turns the unit loses to a stun, counted down after each turn it spent stunned.
 	/// </summary>
 	public int stun_turns;
 	bool stunTurnUnderway;
@@ -191,11 +187,8 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	void Awake()
 	{
 		gameObject.tag = "unit";
-		if (queue == null || queue.Length == 0)
-		{
-			queue = new order[MAX_ORDERS];
-			queue[0] = new order(transform.position, null, 0f);
-		}
+		queue = new order[MAX_ORDERS];
+		queue[0] = new order(transform.position, null, 0f);
 	}
 
 	void Start()
@@ -218,10 +211,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		}
 		prevPos = truePos;
 		initialSpawnPosition = truePos;
-		if (queue[0] == null || queuePoints == 0)
-		{
-			SetHome(truePos, 0);
-		}
+		SetHome(truePos);
 
 		ability[] source = repMan.powers;
 		if (mob && mobStats != null && mobStats.powers != null)
@@ -264,16 +254,13 @@ public class unit : MonoBehaviour, SerializedBehaviour
 			behavior.StartUp();
 		}
 
-		if (hTag == null && !noDrawer && spriteRef.inst != null && spriteRef.inst.healthTag != null)
+		if (!noDrawer && spriteRef.inst != null && spriteRef.inst.healthTag != null)
 		{
 			GameObject tag = Instantiate(spriteRef.inst.healthTag);
 			tag.transform.parent = transform;
 			tag.transform.localPosition = new Vector3(0, 11 + extraHtagHeight, 0);
 			hTag = tag.GetComponent<healthBar>();
-			if (hTag != null)
-			{
-				hTag.parent = this;
-			}
+			hTag.parent = this;
 		}
 
 		if (drawer != null)
@@ -311,14 +298,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void SetHome(Vector2 position, int point = 0)
 	{
-		if (queue == null || queue.Length == 0)
-		{
-			queue = new order[MAX_ORDERS];
-		}
-		if (queue[point] == null)
-		{
-			queue[point] = new order(position, null, 0f);
-		}
 		queue[point].position = position;
 	}
 
@@ -329,7 +308,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 			moveSpeed = (float)mobStats.speed;
 			return;
 		}
-		moveSpeed = 20f + 4f * (repMan != null ? repMan.speed : 0);
+		moveSpeed = 20f + 4f * repMan.speed;
 	}
 
 	/// <summary>
@@ -340,10 +319,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (mob && mobStats != null)
 		{
 			return Mathf.CeilToInt((float)mobStats.vitality * 0.45f);
-		}
-		if (repMan == null)
-		{
-			return 1;
 		}
 		return repMan.GetFullHP();
 	}
@@ -392,8 +367,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public Vector3 Heart()
 	{
-		float h = drawer != null ? drawer.drawBodyHeight : 7f;
-		return new Vector3(truePos.x, truePos.y + h - 1f, transform.position.z);
+		return new Vector3(truePos.x, truePos.y + drawer.drawBodyHeight, transform.position.z);
 	}
 
 	public Transform GetDrawBody()
@@ -429,7 +403,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		HeightZone best = null;
 		foreach (HeightZone hz in HeightZone.AllZones())
 		{
-			if (hz == null || !hz.isActiveAndEnabled || hz.Col() == null || !hz.Col().OverlapPoint(point))
+			if (hz == null || !hz.isActiveAndEnabled || !hz.Col().OverlapPoint(point))
 			{
 				continue;
 			}
@@ -458,7 +432,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool ProperHeightForAutoTarget()
 	{
-		return status == null || !status.untargetable;
+		return !status.untargetable;
 	}
 
 	public Vector2 GetHome()
@@ -536,12 +510,12 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public ability[] VisualPowers(bool _true = false)
 	{
-		return disguisedAs != null && !_true ? disguisedAs.powers : powers;
+		return powers;
 	}
 
 	public int[] VisualCooldowns(bool _true = false)
 	{
-		return disguisedAs != null && !_true ? disguisedAs.cooldowns : cooldowns;
+		return cooldowns;
 	}
 
 	public bool Disguised()
@@ -551,41 +525,23 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void DisguiseSelf(unit u, bool withEffect = true)
 	{
-		if (u == null || u == this)
-		{
-			return;
-		}
 		disguisedAs = u;
-		if (drawer != null)
+		drawer.Refresh();
+		if (withEffect)
 		{
-			drawer.Refresh();
-			if (withEffect)
-			{
-				Flash(2);
-			}
+			Flash(2);
 		}
 	}
 
 	public void UnDisguise()
 	{
-		if (disguisedAs == null)
-		{
-			return;
-		}
 		disguisedAs = null;
-		if (drawer != null)
-		{
-			drawer.Refresh();
-		}
+		drawer.Refresh();
 	}
 
 	public bool PlayerIsAlly(bool visual = false)
 	{
-		if (player.inst == null)
-		{
-			return false;
-		}
-		return (visual ? VisualTeam() : team) == player.Team();
+		return team == player.Team();
 	}
 
 	/// <summary>
@@ -594,7 +550,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public bool PlayerIsCommander(bool requireAlive = true)
 	{
-		if (player.inst == null || !commandable || team != player.Team())
+		if (!commandable || team != player.Team())
 		{
 			return false;
 		}
@@ -611,7 +567,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool CanAttack(unit u)
 	{
-		return u != null && u != this && TeamCanAttack(team, u.team) && !u.Dead();
+		return u != null && TeamCanAttack(team, u.team) && !u.Dead();
 	}
 
 	public bool KnowsToAttack(unit u)
@@ -650,7 +606,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public void NotifyRadius(unit target, float radius = 64f)
 	{
-		if (target == null || manager.allUnits == null)
+		if (target == null)
 		{
 			return;
 		}
@@ -671,16 +627,12 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public int PowerRanking()
 	{
-		if (repMan == null)
-		{
-			return 0;
-		}
-		return Mathf.Clamp(fgm.GetJobRank(repMan.jobType), 0, 2);
+		return fgm.GetJobRank(repMan.jobType);
 	}
 
 	public int Defense()
 	{
-		return repMan == null ? 0 : repMan.Defense();
+		return repMan.Defense();
 	}
 
 	public void Say(string s)
@@ -693,10 +645,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 				return;
 			}
 			sdb = tools.CreateFromResources("smallDialogueBox").GetComponent<smallDialogueBox>();
-			if (sdb == null)
-			{
-				return;
-			}
 			sdb.transform.parent = transform;
 			sdb.transform.localPosition = new Vector3(8, 20);
 		}
@@ -712,20 +660,12 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void TrySetAnimation(string name, bool stay = false)
 	{
-		if (drawer == null)
-		{
-			return;
-		}
 		drawer.currentAnimation = HumanAnimation.GetAnimation(name);
 		drawer.stayOnCurrentAnimation = stay;
 	}
 
 	public void TryStopAnimation()
 	{
-		if (drawer == null)
-		{
-			return;
-		}
 		drawer.currentAnimation = null;
 		drawer.stayOnCurrentAnimation = false;
 	}
@@ -749,7 +689,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool Blind()
 	{
-		return status != null && status.dazed;
+		return status.dazed;
 	}
 
 	public float GetVisionRange()
@@ -775,7 +715,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		{
 			return true;
 		}
-		if (VisionRules.inst == null || manager.allUnits == null)
+		if (VisionRules.inst == null)
 		{
 			return false;
 		}
@@ -792,19 +732,11 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool VisibleToUnit(unit viewer)
 	{
-		if (viewer == null || !VisibleToTeam(viewer.team))
-		{
-			return false;
-		}
-		return VisionRules.inst == null || VisionRules.inst.CanSee(viewer, this);
+		return VisibleToTeam(viewer.team) && (VisionRules.inst == null || VisionRules.inst.CanSee(viewer, this));
 	}
 
 	public bool EnemyInVisionRange()
 	{
-		if (manager.allUnits == null)
-		{
-			return false;
-		}
 		for (int i = 0; i < manager.numUnits; i++)
 		{
 			unit u = manager.allUnits[i];
@@ -849,7 +781,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool Immobilized()
 	{
-		return Stunned() || (status != null && !status.CanMove());
+		return Stunned() || !status.CanMove();
 	}
 
 	public bool Disarmed()
@@ -876,10 +808,8 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	}
 
 	/// <summary>
-	/// Runs a hit through the guards (global damage checkers such as blockade, the ability in
-	/// use, the behaviour) unless unblockable, then through the attacker's and the unit's own
-	/// statuses and equipment, then defense. The action (a stun...) lands with any hit that is
-	/// not guarded or dodged.
+	/// Unless unblockable, the damage checkers, the ability in use and the behaviour may guard the
+	/// hit first; then statuses, equipment and defense change the damage.
 	/// </summary>
 	public DamageReturn Damage(object source, int damage, HitActions.Action action, unit attacker = null, Vector2 direction = default(Vector2), bool unblockable = false, bool noHitFreeze = false)
 	{
@@ -968,15 +898,15 @@ public class unit : MonoBehaviour, SerializedBehaviour
 				Unstealth();
 			}
 			Flash(2);
-			if (direction != Vector2.zero && status != null)
+			if (direction != Vector2.zero)
 			{
 				status.AddKnockBackVelocity(direction.normalized * HIT_KNOCKBACK);
 			}
-			if (!noHitFreeze && manager.inst != null)
+			if (!noHitFreeze)
 			{
 				manager.Pause(0.05f);
 			}
-			if (PlayerIsAlly() && manager.inst != null)
+			if (PlayerIsAlly())
 			{
 				manager.DO_SLOWMO(0.2f, true);
 			}
@@ -990,9 +920,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		return DamageReturn.damaged;
 	}
 
-	/// <summary>
-	/// Damage a unit deals, after its statuses and equipment.
-	/// </summary>
 	int DealingDamage(int damage, unit defender)
 	{
 		foreach (statusCondition sc in new List<statusCondition>(statuses))
@@ -1104,33 +1031,23 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		dead = true;
 		health = 0;
 		moving = false;
-		if (aimingPower != null)
-		{
-			CancelAim();
-		}
-		if (usingPower != null)
-		{
-			FinishActAbility(false);
-		}
+		CancelAim();
+		FinishActAbility(false);
 		StopDrag();
 
 		if (showEffect)
 		{
 			CustomDeathEffect cde = GetComponent<CustomDeathEffect>();
 			string effect = cde != null ? cde.effect : "deathEffect";
-			GameObject fx = tools.CreateFromResources(effect);
-			if (fx != null)
-			{
-				fx.transform.position = transform.position;
-			}
+			tools.CreateFromResources(effect).transform.position = transform.position;
 		}
 
-		if (killer != null && player.inst != null && killer.team == player.Team() && team != player.Team())
+		if (killer != null && killer.team == player.Team() && team != player.Team())
 		{
 			allyExp += Mathf.RoundToInt(CalcExperience(killer, this, false));
 		}
 
-		if (manager.inst != null && battleID >= 0)
+		if (battleID >= 0)
 		{
 			manager.ReportDead(battleID, killer != null && killer.battleID >= 0 ? killer.battleID : battleID);
 		}
@@ -1143,26 +1060,15 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	}
 
 	/// <summary>
-	/// Experience the victim is worth: its override, else by level; unless whole, scaled by the
-	/// level difference with the killer.
+	/// Experience the victim is worth: its override, else by its level.
 	/// </summary>
 	public float CalcExperience(unit killer, unit victim, bool whole)
 	{
-		if (victim == null)
-		{
-			return 0;
-		}
 		if (victim.experienceOverride >= 0)
 		{
 			return victim.experienceOverride;
 		}
-		int level = victim.repMan != null ? victim.repMan.level : 1;
-		float exp = 10f + 2f * level;
-		if (!whole && killer != null && killer.repMan != null)
-		{
-			exp *= Mathf.Clamp(1f + (level - killer.repMan.level) * 0.1f, 0.5f, 2f);
-		}
-		return exp;
+		return 10f + 2f * victim.repMan.level;
 	}
 	#endregion
 
@@ -1208,20 +1114,17 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	#region equipment
 	public battleWeapon currentWeapon
 	{
-		get { return repMan == null ? null : repMan.currentWeapon; }
-		set { repMan.currentWeapon = value; }
+		get { return repMan.currentWeapon; }
 	}
 
 	public battleAccessory currentAccessory
 	{
-		get { return repMan == null ? null : repMan.currentAccessory; }
-		set { repMan.currentAccessory = value; }
+		get { return repMan.currentAccessory; }
 	}
 
 	public battleConsumable currentConsumable
 	{
-		get { return repMan == null ? null : repMan.currentConsumable; }
-		set { repMan.currentConsumable = value; }
+		get { return repMan.currentConsumable; }
 	}
 
 	List<battleEquipable> Equipment()
@@ -1244,17 +1147,10 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void Equip(battleEquipable be)
 	{
-		if (be == null || repMan == null)
-		{
-			return;
-		}
 		repMan.GiveItem(be);
 		be.self = this;
 		be.Initialize(this);
-		if (drawer != null)
-		{
-			drawer.EquipCheck();
-		}
+		drawer.EquipCheck();
 	}
 
 	public bool HasItem(string name)
@@ -1271,10 +1167,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void StealAllItems(unit thief)
 	{
-		if (thief == null)
-		{
-			return;
-		}
 		foreach (battleEquipable be in Equipment())
 		{
 			thief.Equip(be);
@@ -1282,20 +1174,14 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		repMan.currentWeapon = null;
 		repMan.currentAccessory = null;
 		repMan.currentConsumable = null;
-		if (drawer != null)
-		{
-			drawer.EquipCheck();
-		}
+		drawer.EquipCheck();
 	}
 
 	public int EquipmentCooldown(battleEquipable be)
 	{
 		int c;
-		if (be != null && equipmentCooldowns.TryGetValue(be, out c))
-		{
-			return c;
-		}
-		return 0;
+		equipmentCooldowns.TryGetValue(be, out c);
+		return c;
 	}
 
 	public void ApplyEquipmentCooldown(battleEquipable be, int turns)
@@ -1334,7 +1220,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		List<ability> l = new List<ability>();
 		for (int i = 0; i <= queuePoints; i++)
 		{
-			if (queue[i] != null && queue[i].power != null)
+			if (queue[i].power != null)
 			{
 				l.Add(queue[i].power);
 			}
@@ -1344,26 +1230,14 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public ability FirstAbilityNextTurn()
 	{
-		for (int i = 0; i <= queuePoints; i++)
-		{
-			if (queue[i] != null && queue[i].power != null)
-			{
-				return queue[i].power;
-			}
-		}
-		return null;
+		List<ability> l = AbilitiesPlanned();
+		return l.Count > 0 ? l[0] : null;
 	}
 
 	public ability LastPower()
 	{
-		for (int i = queuePoints; i >= 0; i--)
-		{
-			if (queue[i] != null && queue[i].power != null)
-			{
-				return queue[i].power;
-			}
-		}
-		return null;
+		List<ability> l = AbilitiesPlanned();
+		return l.Count > 0 ? l[l.Count - 1] : null;
 	}
 
 	int PowerIndex(ability a)
@@ -1381,7 +1255,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	float StaminaCostMultiplier(Vector2 from, Vector2 dir)
 	{
 		HeightZone hz = ZoneAt(from);
-		return hz == null ? 1f : Mathf.Max(0.01f, hz.StaminaCostMultiplier(from, dir));
+		return hz == null ? 1f : hz.StaminaCostMultiplier(from, dir);
 	}
 
 	/// <summary>
@@ -1392,11 +1266,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	{
 		if (spendingLeft <= 0f)
 		{
-			return;
-		}
-		if (queuePoints + 1 >= queue.Length)
-		{
-			spendingLeft = 0f;
 			return;
 		}
 		Vector2 last = LastQueuePoint().position;
@@ -1411,12 +1280,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 			cost = spendingLeft;
 		}
 		spendingLeft -= cost;
-		if (spendingLeft < 0.001f)
-		{
-			spendingLeft = 0f;
-		}
-		float seconds = moveSpeed > 0f ? dist / moveSpeed : 0f;
-		AddOrder(pos, seconds, storeBlips, true);
+		AddOrder(pos, dist / moveSpeed, storeBlips, true);
 		Face(d);
 		walkingDirection = d.normalized;
 	}
@@ -1439,9 +1303,9 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		{
 			MakeBlip(queuePoints);
 		}
-		if (evaluate)
+		if (evaluate && currentAI != null && manager.GetCurrentState() == 0 && !usedAbility && !PlayerIsCommander(false))
 		{
-			EvaluateAIPowers(queuePoints);
+			currentAI.EvaluateQueuePoint(queuePoints);
 		}
 	}
 
@@ -1454,10 +1318,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		GameObject g = Instantiate(spriteRef.GetBlip());
 		g.transform.position = tools.RoundVector(queue[id].position, -20f);
 		orderBlip ob = g.GetComponent<orderBlip>();
-		if (ob == null)
-		{
-			return;
-		}
 		ob.owner = this;
 		ob.blipId = id;
 		ob.spd = moveSpeed;
@@ -1478,35 +1338,8 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	}
 
 	/// <summary>
-	/// AI units consider their abilities at every new point of their path, as the player does
-	/// by aiming along the drag; an ability that takes the point queues itself there.
+	/// AI units consider their abilities at every new point of their path.
 	/// </summary>
-	void EvaluateAIPowers(int queuePoint)
-	{
-		if (currentAI == null || manager.GetCurrentState() != 0 || usedAbility || PlayerIsCommander(false))
-		{
-			return;
-		}
-		int[] order = { 0, 1, 2, 3 };
-		if (behavior != null && behavior.reverseAbilityPriority)
-		{
-			order = new int[] { 3, 2, 1, 0 };
-		}
-		for (int i = 0; i < order.Length && !usedAbility; i++)
-		{
-			int j = order[i];
-			if (j >= powers.Length || powers[j] == null || !powers[j].enabled || cooldowns[j] > 0 || powers[j].queued)
-			{
-				continue;
-			}
-			if (Investigating() && aggroTarget == null && !aiTools.CloseEnoughToInvestigationTarget(this, queuePoint))
-			{
-				continue;
-			}
-			powers[j].AIEvaluate(queuePoint);
-		}
-	}
-
 	public void SetPointToQueue()
 	{
 		if ((truePos - LastQueuePoint().position).magnitude > 0f)
@@ -1517,7 +1350,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void StartDrag(Vector3 mouse)
 	{
-		if (noDrag || player.noDrag || manager.GetCurrentState() != 0 || Dead())
+		if (noDrag || player.noDrag)
 		{
 			return;
 		}
@@ -1599,18 +1432,11 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public void PathfindBlipsAllAtOnce(Vector2 target, bool storeBlips = true, bool featureFowardMove = false, Vector2[] waypoints = null)
 	{
-		Vector2[] points = waypoints;
-		if (points == null)
+		Vector2[] points = StraightPath(target);
+		if (HasPathfinder())
 		{
-			if (HasPathfinder())
-			{
-				points = Pathfinder.inst.GetVectorArray(GetCurrentDragPoint(), target);
-				if (points == null && featureFowardMove)
-				{
-					points = StraightPath(target);
-				}
-			}
-			else
+			points = Pathfinder.inst.GetVectorArray(GetCurrentDragPoint(), target);
+			if (points == null && featureFowardMove)
 			{
 				points = StraightPath(target);
 			}
@@ -1623,35 +1449,27 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public IEnumerator PathfindBlipsTo(Vector2 target, bool storeBlips = true, bool featureFowardMove = false, Vector2[] waypoints = null, bool exact = false)
 	{
-		Vector2[] points = waypoints;
-		if (points == null)
+		Vector2[] points = StraightPath(target);
+		if (HasPathfinder())
 		{
-			if (HasPathfinder())
+			waitingForPathfind = true;
+			yield return Pathfinder.inst.GetPathAsync(GetCurrentDragPoint(), target, 0f, battleID + manager.turnNumber);
+			waitingForPathfind = false;
+			path2D p = Pathfinder.inst.currentJob;
+			if (p != null && !p.isNull)
 			{
-				waitingForPathfind = true;
-				yield return Pathfinder.inst.GetPathAsync(GetCurrentDragPoint(), target, 0f, battleID + manager.turnNumber);
-				waitingForPathfind = false;
-				path2D p = Pathfinder.inst.currentJob;
-				if (p != null && !p.isNull)
-				{
-					points = p.points;
-				}
-				else if (featureFowardMove)
-				{
-					points = StraightPath(target);
-				}
+				points = p.points;
 			}
-			else
+			else if (!featureFowardMove)
 			{
-				points = StraightPath(target);
+				points = null;
 			}
 		}
 		LayPath(points, target, storeBlips, exact);
 	}
 
 	/// <summary>
-	/// The commander's path job: found over several frames (waitingForPathfind meanwhile), with
-	/// waypoints scattered by roam; pathed is set once the orders are laid.
+	/// Lays the path over several frames; pathed is set once the orders are laid.
 	/// </summary>
 	public void StartPathJob(Vector2 target, float roam)
 	{
@@ -1699,10 +1517,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void AddInteract(interactable obj, Vector2 direction = default(Vector2))
 	{
-		if (obj == null || manager.GetCurrentState() != 0)
-		{
-			return;
-		}
 		interact it = new interact();
 		it.StartUp(this);
 		it.toInteractWith = obj;
@@ -1728,10 +1542,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public void UndoClick()
 	{
-		if (!CanUndoClick())
-		{
-			return;
-		}
 		CancelAim();
 		order last = LastQueuePoint();
 		if (last.power != null)
@@ -1750,7 +1560,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool CanWaitClick()
 	{
-		return manager.GetCurrentState() == 0 && spendingLeft > 0f && queuePoints + 1 < queue.Length;
+		return manager.GetCurrentState() == 0 && spendingLeft > 0f;
 	}
 
 	/// <summary>
@@ -1758,15 +1568,11 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public void WaitClick()
 	{
-		if (!CanWaitClick())
-		{
-			return;
-		}
 		float seconds = WAIT_SECONDS;
 		float cost = moveSpeed * seconds;
 		if (cost > spendingLeft)
 		{
-			seconds = moveSpeed > 0f ? spendingLeft / moveSpeed : 0f;
+			seconds = spendingLeft / moveSpeed;
 			cost = spendingLeft;
 		}
 		spendingLeft -= cost;
@@ -1777,7 +1583,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	{
 		a.queued = false;
 		int idx = PowerIndex(a);
-		if (idx >= 0 && idx < cooldownsAtTurnStart.Length)
+		if (idx >= 0)
 		{
 			cooldowns[idx] = cooldownsAtTurnStart[idx];
 		}
@@ -1800,10 +1606,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public void Reset(bool playSound = true)
 	{
-		if (manager.GetCurrentState() != 0)
-		{
-			return;
-		}
 		CancelAim();
 		if (dragging)
 		{
@@ -1825,7 +1627,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		queuePoints = 0;
 		truePos = GetHome();
 		overrideTotalSpending = -1f;
-		ResetMoveSpeed();
 		spendingLeft = TotalSpending();
 		queue[0].spendingLeft = spendingLeft;
 		timeIntoTurn = 0f;
@@ -1843,12 +1644,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	#region aiming and abilities
 	public void TryAiming(int index, bool playSound = true)
 	{
-		if (index < 0 || index >= powers.Length || powers[index] == null)
-		{
-			return;
-		}
-		ability a = powers[index];
-		if (!a.enabled || cooldowns[index] > 0 || usedAbility || abilityBufferTimer > 0f || Stunned() || manager.GetCurrentState() != 0)
+		if (Stunned() || manager.GetCurrentState() != 0)
 		{
 			if (playSound)
 			{
@@ -1856,13 +1652,8 @@ public class unit : MonoBehaviour, SerializedBehaviour
 			}
 			return;
 		}
-		if (aimingPower != null && aimingPower != a)
-		{
-			CancelAim();
-		}
-		a.CheckFiringMode();
-		aimingPower = a;
-		a.aimingMessage = "Aim the ability, then click to set.";
+		powers[index].CheckFiringMode();
+		aimingPower = powers[index];
 	}
 
 	public void CancelAim()
@@ -1881,21 +1672,16 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	}
 
 	/// <summary>
-	/// Queues the aimed ability at the point the path has reached; it starts when the unit gets
-	/// there in the acting phase. Its cooldown is counted from now, and an ability that stops
-	/// movement ends the path here.
+	/// Queues the aimed ability at the end of the planned path; an ability that stops movement
+	/// ends the path there.
 	/// </summary>
 	public void FinishAiming(ability a)
 	{
-		if (a == null)
-		{
-			return;
-		}
 		if (dragging)
 		{
 			SetPointToQueue();
 		}
-		if (a.clickPos == Vector2.zero && PlayerIsCommander(false) && camScript.inst != null)
+		if (a.clickPos == Vector2.zero && PlayerIsCommander(false))
 		{
 			a.clickPos = camScript.GetMousePos();
 		}
@@ -1922,7 +1708,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		{
 			usedAbility = true;
 		}
-		totalBufferTimer = Mathf.Max(0.0001f, a.bufferTilNextAbility);
+		totalBufferTimer = a.bufferTilNextAbility;
 		abilityBufferTimer = a.bufferTilNextAbility;
 		if (a.PreventMoveAfter())
 		{
@@ -1945,7 +1731,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	public void UseAbilityPlan(int index, Vector2 pos, ability.FiringMode mode, bool overrideCooldown = false)
 	{
-		if (index < 0 || index >= powers.Length || powers[index] == null)
+		if (powers[index] == null)
 		{
 			return;
 		}
@@ -1974,7 +1760,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void StartNewAbility(ability a)
 	{
-		if (a == null || usingPower != null)
+		if (usingPower != null)
 		{
 			return;
 		}
@@ -2007,16 +1793,13 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		{
 			moving = false;
 		}
-		if (drawer != null)
+		drawer.crouched = false;
+		if (resetDrawer)
 		{
-			drawer.crouched = false;
-			if (resetDrawer)
+			drawer.dontSetWeapon = false;
+			if (!mob && drawer.wep != null)
 			{
-				drawer.dontSetWeapon = false;
-				if (!mob && drawer.wep != null)
-				{
-					drawer.ResetWeapon();
-				}
+				drawer.ResetWeapon();
 			}
 		}
 	}
@@ -2032,10 +1815,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void StopActing()
 	{
-		if (usingPower != null)
-		{
-			FinishActAbility(false);
-		}
+		FinishActAbility(false);
 		moving = false;
 		currentPoint = queuePoints + 1;
 	}
@@ -2188,16 +1968,16 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool StillMoving()
 	{
-		if (!started || Dead() || !gameObject.activeSelf)
+		if (Dead() || !gameObject.activeSelf)
 		{
 			return false;
 		}
-		return moving || usingPower != null || (status != null && status.BeingMovedByStatus());
+		return moving || usingPower != null || status.BeingMovedByStatus();
 	}
 
 	public void DoStillMovingReport(bool forceEnd)
 	{
-		Debug.Log("UNIT " + name + " still moving: moving " + moving + ", point " + currentPoint + "/" + queuePoints + ", ability " + (usingPower != null ? usingPower.name : "none") + ", knocked " + (status != null && status.BeingMovedByStatus()));
+		Debug.Log("UNIT " + name + " still moving: moving " + moving + ", point " + currentPoint + "/" + queuePoints + ", ability " + (usingPower != null ? usingPower.name : "none") + ", knocked " + status.BeingMovedByStatus());
 		if (forceEnd)
 		{
 			StopActing();
@@ -2209,10 +1989,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	#region updates
 	void Update()
 	{
-		if (!started)
-		{
-			return;
-		}
 		mouseClick = !preventMouseClick && FInput.GetMouseButtonDown(0);
 		if (reset > 0)
 		{
@@ -2234,7 +2010,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void UpdateCallFromManager()
 	{
-		if (!started || Dead())
+		if (Dead())
 		{
 			return;
 		}
@@ -2250,7 +2026,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	void PlanUpdate()
 	{
-		if (!dragging && (drawer == null || !drawer.groupDragging) && drawer != null && drawer.drawBody != null)
+		if (!dragging && drawer != null && !drawer.groupDragging)
 		{
 			status.PlanUpdate();
 		}
@@ -2350,7 +2126,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 			Face(to);
 			return;
 		}
-		if (to.magnitude <= 0f && queue[currentPoint - 1] != null && queue[currentPoint - 1].position == target.position && actTime < target.estimatedSeconds)
+		if (to.magnitude <= 0f && queue[currentPoint - 1].position == target.position && actTime < target.estimatedSeconds)
 		{
 			return;
 		}
@@ -2382,7 +2158,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	/// </summary>
 	void KickUpdate()
 	{
-		if (mob || manager.allUnits == null)
+		if (mob)
 		{
 			return;
 		}
@@ -2425,10 +2201,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public void DoLateUpdate()
 	{
-		if (!started)
-		{
-			return;
-		}
 		PlaceTransform();
 	}
 	#endregion
@@ -2444,28 +2216,19 @@ public class unit : MonoBehaviour, SerializedBehaviour
 
 	public bool ReadFromSerializedEntity(SerializedEntity se)
 	{
-		QuickSerializedEntity q = se as QuickSerializedEntity;
-		if (q == null)
-		{
-			truePos = se.position;
-			PlaceTransform();
-			return false;
-		}
-		ReadWrite(q, false);
+		ReadWrite((QuickSerializedEntity)se, false);
 		prevPos = truePos;
 		PlaceTransform();
 		return true;
 	}
 
 	/// <summary>
-	/// One slot layout for both directions, like ability's: every value type counts its own
-	/// slots, so the order of the calls is the layout.
+	/// The same calls write and read; each value type counts its own slots.
 	/// </summary>
 	void ReadWrite(QuickSerializedEntity se, bool write)
 	{
 		int f = 0, n = 0, v = 0, b = 0;
 		truePos = se.Vector2(v++, write, truePos);
-		Vector2 home = se.Vector2(v++, write, GetHome());
 		team = se.Int(n++, write, team);
 		health = se.Int(n++, write, health);
 		totalHealth = se.Int(n++, write, totalHealth);
@@ -2481,65 +2244,43 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		moveSpeed = se.Float(f++, write, moveSpeed);
 		timeIntoTurn = se.Float(f++, write, timeIntoTurn);
 		overrideTotalSpending = se.Float(f++, write, overrideTotalSpending);
-		if (!write && status != null)
+		status.stunned = stun_turns > 0;
+		for (int i = 0; i < cooldowns.Length; i++)
 		{
-			status.stunned = stun_turns > 0;
+			cooldowns[i] = se.Int(n++, write, cooldowns[i]);
 		}
 
-		int numCooldowns = se.Int(n++, write, cooldowns.Length);
-		for (int i = 0; i < numCooldowns; i++)
-		{
-			int c = se.Int(n++, write, i < cooldowns.Length ? cooldowns[i] : 0);
-			if (!write && i < cooldowns.Length)
-			{
-				cooldowns[i] = c;
-			}
-		}
-
-		int points = se.Int(n++, write, queuePoints);
+		queuePoints = se.Int(n++, write, queuePoints);
 		if (!write)
 		{
-			for (int i = 0; i < powers.Length; i++)
+			foreach (ability p in powers)
 			{
-				if (powers[i] != null)
+				if (p != null)
 				{
-					powers[i].queued = false;
+					p.queued = false;
 				}
 			}
-			queuePoints = Mathf.Clamp(points, 0, queue.Length - 1);
 		}
-		for (int k = 0; k <= points && k < queue.Length; k++)
+		for (int k = 0; k <= queuePoints; k++)
 		{
-			order o = write ? queue[k] : null;
-			Vector2 pos = se.Vector2(v++, write, o != null ? o.position : home);
-			float seconds = se.Float(f++, write, o != null ? o.estimatedSeconds : 0f);
-			int pw = se.Int(n++, write, o != null && o.power != null ? PowerIndex(o.power) : -1);
-			ability a = null;
-			if (write)
+			order o = write ? queue[k] : new order();
+			Vector2 pos = se.Vector2(v++, write, o.position);
+			float seconds = se.Float(f++, write, o.estimatedSeconds);
+			int pw = se.Int(n++, write, o.power != null ? PowerIndex(o.power) : -1);
+			ability a = pw >= 0 ? powers[pw] : null;
+			if (a != null)
 			{
-				a = o != null ? o.power : null;
-			}
-			else if (pw >= 0 && pw < powers.Length)
-			{
-				a = powers[pw];
-			}
-			if (pw >= 0)
-			{
-				Vector2 click = se.Vector2(v++, write, a != null ? a.clickPos : Vector2.zero);
-				Vector2 rel = se.Vector2(v++, write, a != null ? a.relativeClickPos : Vector2.zero);
-				int mode = se.Int(n++, write, a != null ? (int)a.fMode : 0);
-				bool relative = se.Bool(b++, write, a != null && a.isRelative);
-				if (!write && a != null)
-				{
-					a.clickPos = click;
-					a.relativeClickPos = rel;
-					a.fMode = (ability.FiringMode)mode;
-					a.isRelative = relative;
-					a.queued = true;
-				}
+				a.clickPos = se.Vector2(v++, write, a.clickPos);
+				a.relativeClickPos = se.Vector2(v++, write, a.relativeClickPos);
+				a.fMode = (ability.FiringMode)se.Int(n++, write, (int)a.fMode);
+				a.isRelative = se.Bool(b++, write, a.isRelative);
 			}
 			if (!write)
 			{
+				if (a != null)
+				{
+					a.queued = true;
+				}
 				queue[k] = new order(pos, a, seconds);
 			}
 		}

@@ -45,7 +45,7 @@ public class JSONObject
 		list = new List<JSONObject>(objs);
 	}
 
-	// Text that isn't JSON gives a NULL object, as the original's lenient parser does.
+	// Text that isn't JSON gives a NULL object.
 	public JSONObject(string json, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
 	{
 		if (string.IsNullOrEmpty(json)) return;
@@ -54,7 +54,7 @@ public class JSONObject
 			using JsonDocument doc = JsonDocument.Parse(json);
 			Read(doc.RootElement);
 		}
-		catch (JsonException) { type = Type.NULL; list = null; keys = null; }
+		catch (JsonException) { }
 	}
 
 	static JSONObject StringObject(string value)

@@ -11,10 +11,5 @@ namespace SocketIO
 			this.name = name;
 			this.data = data;
 		}
-
-		public override string ToString()
-		{
-			return "SocketIOEvent name=" + name + " data=" + data;
-		}
 	}
 }

@@ -5,7 +5,6 @@ namespace TMPro
 	public class TMP_TextInfo
 	{
 		public TMP_CharacterInfo[] characterInfo;
-		public int characterCount;
 		public TMP_LinkInfo[] linkInfo;
 		public int linkCount;
 	}
@@ -13,7 +12,6 @@ namespace TMPro
 	public struct TMP_CharacterInfo
 	{
 		public char character;
-		public int lineNumber;
 		public UnityEngine.Vector3 bottomLeft;
 		public UnityEngine.Vector3 topRight;
 	}

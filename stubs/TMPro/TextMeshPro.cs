@@ -68,7 +68,6 @@ namespace TMPro
 			return new TMP_TextInfo
 			{
 				characterInfo = chars.ToArray(),
-				characterCount = chars.Count,
 				linkInfo = links.ToArray(),
 				linkCount = links.Count,
 			};
@@ -83,7 +82,6 @@ namespace TMPro
 			return new TMP_CharacterInfo
 			{
 				character = c,
-				lineNumber = line,
 				bottomLeft = new Vector3(left, top - height, 0f),
 				topRight = new Vector3(left + width, top, 0f),
 			};

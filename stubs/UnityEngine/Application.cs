@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Application: the save folder (GAME_DATA_DIR, else a folder in the home folder),
-// the loaded level, and Quit/OpenURL, which are recorded for the host rather than carried out.
+// the loaded level, Quit, which is recorded for the host rather than carried out, and OpenURL, which opens nothing.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine.SceneManagement;
 
@@ -9,7 +8,6 @@ namespace UnityEngine
 {
 	public static class Application
 	{
-		public static readonly List<string> openedURLs = new List<string>();
 		public static bool quitRequested;
 		public static int targetFrameRate = -1;
 
@@ -30,9 +28,8 @@ namespace UnityEngine
 
 		public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
 		public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
-		public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
 
 		public static void Quit() { quitRequested = true; }
-		public static void OpenURL(string url) { openedURLs.Add(url); }
+		public static void OpenURL(string url) { }
 	}
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; time = 0f; }
 		public void Pause() { isPlaying = false; }
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public static class AudioListener

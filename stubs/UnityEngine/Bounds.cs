@@ -16,7 +16,5 @@ namespace UnityEngine
 
 		public Vector3 min => center - extents;
 		public Vector3 max => center + extents;
-
-		public override string ToString() => $"Center: {center}, Extents: {extents}";
 	}
 }

@@ -2,7 +2,7 @@
 // maths (the camera's rotation is ignored: the game's cameras look straight down +z); nothing is rendered.
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{

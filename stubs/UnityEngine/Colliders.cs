@@ -193,14 +193,13 @@ namespace UnityEngine
 
 		// A circle of radius r (0 for a ray) swept from o along the unit direction dir for up to max: the first
 		// touch, as the distance t along dir, the contact point on the shape and the normal there. Touching at
-		// the start is a hit at t = 0 with the normal against dir, unless startInside is false, then no hit at all.
-		public bool Cast(Vector2 o, Vector2 dir, float max, float r, bool startInside, out float t, out Vector2 point, out Vector2 normal)
+		// the start is a hit at t = 0 with the normal against dir.
+		public bool Cast(Vector2 o, Vector2 dir, float max, float r, out float t, out Vector2 point, out Vector2 normal)
 		{
 			t = 0f; point = o; normal = -dir;
 			if (Empty) return false;
 			if (Distance(o) <= r)
 			{
-				if (!startInside) return false;
 				if (!Contains(o)) point = Closest(o);
 				return true;
 			}

@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour: a part attached to a GameObject, with the
 // GameObject's lookups forwarded, and the enabled switch.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -18,7 +16,6 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return owner.CompareTag(t); }
 
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
@@ -26,7 +23,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 		public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return owner.GetComponentsInParent<T>(includeInactive); }
 
 		internal override void DestroyNow()
 		{

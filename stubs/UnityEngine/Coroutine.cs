@@ -1,16 +1,12 @@
 // Stand-in for Unity's coroutine types: Coroutine and the yield instructions the frame loop (StandIn) understands.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal string methodName;
 		internal object waitingOn;
@@ -21,7 +17,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			this.owner = owner;
-			root = routine;
 			stack.Push(routine);
 		}
 
@@ -65,57 +60,33 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate { }
+	public sealed class WaitForEndOfFrame { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
+	// Run as a nested routine: it waits, in unscaled time, from its first step.
+	public class WaitForSecondsRealtime : IEnumerator
 	{
-		public abstract bool keepWaiting { get; }
+		readonly float waitTime;
+		float until = -1f;
+		public WaitForSecondsRealtime(float time) { waitTime = time; }
 		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
+		public bool MoveNext()
+		{
+			if (until < 0f) until = Time.realtimeSinceStartup + waitTime;
+			return Time.realtimeSinceStartup < until;
+		}
 		public void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		public float waitTime;
-		float until = -1f;
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (until < 0f) until = Time.realtimeSinceStartup + waitTime;
-				return Time.realtimeSinceStartup < until;
-			}
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
-
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal bool finished;
 		public bool isDone { get { return finished; } }
-		public float progress { get { return finished ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 	}
 }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public class Gradient
 	{
-		public GradientAlphaKey[] alphaKeys { get; set; } = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+		public GradientAlphaKey[] alphaKeys { get; set; }
 	}
 
 	public struct GradientAlphaKey

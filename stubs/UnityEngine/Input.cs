@@ -36,13 +36,7 @@ namespace UnityEngine
 			switch (name)
 			{
 				case "left shift": return "LeftShift";
-				case "right shift": return "RightShift";
 				case "left alt": return "LeftAlt";
-				case "left ctrl": return "LeftControl";
-				case "up": return "UpArrow";
-				case "down": return "DownArrow";
-				case "left": return "LeftArrow";
-				case "right": return "RightArrow";
 			}
 			if (name.Length == 1 && char.IsDigit(name[0])) return "Alpha" + name;
 			return name.Length == 0 ? name : char.ToUpperInvariant(name[0]) + name.Substring(1);
@@ -50,10 +44,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return keys.held.Contains(key.ToString()); }
 		public static bool GetKeyDown(KeyCode key) { return keys.down.Contains(key.ToString()); }
-		public static bool GetKeyUp(KeyCode key) { return keys.up.Contains(key.ToString()); }
 		public static bool GetKey(string name) { return keys.held.Contains(Key(name)); }
 		public static bool GetKeyDown(string name) { return keys.down.Contains(Key(name)); }
-		public static bool GetKeyUp(string name) { return keys.up.Contains(Key(name)); }
 
 		public static bool GetMouseButton(int button) { return mouse.held.Contains(button.ToString()); }
 		public static bool GetMouseButtonDown(int button) { return mouse.down.Contains(button.ToString()); }
@@ -64,14 +56,12 @@ namespace UnityEngine
 		public static bool GetButtonUp(string name) { return buttons.up.Contains(name); }
 
 		public static float GetAxis(string name) { return axes.TryGetValue(name, out float v) ? v : 0f; }
-		public static float GetAxisRaw(string name) { return GetAxis(name); }
 
 		// The fingers on a touch screen, as the host sets them (none by default).
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 
-		public static bool anyKey { get { return keys.held.Count + mouse.held.Count > 0; } }
 		public static bool anyKeyDown { get { return keys.down.Count + mouse.down.Count > 0; } }
 	}
 
@@ -81,15 +71,15 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began }
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Minus = 45,
+		Tab = 9, Return = 13, Escape = 27, Space = 32, Minus = 45,
 		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		Equals = 61, Backslash = 92,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, PageUp = 280,
-		RightShift = 303, LeftShift, LeftControl = 306, LeftAlt = 308
+		G = 103, J = 106, K, O = 111, P, S = 115, Z = 122,
+		UpArrow = 273, DownArrow, PageUp = 280,
+		LeftShift = 304, LeftAlt = 308
 	}
 }

@@ -52,38 +52,28 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			return StandIn.AllObjects().OfType<T>().ToArray();
+			return StandIn.AllObjects<T>().ToArray();
 		}
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return StandIn.AllObjects().OfType<T>().FirstOrDefault();
+			return StandIn.AllObjects<T>().FirstOrDefault();
 		}
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			// The array's element type is the type asked for, as Unity's is, so callers may cast it.
-			Object[] found = StandIn.AllObjects().Where(type.IsInstanceOfType).ToArray();
+			Object[] found = StandIn.AllObjects<Object>().Where(type.IsInstanceOfType).ToArray();
 			var typed = (Object[])Array.CreateInstance(type, found.Length);
 			Array.Copy(found, typed, found.Length);
 			return typed;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
+		public static T Instantiate<T>(T original) where T : Object { return Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			return Instantiate(original, position, rotation, null);
-		}
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			T copy = Clone(original, parent, false, true, position, rotation);
-			return copy;
-		}
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-		{
-			return Clone(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
+			return Clone(original, true, position, rotation);
 		}
 
-		static T Clone<T>(T original, Transform parent, bool worldSpace, bool place, Vector3 position, Quaternion rotation) where T : Object
+		static T Clone<T>(T original, bool place, Vector3 position, Quaternion rotation) where T : Object
 		{
 			if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -100,9 +90,8 @@ namespace UnityEngine
 			foreach (var pair in map)
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
 			Transform rt = root.transform;
-			if (place) { rt.SetParent(parent, false); rt.position = position; rt.rotation = rotation; }
-			else if (parent != null) rt.SetParent(parent, worldSpace);
-			if (parent == null && !StandIn.buildingAssets) StandIn.AddRoot(root);
+			if (place) { rt.position = position; rt.rotation = rotation; }
+			StandIn.AddRoot(root);
 			root.Wake();
 			return original is GameObject ? (T)(Object)root : (T)map[original];
 		}
@@ -241,5 +230,5 @@ namespace UnityEngine
 		}
 	}
 
-	public enum HideFlags { None = 0, DontSave = 52 }
+	public enum HideFlags { DontSave = 52 }
 }

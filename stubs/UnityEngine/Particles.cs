@@ -24,9 +24,9 @@ namespace UnityEngine
 		public CollisionModule collision { get { return new CollisionModule(this); } }
 		public LimitVelocityOverLifetimeModule limitVelocityOverLifetime { get { return new LimitVelocityOverLifetimeModule(this); } }
 
-		public void Play(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) { p.playing = true; p.paused = false; } }
-		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) if (p.playing) { p.playing = false; p.paused = true; } }
-		public void Clear(bool withChildren = true) { foreach (ParticleSystem p in Systems(withChildren)) p.count = 0; }
+		public void Play() { foreach (ParticleSystem p in Systems(true)) { p.playing = true; p.paused = false; } }
+		public void Pause() { foreach (ParticleSystem p in Systems(true)) if (p.playing) { p.playing = false; p.paused = true; } }
+		public void Clear() { foreach (ParticleSystem p in Systems(true)) p.count = 0; }
 		public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
 		{
 			foreach (ParticleSystem p in Systems(withChildren))

@@ -2,7 +2,7 @@
 // and reads; there is no 3D simulation.
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Acceleration = 5 }
 
 	public static class Physics
 	{

@@ -11,8 +11,6 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
-		public static bool queriesHitTriggers = true;
-		public static bool queriesStartInColliders = true;
 		public static bool autoSyncTransforms = true;
 
 		// Nothing collides without a simulation, so there is nothing to ignore.
@@ -77,7 +75,7 @@ namespace UnityEngine
 			foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
 			{
 				if (n >= results.Length) break;
-				if (c == collider || !c.InScene || (c.isTrigger && !contactFilter.useTriggers)) continue;
+				if (c == collider || !c.enabled || (c.isTrigger && !contactFilter.useTriggers)) continue;
 				if (contactFilter.useLayerMask && !InMask(c, contactFilter.layerMask)) continue;
 				if (c.Shape().Overlaps(shape)) results[n++] = c;
 			}
@@ -86,9 +84,10 @@ namespace UnityEngine
 
 		static bool InMask(Collider2D c, int layerMask) { return (layerMask & (1 << c.gameObject.layer)) != 0; }
 
+		// FindObjectsOfType finds only the live scene's active objects, so enabled is all InScene adds.
 		static IEnumerable<Collider2D> Colliders(int layerMask)
 		{
-			return Object.FindObjectsOfType<Collider2D>().Where(c => c.InScene && InMask(c, layerMask) && (queriesHitTriggers || !c.isTrigger));
+			return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && InMask(c, layerMask));
 		}
 
 		static Collider2D[] Overlap(Shape2D shape, int layerMask)
@@ -111,9 +110,8 @@ namespace UnityEngine
 			{
 				Shape2D s = c.Shape();
 				if (!float.IsInfinity(distance) && !s.Near(min, max)) continue;
-				if (!s.Cast(origin, dir, distance, radius, queriesStartInColliders, out float t, out Vector2 point, out Vector2 normal)) continue;
-				float fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : t / distance;
-				hits.Add(new RaycastHit2D(c, point, normal, t, fraction));
+				if (!s.Cast(origin, dir, distance, radius, out float t, out Vector2 point, out Vector2 normal)) continue;
+				hits.Add(new RaycastHit2D(c, point, normal, t));
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -125,13 +123,12 @@ namespace UnityEngine
 	{
 		Collider2D hitCollider;
 
-		public RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance, float fraction)
+		public RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance)
 		{
 			hitCollider = collider;
 			this.point = point;
 			this.normal = normal;
 			this.distance = distance;
-			this.fraction = fraction;
 		}
 
 		public Collider2D collider { get { return hitCollider; } }
@@ -139,7 +136,6 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
-		public float fraction { get; set; }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.hitCollider != null; }
 	}
@@ -172,8 +168,6 @@ namespace UnityEngine
 			names[4] = "Water";
 			names[5] = "UI";
 		}
-
-		public int value { get { return mask; } set { mask = value; } }
 
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }

@@ -23,7 +23,6 @@ namespace UnityEngine
 			Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
 			NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
 		};
-		static readonly object gate = new object();
 		static Store store;
 		static string loadedFrom;
 
@@ -34,13 +33,7 @@ namespace UnityEngine
 			string path = FilePath;
 			if (store == null || path != loadedFrom)
 			{
-				store = null;
-				if (File.Exists(path))
-				{
-					try { store = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options); }
-					catch (JsonException e) { Debug.LogWarning("PlayerPrefs: unreadable " + path + ": " + e.Message); }
-				}
-				store ??= new Store();
+				store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options) : new Store();
 				loadedFrom = path;
 			}
 			return store;
@@ -61,32 +54,20 @@ namespace UnityEngine
 			Write();
 		}
 
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			lock (gate) return Prefs().ints.TryGetValue(key, out int v) ? v : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			lock (gate) return Prefs().floats.TryGetValue(key, out float v) ? v : defaultValue;
-		}
-		public static string GetString(string key, string defaultValue = "")
-		{
-			lock (gate) return Prefs().strings.TryGetValue(key, out string v) ? v : defaultValue;
-		}
+		public static int GetInt(string key, int defaultValue = 0) { return Prefs().ints.TryGetValue(key, out int v) ? v : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0f) { return Prefs().floats.TryGetValue(key, out float v) ? v : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { return Prefs().strings.TryGetValue(key, out string v) ? v : defaultValue; }
 
-		public static void SetInt(string key, int value) { lock (gate) Set(Prefs().ints, key, value); }
-		public static void SetFloat(string key, float value) { lock (gate) Set(Prefs().floats, key, value); }
-		public static void SetString(string key, string value) { lock (gate) Set(Prefs().strings, key, value ?? ""); }
+		public static void SetInt(string key, int value) { Set(Prefs().ints, key, value); }
+		public static void SetFloat(string key, float value) { Set(Prefs().floats, key, value); }
+		public static void SetString(string key, string value) { Set(Prefs().strings, key, value ?? ""); }
 
 		public static void DeleteKey(string key)
 		{
-			lock (gate)
-			{
-				Store s = Prefs();
-				if (s.ints.Remove(key) | s.floats.Remove(key) | s.strings.Remove(key)) Write();
-			}
+			Store s = Prefs();
+			if (s.ints.Remove(key) | s.floats.Remove(key) | s.strings.Remove(key)) Write();
 		}
 
-		public static void Save() { lock (gate) { Prefs(); Write(); } }
+		public static void Save() { Prefs(); Write(); }
 	}
 }

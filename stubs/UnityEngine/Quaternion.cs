@@ -1,10 +1,9 @@
 // Stand-in for UnityEngine.Quaternion: Unity's rotation value type (Euler angles in Unity's Z, X, Y order).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
-	public struct Quaternion : IEquatable<Quaternion>
+	public struct Quaternion
 	{
 		public float x;
 		public float y;
@@ -61,12 +60,6 @@ namespace UnityEngine
 			return d < 0f ? d + 360f : d;
 		}
 
-		public static Quaternion Inverse(Quaternion q)
-		{
-			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
-			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-		}
-
 		public static Quaternion operator *(Quaternion l, Quaternion r) => new Quaternion(
 			l.w * r.x + l.x * r.w + l.y * r.z - l.z * r.y,
 			l.w * r.y + l.y * r.w + l.z * r.x - l.x * r.z,
@@ -84,14 +77,5 @@ namespace UnityEngine
 				(xy + wz) * p.x + (1f - (xx + zz)) * p.y + (yz - wx) * p.z,
 				(xz - wy) * p.x + (yz + wx) * p.y + (1f - (xx + yy)) * p.z);
 		}
-
-		// Approximate, as Unity's: equal when the dot product is within 1e-6 of 1.
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) => lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z + lhs.w * rhs.w > 0.999999f;
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
-
-		public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;
-		public override bool Equals(object other) => other is Quaternion q && Equals(q);
-		public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
 	}
 }

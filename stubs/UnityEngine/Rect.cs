@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Rect: Unity's 2D rectangle (position and size).
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Rect
@@ -17,7 +15,5 @@ namespace UnityEngine
 			this.width = width;
 			this.height = height;
 		}
-
-		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 	}
 }

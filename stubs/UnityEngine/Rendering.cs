@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Renderer, SpriteRenderer and the other renderers, SpriteMask and TextMesh: plain
-// holders of what the game sets and reads; nothing is drawn. Bounds are worked out from the sprite, the text
-// or the line's points, so the game's layout code has sizes to read.
+// holders of what the game sets and reads; nothing is drawn. Bounds are worked out from the sprite or the text,
+// so the game's layout code has sizes to read.
 using System;
 using System.Text.RegularExpressions;
 
@@ -72,12 +72,12 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
+		public bool flipX;
 		public SpriteMaskInteraction maskInteraction;
 
 		internal override Material DefaultMaterial() { return SpriteMaterial(); }
 
-		// The sprite's rectangle in world units around its pivot, mirrored by flipX/flipY.
+		// The sprite's rectangle in world units around its pivot, mirrored by flipX.
 		public override Bounds bounds
 		{
 			get
@@ -88,7 +88,6 @@ namespace UnityEngine
 				float x0 = -sprite.pivot.x / ppu, y0 = -sprite.pivot.y / ppu;
 				float x1 = x0 + r.width / ppu, y1 = y0 + r.height / ppu;
 				if (flipX) { float t = x0; x0 = -x1; x1 = -t; }
-				if (flipY) { float t = y0; y0 = -y1; y1 = -t; }
 				return LocalRectBounds(x0, y0, x1, y1);
 			}
 		}
@@ -96,7 +95,6 @@ namespace UnityEngine
 
 	public class SpriteMask : Renderer
 	{
-		public Sprite sprite;
 		public float alphaCutoff = 0.2f;
 
 		internal override Material DefaultMaterial() { return SpriteMaterial(); }
@@ -122,7 +120,7 @@ namespace UnityEngine
 		public bool useWorldSpace = true;
 		public Color startColor = Color.white, endColor = Color.white;
 		public Gradient colorGradient = new Gradient();
-		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
+		public float widthMultiplier = 1f;
 
 		public int positionCount
 		{
@@ -133,7 +131,8 @@ namespace UnityEngine
 		public Vector3 GetPosition(int index) { return positions[index]; }
 		// Sets the first positionCount points, as Unity does; positionCount itself is not changed.
 		public void SetPositions(Vector3[] points) { Array.Copy(points, positions, Math.Min(points.Length, positions.Length)); }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		// Widths only matter for drawing, so they are not kept.
+		public void SetWidth(float start, float end) { }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
@@ -158,13 +157,10 @@ namespace UnityEngine
 		public void Clear() { }
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	// Unity's numbering: row * 3 + column, from the upper left.
+	public enum TextAnchor { UpperLeft = 0, UpperRight = 2, LowerLeft = 6 }
 
-	public class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public class Font : Object { }
 
 	// Unity's TextMesh comes with a MeshRenderer, which draws it and reports its bounds.
 	[RequireComponent(typeof(MeshRenderer))]
@@ -175,19 +171,17 @@ namespace UnityEngine
 		public Font font;
 		public TextAnchor anchor;
 		public float lineSpacing = 1f;
-		public float characterSize = 1f;
-		public int fontSize;
 
 		static readonly Regex tags = new Regex("<[^>]*>");
 
-		// The text's box, reckoning each character half the font size wide and each line the font size high
-		// (a font of size 10 and characterSize 1 is one unit high), placed by the anchor.
+		// The text's box, reckoning each line 1.6 units high (Unity's default font size of 16, at ten to a unit)
+		// and each character half that wide, placed by the anchor.
 		internal Bounds Bounds(Renderer r)
 		{
 			string[] lines = tags.Replace(text ?? "", "").Split('\n');
 			int longest = 0;
 			foreach (string l in lines) longest = Math.Max(longest, l.TrimEnd('\r').Length);
-			float em = (fontSize > 0 ? fontSize : 16) * characterSize / 10f;
+			float em = 1.6f;
 			float w = longest * em * 0.5f;
 			float h = em + (lines.Length - 1) * em * lineSpacing;
 			int col = (int)anchor % 3, row = (int)anchor / 3;

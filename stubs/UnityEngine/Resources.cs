@@ -10,13 +10,11 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset() { }
 		public TextAsset(string text) { this.text = text; }
-		public string text { get; private set; } = "";
-		public byte[] bytes { get; private set; } = new byte[0];
+		public string text { get; }
 		internal static TextAsset FromFile(string file)
 		{
-			return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file), bytes = File.ReadAllBytes(file) };
+			return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
 		}
 	}
 

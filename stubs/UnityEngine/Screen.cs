@@ -6,11 +6,10 @@ namespace UnityEngine
 	{
 		public int width;
 		public int height;
-		public int refreshRate;
 	}
 
 	public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
+	public enum ScreenOrientation { LandscapeLeft = 3 }
 
 	public static class SleepTimeout
 	{
@@ -29,9 +28,9 @@ namespace UnityEngine
 		// The sizes offered for SetResolution; the host may replace them.
 		public static Resolution[] resolutions =
 		{
-			new Resolution { width = 1280, height = 720, refreshRate = 60 },
-			new Resolution { width = 1600, height = 900, refreshRate = 60 },
-			new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+			new Resolution { width = 1280, height = 720 },
+			new Resolution { width = 1600, height = 900 },
+			new Resolution { width = 1920, height = 1080 },
 		};
 
 		public static bool fullScreen
@@ -39,7 +38,7 @@ namespace UnityEngine
 			get { return fullScreenMode != FullScreenMode.Windowed; }
 			set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
 		}
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 
 		public static void SetResolution(int w, int h, FullScreenMode mode)
 		{
@@ -49,7 +48,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CursorLockMode { None, Locked, Confined }
+	public enum CursorLockMode { None }
 
 	public static class Cursor
 	{

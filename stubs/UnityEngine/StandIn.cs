@@ -14,6 +14,9 @@ namespace UnityEngine
 
 		// Length of one frame in unscaled seconds.
 		public static float frameTime = 1f / 60f;
+		// Whether frames keep to the wall clock (for a person at the keyboard), rather than run as fast as they can.
+		public static bool realTime;
+		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 		// Exceptions that game code threw inside the loop (Unity logs them and goes on).
 		public static readonly List<Exception> errors = new List<Exception>();
 
@@ -28,7 +31,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static float fixedClock;
 
-		class Invocation { public MonoBehaviour target; public string method; public float at, rate; }
+		class Invocation { public MonoBehaviour target; public string method; public float at; }
 
 		// --- the scene ---
 		internal static void AddRoot(GameObject go) { if (!go.asset && !roots.Contains(go)) roots.Add(go); }
@@ -45,14 +48,19 @@ namespace UnityEngine
 			all.Add(t.gameObject);
 			foreach (Transform c in t.Children()) Walk(c, all);
 		}
-		internal static IEnumerable<Object> AllObjects()
+		// The active objects and components that are T, depth first (an inactive object's branch is skipped whole).
+		internal static List<T> AllObjects<T>()
 		{
-			foreach (GameObject g in AllGameObjects())
-			{
-				if (!g.activeInHierarchy) continue;
-				yield return g;
-				foreach (Component c in g.components.ToArray()) if (!c.destroyed) yield return c;
-			}
+			var all = new List<T>();
+			foreach (GameObject r in Roots()) Collect(r, all);
+			return all;
+		}
+		static void Collect<T>(GameObject g, List<T> all)
+		{
+			if (!g.activeSelf || g.destroyed) return;
+			if (g is T go) all.Add(go);
+			foreach (Component c in g.components) if (!c.destroyed && c is T t) all.Add(t);
+			foreach (Transform child in g.transform.Children()) Collect(child.gameObject, all);
 		}
 
 		// --- assets the host registers ---
@@ -95,6 +103,11 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			if (realTime)
+			{
+				double wait = Time.realtimeSinceStartup + frameTime - clock.Elapsed.TotalSeconds;
+				if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
+			}
 			Time.BeginFrame(frameTime);
 			SceneManagement.SceneManager.ApplyPending();
 			RunStarts();
@@ -156,25 +169,21 @@ namespace UnityEngine
 			foreach (Coroutine c in routines.ToArray()) if (c.owner == (object)owner && which(c)) c.Stop();
 		}
 
-		internal static void AddInvoke(MonoBehaviour target, string method, float delay, float rate)
+		internal static void AddInvoke(MonoBehaviour target, string method, float delay)
 		{
-			invokes.Add(new Invocation { target = target, method = method, at = Time.time + delay, rate = rate });
+			invokes.Add(new Invocation { target = target, method = method, at = Time.time + delay });
 		}
-		internal static void CancelInvokes(MonoBehaviour target, string method)
+		internal static void CancelInvokes(MonoBehaviour target)
 		{
-			invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return invokes.Any(i => i.target == (object)target && (method == null || i.method == method));
+			invokes.RemoveAll(i => i.target == (object)target);
 		}
 		static void RunInvokes()
 		{
 			foreach (Invocation i in invokes.ToArray())
 			{
 				if (i.at > Time.time || !invokes.Contains(i)) continue;
-				if (i.rate > 0f) i.at += i.rate; else invokes.Remove(i);
-				if (i.target.destroyed) { invokes.Remove(i); continue; }
+				invokes.Remove(i);
+				if (i.target.destroyed) continue;
 				MethodInfo m = null;
 				for (Type t = i.target.GetType(); m == null && t != null; t = t.BaseType)
 					m = t.GetMethod(i.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);

@@ -12,19 +12,16 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get { return inFixedStep ? fixedDelta * timeScale : frameDelta; } }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float timeSinceLevelLoad { get; private set; }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
-		public static float fixedTime { get { return time; } }
 
 		internal static void BeginFrame(float step)
 		{
 			frameCount++;
 			unscaledDeltaTime = step;
 			frameDelta = step * timeScale;
-			unscaledTime += step;
 			realtimeSinceStartup += step;
 			time += frameDelta;
 			timeSinceLevelLoad += frameDelta;
@@ -34,7 +31,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = unscaledTime = timeSinceLevelLoad = frameDelta = unscaledDeltaTime = 0f;
+			time = timeSinceLevelLoad = frameDelta = unscaledDeltaTime = 0f;
 			timeScale = 1f;
 			fixedDelta = 0.02f;
 		}

@@ -13,6 +13,7 @@ public class PlayerTests : IDisposable
 		StandIn.Reset();
 		fgm.inst = null;
 		loadingScreen.inst = null;
+		unit.timeScale = 1f;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
 		flamChallengeLoader.dataPath = Application.persistentDataPath + "/challenges/" + version.GetVersion();

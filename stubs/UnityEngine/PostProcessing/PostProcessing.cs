@@ -31,9 +31,6 @@ namespace UnityEngine.PostProcessing
 
 	public static class GraphicsUtils
 	{
-		public static void Destroy(Object obj)
-		{
-			if (obj != null) Object.Destroy(obj);
-		}
+		public static void Destroy(Object obj) { Object.Destroy(obj); }
 	}
 }

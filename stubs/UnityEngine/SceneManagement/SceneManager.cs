@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{
@@ -22,8 +22,8 @@ namespace UnityEngine.SceneManagement
 
 	public static class SceneManager
 	{
-		// The scenes in build order, as the host names them.
-		public static readonly List<string> scenesInBuild = new List<string>();
+		// No build list is kept: a scene's build index is given the first time it is loaded by name.
+		static readonly List<string> scenes = new List<string>();
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
 		static Scene active = new Scene { name = "", buildIndex = -1 };
@@ -38,10 +38,14 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return Queue(Named(sceneName)); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(Indexed(sceneBuildIndex)); }
 
-		static Scene Named(string n) { return new Scene { name = n, buildIndex = scenesInBuild.IndexOf(n) }; }
+		static Scene Named(string n)
+		{
+			if (!scenes.Contains(n)) scenes.Add(n);
+			return new Scene { name = n, buildIndex = scenes.IndexOf(n) };
+		}
 		static Scene Indexed(int i)
 		{
-			return new Scene { name = i >= 0 && i < scenesInBuild.Count ? scenesInBuild[i] : i.ToString(), buildIndex = i };
+			return new Scene { name = i >= 0 && i < scenes.Count ? scenes[i] : i.ToString(), buildIndex = i };
 		}
 
 		static AsyncOperation Queue(Scene s)

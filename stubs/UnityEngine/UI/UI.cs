@@ -1,24 +1,11 @@
-// Stand-in for UnityEngine.UI (Graphic, Image, RawImage, Text, Button, Dropdown, InputField), UIBehaviour and
-// UnityEvent: components holding what the game sets and reads (texts, colours, fill amounts, options); nothing is
-// drawn and no pointer events are raised.
+// Stand-in for UnityEngine.UI (Graphic, Image, RawImage, Text, Button, Dropdown, InputField): components holding
+// what the game sets and reads (texts, colours, fill amounts, options); nothing is drawn and no pointer events are
+// raised.
 using System.Collections.Generic;
-using UnityEngine.Events;
-using UnityEngine.EventSystems;
-
-namespace UnityEngine.EventSystems
-{
-	public class UIBehaviour : MonoBehaviour { }
-}
-
-namespace UnityEngine.Events
-{
-
-	public class UnityEvent { }
-}
 
 namespace UnityEngine.UI
 {
-	public class Graphic : UIBehaviour
+	public class Graphic : MonoBehaviour
 	{
 		static Material defaultMaterial;
 
@@ -34,9 +21,7 @@ namespace UnityEngine.UI
 		public virtual Material materialForRendering { get { return material; } }
 	}
 
-	public class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		float fill = 1f;
 
@@ -44,42 +29,38 @@ namespace UnityEngine.UI
 		public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
 	}
 
-	public class RawImage : MaskableGraphic
+	public class RawImage : Graphic
 	{
 		public Texture texture;
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		string value = "";
 
-		public Font font;
 		public string text { get { return value; } set { this.value = value ?? ""; } }
 	}
 
-	public class Selectable : UIBehaviour { }
-
-	public class Button : Selectable
+	public class Button : MonoBehaviour
 	{
-		public class ButtonClickedEvent : UnityEvent { }
+		public class ButtonClickedEvent { }
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 
-	public class InputField : Selectable
+	public class InputField : MonoBehaviour
 	{
 		string value = "";
 
 		public string text { get { return value; } set { this.value = value ?? ""; } }
 	}
 
-	public class Dropdown : Selectable
+	public class Dropdown : MonoBehaviour
 	{
 		public class OptionData
 		{
 			public string text;
 
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 
