@@ -102,6 +102,8 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	public int[] cooldowns = new int[0];
 	public ability aimingPower;
 	public ability usingPower;
+	/// <summary>An auto ability reached in the walk: it waits until an enemy is in its cone.</summary>
+	ability autoWatch;
 	public bool usedAbility;
 	public float abilityBufferTimer;
 	public float totalBufferTimer;
@@ -1769,6 +1771,39 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		a.StartAbilityParent(a.fMode == ability.FiringMode.Auto);
 	}
 
+	/// <summary>
+	/// A manual ability starts at once; an auto one keeps watch while the unit walks on.
+	/// </summary>
+	void StartOrWatch(ability a)
+	{
+		if (a.fMode == ability.FiringMode.Auto)
+		{
+			autoWatch = a;
+			return;
+		}
+		StartNewAbility(a);
+	}
+
+	/// <summary>
+	/// The watching auto ability starts, tracking the enemy, once one is in its cone.
+	/// </summary>
+	void AutoWatchUpdate()
+	{
+		if (autoWatch == null || usingPower != null)
+		{
+			return;
+		}
+		unit target = autoWatch.FindForAutoMode();
+		if (target == null)
+		{
+			return;
+		}
+		ability a = autoWatch;
+		autoWatch = null;
+		a.tracking = target;
+		StartNewAbility(a);
+	}
+
 	public void UseAbilityAct(ability a)
 	{
 		StartNewAbility(a);
@@ -1926,9 +1961,10 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		moving = queuePoints > 0;
 		kickedThisTurn.Clear();
 		stunTurnUnderway = stun_turns > 0;
+		autoWatch = null;
 		if (queue[0].power != null)
 		{
-			StartNewAbility(queue[0].power);
+			StartOrWatch(queue[0].power);
 		}
 		foreach (statusCondition sc in new List<statusCondition>(statuses))
 		{
@@ -1964,6 +2000,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		}
 		destroy_on_reset.Clear();
 		moving = false;
+		autoWatch = null;
 	}
 
 	public bool StillMoving()
@@ -2076,6 +2113,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 			currentAI.ActUpdate();
 		}
 
+		AutoWatchUpdate();
 		if (usingPower != null)
 		{
 			usingPower.ActUpdateParent();
@@ -2144,7 +2182,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		currentPoint++;
 		if (target.power != null)
 		{
-			StartNewAbility(target.power);
+			StartOrWatch(target.power);
 		}
 		if (currentPoint > queuePoints && (usingPower == null || !usingPower.CanMoveDuring()))
 		{

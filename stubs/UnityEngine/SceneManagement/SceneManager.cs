@@ -74,6 +74,7 @@ namespace UnityEngine.SceneManagement
 		{
 			pending = null;
 			active = new Scene { name = "", buildIndex = -1 };
+			sceneLoaded = null;
 		}
 	}
 }

@@ -1,0 +1,180 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The enemy AI in battle: a MainSpawner spawns an enemy type whose prefab carries a gruntAI; in the planning phase
+// the grunt spots the player's unit and plans its walk and attack, and the acting phase carries the plan out.
+public class AITests : IDisposable
+{
+	readonly unit knight;
+	readonly string dir = Directory.CreateTempSubdirectory("tai").FullName;
+
+	public AITests()
+	{
+		StandIn.Reset();
+		fgm.inst = null;
+		manager.inst = null;
+		player.inst = null;
+		winner.inst = null;
+		soundPlayer.inst = null;
+		abilityPrefabs.inst = null;
+		spriteRef.inst = null;
+		jobNames.inst = null;
+		Pathfinder.inst = null;
+		Gridmap.inst = null;
+		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
+		fgm.cutscene = loadingScreen.isLoading = false;
+		loadingScreen.done = true;
+		unit.timeScale = 1f;
+		unit.GlobalDamageCheckers.Clear();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+
+		// The prefabs a battle loads: the UI the manager makes (with the winner under it), the grunts' looks,
+		// and two enemy types, each with its AI on it.
+		Host.Scenes.RegisterPrefabs();
+		StandIn.Prefab("TutorialBox", go => go.AddComponent<tutorialBox>());
+		StandIn.Prefab("TOTALUI", go =>
+		{
+			go.AddComponent<totalUI>();
+			var w = new GameObject("winner");
+			w.transform.SetParent(go.transform);
+			w.AddComponent<winner>();
+		});
+		StandIn.Prefab("HumanTypes/Grunt", go =>
+		{
+			var h = go.AddComponent<HumanTypeInfo>();
+			h.hairColors = new SerializedColor[] { Color.black };
+			h.skinColors = new SerializedColor[] { Color.white };
+			h.hairTypes = new[] { 0 };
+		});
+		StandIn.Prefab("Enemies/Swordsman", go => Enemy(go, EnemyType.Swordsman, "lunge"));
+		StandIn.Prefab("Enemies/Elite Swordsman", go => Enemy(go, EnemyType.Elite_Swordsman, "stab", "lunge").overrideAggroDist = 250);
+		tools.CreateFromResources("fgm");
+		// What the fgm prefab holds beyond the start's: the sheet the unit drawer draws on, the hitbox layer
+		// and the smoke a landing unit raises.
+		spriteRef.inst.nude = Resources.LoadAll<Sprite>("bodySets/nude");
+		abilityPrefabs.inst.justHitBoxMask = abilityPrefabs.inst.obstHitboxMask = LayerMask.GetMask("hitbox");
+		abilityPrefabs.inst.kickSmoke = Resources.Load<GameObject>("kickSmoke");
+
+		// The battle scene: its camera, the job table, the map's grid with its pathfinder, the player's
+		// knight and the manager.
+		var cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		new GameObject("jobNames").AddComponent<jobNames>().widePants = new bool[0];
+		var map = new GameObject("Gridmap");
+		map.SetActive(false);
+		Gridmap gm = map.AddComponent<Gridmap>();
+		gm.autoStart = gm.createFromScan = true;
+		gm.scanWidth = 320;
+		gm.scanHeight = 96;
+		gm.scanMask = LayerMask.GetMask("obstacle");
+		map.AddComponent<Pathfinder>().currentGrid = gm;
+		map.SetActive(true);
+		knight = new UnitToSpawn(new man { name = "Knight", _vitality = 20 }) { position = new Vector3(40, 48, 0) }.Spawn();
+		manager m = new GameObject("manager").AddComponent<manager>();
+		m.canWin = m.canLose = false;
+		m.noTransitionSound = true;
+	}
+
+	// The battle UI goes back to a blank prefab, as the other tests' managers expect.
+	public void Dispose()
+	{
+		StandIn.Register("TOTALUI", null);
+		Directory.Delete(dir, true);
+	}
+
+	static gruntAI Enemy(GameObject go, EnemyType type, params string[] abilities)
+	{
+		var info = go.AddComponent<EnemyTypeInfo>();
+		info.myType = type;
+		info.vit = 10;
+		info.str = 4;
+		info.rng = 2;
+		info.abilities = abilities;
+		info.mobName = info.behavior = "";
+		return go.AddComponent<gruntAI>();
+	}
+
+	static unit Spawn(EnemyType type, Vector2 at)
+	{
+		var go = new GameObject("spawner");
+		go.SetActive(false);
+		go.transform.position = at;
+		var spawner = go.AddComponent<MainSpawner>();
+		spawner.enemyType = type;
+		spawner.items = new string[0];
+		go.SetActive(true);
+		StandIn.Frame();
+		return spawner.Spawned();
+	}
+
+	// Frames until the planning phase has begun and every AI has laid its plan.
+	static void Plan()
+	{
+		for (int n = 0; n < 900 && (manager.GetCurrentState() != transition.PLANNING_PHASE || manager.inst.waitingForAIs); n++) StandIn.Frame();
+		Assert.Equal(transition.PLANNING_PHASE, manager.GetCurrentState());
+		Assert.False(manager.inst.waitingForAIs);
+	}
+
+	// Executes the turn; true if the knight was hit while the grunt was using the given ability.
+	bool ActStruck(unit grunt, ability a)
+	{
+		manager.PressPhaseButton();
+		for (int n = 0; n < 10 && manager.GetCurrentState() != transition.ACTION_PHASE; n++) StandIn.Frame();
+		Assert.Equal(transition.ACTION_PHASE, manager.GetCurrentState());
+		bool struck = false;
+		for (int n = 0; n < 900 && manager.GetCurrentState() == transition.ACTION_PHASE; n++)
+		{
+			int hp = knight.health;
+			StandIn.Frame();
+			struck |= knight.health < hp && grunt.usingPower == a;
+		}
+		return struck;
+	}
+
+	[Fact]
+	public void AGruntClosesOnTheKnightItSeesAndItsAutoLungeStrikesWhenHeComesIntoReach()
+	{
+		unit grunt = Spawn(EnemyType.Swordsman, new Vector2(160, 48));
+		Plan();
+		Assert.IsType<gruntAI>(grunt.currentAI);
+		Assert.Same(knight, grunt.aggroTarget);
+		ability lunge = grunt.powers[0];
+		Assert.Equal(new[] { lunge }, grunt.AbilitiesPlanned());
+		Assert.Same(lunge, grunt.queue[0].power);
+		Assert.Equal(ability.FiringMode.Auto, lunge.fMode);
+		Assert.InRange((grunt.LastQueuePoint().position - knight.GetHome()).magnitude, 0f, 40f);
+
+		int full = knight.health;
+		Assert.True(ActStruck(grunt, lunge));
+		Assert.True(knight.health < full);
+		Assert.InRange((grunt.truePos - knight.truePos).magnitude, 0f, 60f);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void WithItsStabCoolingTheGruntWeighsItsLungeAtEachPointAndStopsWhereTheKnightIsInReach()
+	{
+		unit elite = Spawn(EnemyType.Elite_Swordsman, new Vector2(240, 48));
+		Plan();
+		ability stab = elite.powers[0], lunge = elite.powers[1];
+		// The first turn it plans its stab and walks toward him, still out of reach.
+		Assert.Equal(new[] { stab }, elite.AbilitiesPlanned());
+		Assert.False(ActStruck(elite, stab));
+
+		Plan();
+		Assert.True(elite.cooldowns[0] > 0);
+		Assert.Equal(new[] { lunge }, elite.AbilitiesPlanned());
+		Assert.Same(lunge, elite.LastQueuePoint().power);
+		Assert.Equal(0f, elite.spendingLeft);
+		Vector2 home = knight.GetHome();
+		Assert.True((elite.LastQueuePoint().position - home).magnitude < lunge.range);
+		for (int i = 1; i < elite.queuePoints; i++) Assert.True((elite.queue[i].position - home).magnitude >= lunge.range);
+		Assert.True(elite.queuePoints > 2);
+
+		Assert.True(ActStruck(elite, lunge));
+		Assert.Empty(StandIn.errors);
+	}
+}

@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ChallengeTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "challengetests-" + Guid.NewGuid().ToString("N"));
+
+	public ChallengeTests()
+	{
+		StandIn.Reset();
+		fgm.inst = null;
+		loadingScreen.inst = null;
+		loadingScreen.isLoading = false;
+		loadingScreen.done = true;
+		challengePlayer.inst = null;
+		challengePlayer.loading = true;
+		manager.inst = null;
+		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
+		camScript.inst = null;
+		mapInfo.inst = null;
+		Gridmap.inst = null;
+		Pathfinder.inst = null;
+		unit.timeScale = 1f;
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
+		flamChallengeLoader.dataPath = Application.persistentDataPath + "/challenges/" + version.GetVersion();
+		SceneManager.sceneLoaded += FillGameManager;
+		SceneManager.sceneLoaded += BuildArena;
+	}
+
+	public void Dispose()
+	{
+		SceneManager.sceneLoaded -= FillGameManager;
+		SceneManager.sceneLoaded -= BuildArena;
+		StandIn.Reset();
+		challengePlayer.inst = null;
+		manager.STAYONNOPHASE = false;
+		if (Directory.Exists(dir)) Directory.Delete(dir, true);
+	}
+
+	// What generated men read from the fgm prefab and the start registers empty: the name list and the colour
+	// tables. Filled before the title scene's Cleanup makes the live fgm from it.
+	static void FillGameManager(Scene scene, LoadSceneMode mode)
+	{
+		if (scene.name != "newTitle") return;
+		GameObject prefab = Resources.Load<GameObject>("fgm");
+		prefab.GetComponent<nameGen>().namesText = new TextAsset("ann\nbo\ncid");
+		prefab.GetComponent<spriteRef>().hairColors = new[] { Color.black };
+		prefab.GetComponent<spriteRef>().skinColors = new[] { Color.white };
+	}
+
+	// The challengePlayer scene in its plainest working form: the battle camera, the manager, the grid, the map
+	// switcher with one map (a wall on the obstacle layer) and its cover, the music objects and challengePlayer.
+	static void BuildArena(Scene scene, LoadSceneMode mode)
+	{
+		if (scene.name != "challengePlayer") return;
+		StandIn.Prefab("unitPrefab", go => go.AddComponent<unit>());
+		var roots = new System.Collections.Generic.List<GameObject>();
+		GameObject Root(string name) { var go = new GameObject(name); go.SetActive(false); roots.Add(go); return go; }
+
+		var cam = Root("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<camScript>();
+		Root("manager").AddComponent<manager>();
+
+		var gridGo = Root("Gridmap");
+		Gridmap grid = gridGo.AddComponent<Gridmap>();
+		grid.createFromScan = true;
+		grid.scanWidth = 160;
+		grid.scanHeight = 160;
+		grid.scanOrigin = new Vector2(-80, -80);
+		grid.scanMask = 1 << 10;
+		gridGo.AddComponent<Pathfinder>().currentGrid = grid;
+
+		var maps = Root("Maps");
+		var switcher = maps.AddComponent<mapSwitcher>();
+		switcher.cover = Root("Cover").AddComponent<SpriteRenderer>();
+		var nochwood = new GameObject("Nochwood");
+		nochwood.transform.SetParent(maps.transform);
+		nochwood.AddComponent<mapInfo>();
+		var wall = new GameObject("wall");
+		wall.transform.SetParent(nochwood.transform);
+		wall.layer = 10;
+		wall.AddComponent<BoxCollider2D>().size = new Vector2(8, 40);
+
+		var cp = Root("challengePlayer").AddComponent<challengePlayer>();
+		cp.switcher = switcher;
+		cp.grid = grid;
+		cp.musics = new[] { new GameObject("Calm"), new GameObject("Battle") };
+		foreach (GameObject m in cp.musics) m.SetActive(false);
+
+		foreach (GameObject r in roots) r.SetActive(true);
+	}
+
+	static void Do(string line)
+	{
+		Assert.Null(Host.Program.Do(line));
+		Host.Program.Settle();
+	}
+
+	[Fact]
+	public void ASavedChallengePickedOnTheTitleSetsUpItsBattleWithEachTeamsUnits()
+	{
+		flamChallengeLoader.AllChallenges(); // the listing that makes the folder
+		// As the editor saves it: the pins' units (one placed on the wall, so marked invalid), the map, the music.
+		flamChallengeLoader.Save(new flamChallenge("Duel")
+		{
+			mapName = "nochwood",
+			musicName = "battle",
+			camPos = new Vector2(10, 20),
+			unplayable = false,
+			allUnits = new[]
+			{
+				new challengeUnit { team = 0, position = new Vector2(-40, 0), level = 3 },
+				new challengeUnit { team = 1, position = new Vector2(40, 0), currentJob = fjob.Archer, level = 7 },
+				new challengeUnit { team = 1, position = new Vector2(0, 0), invalid = true },
+			},
+		}, "Duel");
+		Host.Scenes.Start();
+
+		Do("key Space");
+		Do("click Challenges");
+		Do("click Duel");
+
+		Assert.Equal("challengePlayer", SceneManager.GetActiveScene().name);
+		Assert.False(challengePlayer.loading);
+		Assert.False(manager.STAYONNOPHASE);
+		Assert.Equal("Nochwood", mapSwitcher.inst.currentMap);
+		Assert.Equal(new Vector2(10, 20), camScript.inst.truePos);
+		unit[] units = UnityEngine.Object.FindObjectsOfType<unit>().OrderBy(u => u.team).ToArray();
+		Assert.Equal(2, units.Length);
+		// Each where its pin was, with its job and level; the enemy team under grunt AI.
+		var seen = units.Select(u => (u.team, u.truePos, u.repMan.jobType, u.repMan.level, u.GetComponent<gruntAI>() != null));
+		Assert.Equal(new[] { (0, new Vector2(-40, 0), fjob.Soldier, 3, false), (1, new Vector2(40, 0), fjob.Archer, 7, true) }, seen);
+		Assert.Equal(2, manager.numUnits);
+		// The grid was scanned with the map shown: the wall's cells are blocked.
+		Assert.True(Gridmap.inst.ClosestGrid(Vector2.zero).blocked);
+		Assert.Equal(new[] { false, true }, challengePlayer.inst.musics.Select(m => m.activeSelf));
+		Assert.Empty(StandIn.errors);
+	}
+}
