@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Names of the jobs, and the scene's table of which jobs wear wide pants (indexed by job).
+/// Names of the jobs, and the table of which jobs wear wide pants (indexed by job), kept on the game manager.
 /// </summary>
 public class jobNames : MonoBehaviour
 {

@@ -23,6 +23,7 @@ public class AITests : IDisposable
 		jobNames.inst = null;
 		Pathfinder.inst = null;
 		Gridmap.inst = null;
+		loadingScreen.inst = null;
 		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
 		fgm.cutscene = loadingScreen.isLoading = false;
 		loadingScreen.done = true;
@@ -30,17 +31,9 @@ public class AITests : IDisposable
 		unit.GlobalDamageCheckers.Clear();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 
-		// The prefabs a battle loads: the UI the manager makes (with the winner under it), the grunts' looks,
-		// and two enemy types, each with its AI on it.
+		// The start's prefabs, and what this battle's enemies are: the grunts' looks and two enemy types, each
+		// with its AI on it.
 		Host.Scenes.RegisterPrefabs();
-		StandIn.Prefab("TutorialBox", go => go.AddComponent<tutorialBox>());
-		StandIn.Prefab("TOTALUI", go =>
-		{
-			go.AddComponent<totalUI>();
-			var w = new GameObject("winner");
-			w.transform.SetParent(go.transform);
-			w.AddComponent<winner>();
-		});
 		StandIn.Prefab("HumanTypes/Grunt", go =>
 		{
 			var h = go.AddComponent<HumanTypeInfo>();
@@ -51,18 +44,17 @@ public class AITests : IDisposable
 		StandIn.Prefab("Enemies/Swordsman", go => Enemy(go, EnemyType.Swordsman, "lunge"));
 		StandIn.Prefab("Enemies/Elite Swordsman", go => Enemy(go, EnemyType.Elite_Swordsman, "stab", "lunge").overrideAggroDist = 250);
 		tools.CreateFromResources("fgm");
-		// What the fgm prefab holds beyond the start's: the sheet the unit drawer draws on, the hitbox layer
-		// and the smoke a landing unit raises.
-		spriteRef.inst.nude = Resources.LoadAll<Sprite>("bodySets/nude");
-		abilityPrefabs.inst.justHitBoxMask = abilityPrefabs.inst.obstHitboxMask = LayerMask.GetMask("hitbox");
-		abilityPrefabs.inst.kickSmoke = Resources.Load<GameObject>("kickSmoke");
 
-		// The battle scene: its camera, the job table, the map's grid with its pathfinder, the player's
-		// knight and the manager.
+		// The battle scene: its camera, the loading screen kept from the title, the map's grid with its
+		// pathfinder, the player's knight and the manager.
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
-		new GameObject("jobNames").AddComponent<jobNames>().widePants = new bool[0];
+		var loading = new GameObject("Loading Screen");
+		loading.AddComponent<Camera>().enabled = false;
+		var ls = loading.AddComponent<loadingScreen>();
+		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
+		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
 		var map = new GameObject("Gridmap");
 		map.SetActive(false);
 		Gridmap gm = map.AddComponent<Gridmap>();
@@ -78,10 +70,8 @@ public class AITests : IDisposable
 		m.noTransitionSound = true;
 	}
 
-	// The battle UI goes back to a blank prefab, as the other tests' managers expect.
 	public void Dispose()
 	{
-		StandIn.Register("TOTALUI", null);
 		Directory.Delete(dir, true);
 	}
 

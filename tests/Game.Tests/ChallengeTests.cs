@@ -28,13 +28,11 @@ public class ChallengeTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
 		flamChallengeLoader.dataPath = Application.persistentDataPath + "/challenges/" + version.GetVersion();
-		SceneManager.sceneLoaded += FillGameManager;
 		SceneManager.sceneLoaded += BuildArena;
 	}
 
 	public void Dispose()
 	{
-		SceneManager.sceneLoaded -= FillGameManager;
 		SceneManager.sceneLoaded -= BuildArena;
 		StandIn.Reset();
 		challengePlayer.inst = null;
@@ -42,23 +40,11 @@ public class ChallengeTests : IDisposable
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 
-	// What generated men read from the fgm prefab and the start registers empty: the name list and the colour
-	// tables. Filled before the title scene's Cleanup makes the live fgm from it.
-	static void FillGameManager(Scene scene, LoadSceneMode mode)
-	{
-		if (scene.name != "newTitle") return;
-		GameObject prefab = Resources.Load<GameObject>("fgm");
-		prefab.GetComponent<nameGen>().namesText = new TextAsset("ann\nbo\ncid");
-		prefab.GetComponent<spriteRef>().hairColors = new[] { Color.black };
-		prefab.GetComponent<spriteRef>().skinColors = new[] { Color.white };
-	}
-
 	// The challengePlayer scene in its plainest working form: the battle camera, the manager, the grid, the map
 	// switcher with one map (a wall on the obstacle layer) and its cover, the music objects and challengePlayer.
 	static void BuildArena(Scene scene, LoadSceneMode mode)
 	{
 		if (scene.name != "challengePlayer") return;
-		StandIn.Prefab("unitPrefab", go => go.AddComponent<unit>());
 		var roots = new System.Collections.Generic.List<GameObject>();
 		GameObject Root(string name) { var go = new GameObject(name); go.SetActive(false); roots.Add(go); return go; }
 
@@ -74,7 +60,7 @@ public class ChallengeTests : IDisposable
 		grid.scanWidth = 160;
 		grid.scanHeight = 160;
 		grid.scanOrigin = new Vector2(-80, -80);
-		grid.scanMask = 1 << 10;
+		grid.scanMask = LayerMask.GetMask("obstacle");
 		gridGo.AddComponent<Pathfinder>().currentGrid = grid;
 
 		var maps = Root("Maps");
@@ -85,7 +71,7 @@ public class ChallengeTests : IDisposable
 		nochwood.AddComponent<mapInfo>();
 		var wall = new GameObject("wall");
 		wall.transform.SetParent(nochwood.transform);
-		wall.layer = 10;
+		wall.layer = LayerMask.NameToLayer("obstacle");
 		wall.AddComponent<BoxCollider2D>().size = new Vector2(8, 40);
 
 		var cp = Root("challengePlayer").AddComponent<challengePlayer>();

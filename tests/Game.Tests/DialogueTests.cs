@@ -10,9 +10,7 @@ public class DialogueTests : IDisposable
 	readonly dialogueScreen screen;
 	readonly dialogueChoice choice;
 
-	// The persistent game manager as the start builds it, with what its dialogue screen lacks there for a
-	// conversation: empty portraits for the speakers, the pointer's sprite, the name's readout, the text's
-	// voice source, and the choice panel (two buttons seen through the dialogue camera); and the voices.
+	// The persistent game manager as the start builds it, with its dialogue screen and choice panel.
 	public DialogueTests()
 	{
 		StandIn.Reset();
@@ -39,36 +37,6 @@ public class DialogueTests : IDisposable
 		flamChallengeLoader.dataPath = Application.persistentDataPath + "/challenges/" + version.GetVersion();
 
 		Host.Scenes.RegisterPrefabs();
-		StandIn.Prefab("voices/voice_logan", go => go.AddComponent<AudioSource>());
-		StandIn.Prefab("voices/voice_petra", go => go.AddComponent<AudioSource>());
-		Transform ds = Resources.Load<GameObject>("fgm").transform.Find("dialogueScreen");
-		foreach (string side in new[] { "leftSpeaker", "rightSpeaker" })
-		{
-			ds.Find(side).gameObject.AddComponent<SpriteRenderer>();
-			ds.Find(side).GetComponent<dialogue_speaker>().currentActor = flamChar.None;
-		}
-		ds.Find("dialoguePointer").gameObject.AddComponent<SpriteRenderer>();
-		ds.Find("name").gameObject.AddComponent<readOut>();
-		ds.Find("currentText").gameObject.AddComponent<AudioSource>();
-		var panel = new GameObject("dialogueChoice");
-		panel.transform.SetParent(ds, false);
-		panel.transform.localPosition = new Vector3(0, -40, 10);
-		var c = panel.AddComponent<dialogueChoice>();
-		c.bg = panel.AddComponent<SpriteRenderer>();
-		c.choices = new menuButton[2];
-		for (int i = 0; i < 2; i++)
-		{
-			var b = new GameObject("choice" + i);
-			b.transform.SetParent(panel.transform, false);
-			b.transform.localPosition = new Vector3(0, 20 - 40 * i, 0);
-			b.AddComponent<BoxCollider2D>().size = new Vector2(120, 16);
-			c.choices[i] = b.AddComponent<menuButton>();
-			c.choices[i].overrideCam = ds.GetComponent<Camera>();
-			var label = new GameObject("label");
-			label.transform.SetParent(b.transform, false);
-			c.choices[i].texts = new[] { label.AddComponent<TextMesh>() };
-		}
-
 		GameObject live = tools.CreateFromResources("fgm");
 		screen = live.GetComponentInChildren<dialogueScreen>();
 		choice = live.GetComponentInChildren<dialogueChoice>();

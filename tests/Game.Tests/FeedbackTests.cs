@@ -36,7 +36,6 @@ public class FeedbackTests : IDisposable
 		Environment.SetEnvironmentVariable("ANALYTICS_URL", "http://127.0.0.1:" + port + "/a/");
 
 		GameManager();
-		new GameObject("input").AddComponent<FInput>();
 		cam = new GameObject("feedbackCam").AddComponent<Camera>();
 		cam.transform.position = new Vector3(0, 0, -10);
 
@@ -71,15 +70,11 @@ public class FeedbackTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// The persistent game manager as the scene holds it (its Awake loads the debug save), and the prefab
-	// that sounds play from.
+	// The persistent game manager from the start's prefab (with the game's input; its Awake loads the debug save).
 	internal static fgm GameManager()
 	{
-		StandIn.Prefab("OneShotAudio", go => go.AddComponent<AudioSource>());
-		var host = new GameObject("fgm");
-		var gm = host.AddComponent<fgm>();
-		host.AddComponent<spriteRef>();
-		return gm;
+		Host.Scenes.RegisterPrefabs();
+		return tools.CreateFromResources("fgm").GetComponent<fgm>();
 	}
 
 	menuButton Button(string name, float x, float y)

@@ -39,7 +39,6 @@ public class KnowledgeTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		StandIn.Register("Knowledge/People/Logan", new TextAsset("A boy from the forest."));
 		FeedbackTests.GameManager();
-		new GameObject("input").AddComponent<FInput>();
 
 		// The knowledge menu: its camera, cover and buttons, and the viewport whose profile holds the text.
 		var cam = new GameObject("knowledgeCam").AddComponent<Camera>();

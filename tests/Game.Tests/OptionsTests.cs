@@ -40,40 +40,22 @@ public class OptionsTests : IDisposable
 		Host.Program.Settle();
 	}
 
-	// The start's options menu has no volume slider: the master one as the menu would hold it, a bar from
-	// x -50 to 50 whose 0..1 position is the listener's volume, saved under the key fgm reads.
-	static Options_SoundSlider MasterVolume(OptionsMenu options)
-	{
-		var go = new GameObject("Master Volume");
-		go.SetActive(false);
-		go.transform.SetParent(options.transform, false);
-		go.transform.localPosition = new Vector3(0, 65, -1);
-		go.AddComponent<BoxCollider2D>().size = new Vector2(100, 16);
-		go.AddComponent<menuButton>().overrideCam = options.cam;
-		var slider = go.AddComponent<Options_SoundSlider>();
-		slider.playerPrefString = "Volume_Master";
-		slider.min = 0;
-		slider.max = 1;
-		slider.minX = -50;
-		slider.maxX = 50;
-		slider.auds = new AudioSource[0];
-		var selector = new GameObject("Selector");
-		selector.transform.SetParent(go.transform, false);
-		slider.selector = selector.AddComponent<SpriteRenderer>();
-		go.SetActive(true);
-		return slider;
-	}
-
 	[Fact]
 	public void SettingsOpensTheOptionsWhereVolumeAndResolutionAreSavedAndAppliedAndBackCloses()
 	{
-		Options_SoundSlider volume = MasterVolume(OptionsMenu.inst);
 		Do("key Space");
 		Do("click Settings");
 		Assert.True(OptionsMenu.active);
 		Assert.Contains("[APPLY]", Host.View.Show());
 
-		// The player presses on the bar a quarter of the way along and lets go.
+		// The open menu's shadow keeps a click off the title's buttons behind it.
+		menuButton campaign = TitleMenu.inst.main_campaignBtn;
+		FeedbackTests.Click(Camera.main.WorldToScreenPoint(campaign.transform.position));
+		Assert.Equal(1, TitleMenu.inst.current);
+		Assert.True(OptionsMenu.active);
+
+		// The player presses on the master volume bar (x -50 to 50) a quarter of the way along and lets go.
+		Options_SoundSlider volume = OptionsMenu.inst.GetComponentInChildren<Options_SoundSlider>();
 		Camera cam = OptionsMenu.inst.cam;
 		StandIn.MoveMouse(cam.WorldToScreenPoint(volume.transform.TransformPoint(new Vector3(-25, 0, 0))));
 		StandIn.Run(0.05f);

@@ -25,24 +25,12 @@ public class SaveTests : IDisposable
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 
-	// The persistent game manager as the scene holds it: fgm with its characterManager child (Logan begins
-	// as a Soldier), and the new-game map values prefab. Its Awake loads the job tables and the default save.
+	// The persistent game manager from the start's prefab (Logan begins as a Soldier). Its Awake loads the job
+	// tables and the default save.
 	static fgm MakeGameManager()
 	{
-		StandIn.Prefab("worldmap/newGameValues", go => go.AddComponent<newGameMap>().newGameMapState = new mapState
-		{
-			states = new[] { new locationState { discovered = true, currentStatus = locationState.locationStatus.Objective }, new locationState() }
-		});
-		var go = new GameObject("fgm");
-		var cm = new GameObject("characterManager").AddComponent<characterManager>();
-		cm.transform.SetParent(go.transform);
-		cm.beginningJobs = new[] { fjob.Soldier };
-		cm.hairTypes = new[] { 2 };
-		cm.hairColors = new[] { Color.red };
-		cm.skinColors = new[] { Color.white };
-		cm.mobNames = new[] { "" };
-		cm.mobStats = new mobStat[0];
-		return go.AddComponent<fgm>();
+		Host.Scenes.RegisterPrefabs();
+		return tools.CreateFromResources("fgm").GetComponent<fgm>();
 	}
 
 	[Fact]

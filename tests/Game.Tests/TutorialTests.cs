@@ -29,12 +29,6 @@ public class TutorialTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 
 		Host.Scenes.RegisterPrefabs();
-		// What spawned men need beyond the start's fgm: the name list, the colour tables and the unit prefab.
-		GameObject prefab = Resources.Load<GameObject>("fgm");
-		prefab.GetComponent<nameGen>().namesText = new TextAsset("ann\nbo");
-		prefab.GetComponent<spriteRef>().hairColors = new[] { Color.black };
-		prefab.GetComponent<spriteRef>().skinColors = new[] { Color.white };
-		prefab.GetComponent<abilityPrefabs>().unitObject = StandIn.Prefab("unitObject", go => { go.AddComponent<unitDrawer>(); go.AddComponent<unit>(); });
 		tools.CreateFromResources("fgm");
 
 		var cam = new GameObject("Main Camera");

@@ -37,8 +37,6 @@ public class WorldMapTests : IDisposable
 		Screen.width = 800;
 		Screen.height = 600;
 		Host.Scenes.RegisterPrefabs();
-		// Each location clears the fog around it with this prefab's circle.
-		StandIn.Prefab("mapCloudEraser", go => go.AddComponent<CircleCollider2D>());
 	}
 
 	public void Dispose()
@@ -51,8 +49,6 @@ public class WorldMapTests : IDisposable
 	void LoadSave()
 	{
 		tools.CreateFromResources("fgm");
-		// The prefab's sprite table holds no art yet; the avatar's drawer reads the bare body sheet.
-		spriteRef.inst.nude = Resources.LoadAll<Sprite>("bodySets/nude");
 		var loading = new GameObject("Loading Screen");
 		loading.AddComponent<Camera>().enabled = false;
 		var ls = loading.AddComponent<loadingScreen>();
@@ -110,7 +106,6 @@ public class WorldMapTests : IDisposable
 		shops.locations = new worldMapNode[0];
 		shops.shopStates = new shop.shopState[0];
 		Node(s, "Bosses", 0, 0).AddComponent<bossLevelsList>().bossLevels = new string[0];
-		Node(s, "Job Names", 0, 0).AddComponent<jobNames>().widePants = new bool[0];
 		foreach (var (name, y) in new[] { ("road1", 0), ("road2", 20) })
 		{
 			GameObject road = Node(s, name, -20, y);
