@@ -132,12 +132,7 @@ public class KnowledgeViewportText : MonoBehaviour
             }
         }
         // Stat tokens are replaced after link parsing, so they also work inside link labels.
-        text2 = text2.Replace("%STR", "<sprite name=\"str\">");
-        text2 = text2.Replace("%DEF", "<sprite name=\"def\">");
-        text2 = text2.Replace("%VIT", "<sprite name=\"vit\">");
-        text2 = text2.Replace("%SPD", "<sprite name=\"spd\">");
-        text2 = text2.Replace("%RNG", "<sprite name=\"rng\">");
-        text2 = text2.Replace("(1/2)", "<sprite name=\"half\">");
+        text2 = tools.InsertStatIcons(text2);
         GetComponent<TextMeshPro>().SetText(text2);
     }
 }

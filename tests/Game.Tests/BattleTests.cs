@@ -13,7 +13,10 @@ public class BattleTests
 		public override void DoFixedUpdate() { ticks++; }
 	}
 
-	static void StartBattle()
+	// A battle scene: the player's team, the sound player and the manager that drives the phases.
+	// player.Awake needs the player's own prefabs, so the player sits on an inactive holder
+	// (player.inst set as Awake would).
+	internal static void StartBattle()
 	{
 		StandIn.Reset();
 		manager.inst = null;
@@ -25,6 +28,8 @@ public class BattleTests
 		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
 		fgm.cutscene = loadingScreen.isLoading = false;
 		loadingScreen.done = true;
+		unit.timeScale = 1f;
+		unit.GlobalDamageCheckers.Clear();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("tbattle").FullName);
 
 		var holder = new GameObject("holder");

@@ -1,43 +1,8 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class UnitTests
 {
-	// A battle scene: the player's team, the sound player and the manager that drives the phases.
-	// player.Awake needs the player's own prefabs, so the player sits on an inactive holder
-	// (player.inst set as Awake would).
-	static void Battle()
-	{
-		StandIn.Reset();
-		manager.inst = null;
-		player.inst = null;
-		winner.inst = null;
-		soundPlayer.inst = null;
-		Pathfinder.inst = null;
-		manager.stillActing = false;
-		unit.timeScale = 1f;
-		unit.GlobalDamageCheckers.Clear();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("tunit").FullName);
-
-		var holder = new GameObject("holder");
-		holder.SetActive(false);
-		player.inst = holder.AddComponent<player>();
-		winner.inst = holder.AddComponent<winner>();
-
-		var sound = new GameObject("sound");
-		sound.SetActive(false);
-		sound.AddComponent<AudioSource>();
-		sound.AddComponent<soundPlayer>().sounds = new AudioClip[0];
-		sound.SetActive(true);
-
-		manager m = new GameObject("manager").AddComponent<manager>();
-		m.canWin = false;
-		m.canLose = false;
-		m.noTransitionSound = true;
-	}
-
 	static unit Spawn(string name, int team, Vector2 pos)
 	{
 		var go = new GameObject(name);
@@ -72,7 +37,7 @@ public class UnitTests
 	[Fact]
 	public void AHitWoundsAndAFatalOneKillsAndIsReportedToTheBattle()
 	{
-		Battle();
+		BattleTests.StartBattle();
 		unit a = Spawn("knight", 0, new Vector2(0, 0));
 		unit b = Spawn("bandit", 1, new Vector2(40, 0));
 		FramesTo(transition.PLANNING_PHASE, 30);
@@ -100,7 +65,7 @@ public class UnitTests
 	[Fact]
 	public void AnAdvanceStanceInUseDeflectsNearHitsButNotUnblockableOrFarOnes()
 	{
-		Battle();
+		BattleTests.StartBattle();
 		unit a = Spawn("knight", 0, new Vector2(0, 0));
 		unit b = Spawn("spearman", 1, new Vector2(5, 0));
 		unit far = Spawn("archer", 0, new Vector2(60, 0));
@@ -122,7 +87,7 @@ public class UnitTests
 	[Fact]
 	public void APlannedPathIsWalkedAtMoveSpeedInTheActingPhase()
 	{
-		Battle();
+		BattleTests.StartBattle();
 		unit u = Spawn("knight", 0, new Vector2(10, 10));
 		Assert.InRange(FramesTo(transition.PLANNING_PHASE, 30), 1, 29);
 		Vector2 home = u.truePos;
@@ -151,7 +116,7 @@ public class UnitTests
 	[Fact]
 	public void AStunningHitStopsTheWalkAndCostsTheNextTurn()
 	{
-		Battle();
+		BattleTests.StartBattle();
 		unit u = Spawn("knight", 0, new Vector2(0, 0));
 		unit trap = Spawn("trapper", 1, new Vector2(0, 200));
 		FramesTo(transition.PLANNING_PHASE, 30);
