@@ -68,6 +68,7 @@ public class battleEquipable : equipable
     /// <summary>
     /// A bound unit's repMan takes precedence over the stored value.
     /// </summary>
+    [XmlIgnore]
     public man selfMan
     {
         get

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LegacySaveTests : IDisposable
+{
+	readonly string dir = Path.Combine(Path.GetTempPath(), "legacysavetests-" + Guid.NewGuid().ToString("N"));
+	readonly string workingDir = Directory.GetCurrentDirectory();
+
+	public LegacySaveTests()
+	{
+		StandIn.Reset();
+		fgm.inst = null;
+		currentGame.inst = null;
+		loadingScreen.inst = null;
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		// The legacy saves are written to the working directory.
+		Directory.CreateDirectory(dir);
+		Directory.SetCurrentDirectory(dir);
+	}
+
+	public void Dispose()
+	{
+		Directory.SetCurrentDirectory(workingDir);
+		currentGame.inst = null;
+		StandIn.Reset();
+		Directory.Delete(dir, true);
+	}
+
+	// The hero made on the creation screen, armed as it hands him on, starts a new legacy game: the save is
+	// written and read back with the hero's and each follower's weapon.
+	[Fact]
+	public void NewGameSavesAndReadsBackArmedHeroes()
+	{
+		Host.Scenes.RegisterPrefabs();
+		tools.CreateFromResources("fgm");
+		var game = new GameObject("game").AddComponent<currentGame>();
+		game.possibleFollowerJobs = new[] { 1, 6 };
+		var hero = new man { jobType = fjob.Soldier, GenerateRandom = true, level = 10 };
+		hero.KickStart();
+		hero.currentWeapon = new battleWeapon();
+
+		currentGame.NewGame(hero, 5, 0);
+
+		Assert.True(File.Exists("save0.xml"));
+		Assert.NotSame(hero, currentGame.GetHero());
+		foreach (man m in new[] { currentGame.GetHero(), currentGame.GetFollowers()[0], currentGame.GetFollowers()[4] })
+			Assert.Same(m, m.currentWeapon.selfMan);
+		Assert.Equal(fjob.Soldier, currentGame.GetHero().jobType);
+		Assert.Empty(StandIn.errors);
+	}
+}
