@@ -1,17 +1,53 @@
 using UnityEngine;
 
 /// <summary>
-/// The totem menu. active opens and closes it; equipped holds the equipped totem power slots,
-/// each named after its power (an inactive slot is empty).
+/// The totem menu. active opens and closes it: its camera shows the power tree. Clicking a power
+/// of the tree that is not owned and that the caravan can afford buys it: its costs are taken and
+/// the fact totemUnlocked_<name> added. equipped holds the equipped totem power slots, filled in
+/// the tree's order from its unlocked powers, each named after its power (an inactive slot is empty).
 /// </summary>
 public class TotemMenu : MonoBehaviour {
 	public static bool active;
 	public static TotemMenu inst;
 
+	public Camera cam;
+	public TotemPowerButtons tree;
 	public menuButton[] equipped;
 
 	void Awake() {
 		inst = this;
+	}
+
+	void Update() {
+		cam.enabled = active;
+		int n = 0;
+		foreach (Transform t in tree.transform) {
+			menuButton b = t.GetComponent<menuButton>();
+			if (b == null) {
+				continue;
+			}
+			if (b.ClickOn() && !TotemPowerButtons.Obtained(t.name) && TotemPowerButtons.CanAfford(t.name)) {
+				Buy(t.name);
+			}
+			if (TotemPowerButtons.Obtained(t.name) && n < equipped.Length) {
+				equipped[n].gameObject.name = t.name;
+				equipped[n].gameObject.SetActive(true);
+				n++;
+			}
+		}
+		for (; n < equipped.Length; n++) {
+			equipped[n].gameObject.SetActive(false);
+		}
+	}
+
+	void Buy(string name) {
+		TotemPower power = TotemPower.GetTotemPower(name);
+		caravan c = fgm.GetCaravan();
+		c.blood -= power.redCost;
+		c.shadow -= power.blueCost;
+		c.light -= power.goldCost;
+		fgm.CurrentSave().AddFact("totemUnlocked_" + name);
+		tree.Refresh();
 	}
 
 	/// <summary>

@@ -26,7 +26,7 @@ public class TotemPowerButtons : MonoBehaviour, NotifyOnSceneLoad {
         Refresh();
     }
 
-    bool Obtained(string totemName) {
+    public static bool Obtained(string totemName) {
         return fgm.CurrentSave().HasFact("totemUnlocked_" + totemName.ToLower());
     }
 
