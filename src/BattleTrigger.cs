@@ -112,13 +112,13 @@ public class BattleTrigger : MonoBehaviour
 
 	private void Update()
 	{
-		// willTrigger is never cleared, so Trigger starts a fresh Do coroutine on every frame from
-		// here on.
+		// A trigger fires once: it stops checking, while its Do coroutine runs on.
 		if (this.willTrigger)
 		{
+			base.enabled = false;
 			this.Trigger();
 		}
-		if (!this.triggered)
+		else if (!this.triggered)
 		{
 			this.CheckForTrigger();
 		}
