@@ -398,7 +398,7 @@ public class cleave : ability{
 			RaycastHit2D obstHit = Physics2D.Linecast(parent.GetCurrentDragPoint() + new Vector2(0,6), targetPos, abilityPrefabs.inst.obstMask);
 			if (obstHit.collider == null){
 				parent.aimingPower = this;
-				velocity = (targetPos - parent.GetCurrentDragPoint()).normalized;
+				clickPos = targetPos;
 				parent.spendingLeft = 0;
 				FinishAiming();
 			}

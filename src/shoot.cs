@@ -188,7 +188,7 @@ public class shoot : ability {
         if (closest != null && Vector2.Distance(parent.GetCurrentDragPoint(), closest.GetHome()) < range) {
             if (Physics2D.Linecast(parent.GetCurrentDragPoint() + origin, closest.GetHome(), abilityPrefabs.inst.justObstMask).collider == null) {
                 parent.aimingPower = this;
-                Vector2 mousePos = (closest.GetHome() - parent.GetCurrentDragPoint()).normalized;
+                clickPos = closest.GetHome();
                 parent.spendingLeft = 0;
                 FinishAiming();
             }

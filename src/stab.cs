@@ -260,7 +260,7 @@ public class stab : ability {
 		if (target !=Vector2.zero  && Vector2.Distance (parent.GetCurrentDragPoint (), target) < chargeSpeed * fullTimer * 0.8f) {
 			if (Physics2D.Linecast (parent.GetCurrentDragPoint () + new Vector2 (0, 6), target, abilityPrefabs.inst.obstMask).collider == null) {
 				parent.aimingPower = this;
-				velocity = (target - parent.GetCurrentDragPoint ()).normalized;
+				clickPos = target;
 				parent.spendingLeft = 0;
 				FinishAiming ();
 			}
