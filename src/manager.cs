@@ -661,6 +661,15 @@ public class manager : MonoBehaviour
 			}
 		}
 
+		List<SerializedBehaviour> unitsAndUpdaters = gameStateIndex.GetBehaviourList();
+		for(int i=0; i < unitsAndUpdaters.Count; i++)
+		{
+			if(unitsAndUpdaters[i] is SerializedUpdater)
+			{
+				((SerializedUpdater)unitsAndUpdaters[i]).DoFixedUpdate();
+			}
+		}
+
 		for(int i=0; i < numUpdaters; i++)
 		{
 			if(updaters[i] != null)
@@ -681,6 +690,14 @@ public class manager : MonoBehaviour
 			if(allUnits[i] != null && allUnits[i].active && allUnits[i].gameObject.activeInHierarchy)
 			{
 				allUnits[i].DoLateUpdate();
+			}
+		}
+
+		for(int i=0; i < unitsAndUpdaters.Count; i++)
+		{
+			if(unitsAndUpdaters[i] is SerializedUpdater)
+			{
+				((SerializedUpdater)unitsAndUpdaters[i]).DoLateFixedUpdate();
 			}
 		}
 
