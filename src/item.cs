@@ -16,6 +16,8 @@ using System.Linq;
 [XmlInclude(typeof(grapplinghook))]
 [XmlInclude(typeof(donut))]
 [XmlInclude(typeof(unwieldypike))]
+[XmlInclude(typeof(gauntlet))]
+[XmlInclude(typeof(crimsongauntlet))]
 public class battleWeapon : battleEquipable
 {
     public toolType wepType;
@@ -125,6 +127,11 @@ public class battleWeapon : battleEquipable
 [XmlInclude(typeof(dancingshoes))]
 [XmlInclude(typeof(torch))]
 [XmlInclude(typeof(hikingboots))]
+[XmlInclude(typeof(breastplate))]
+[XmlInclude(typeof(direcloak))]
+[XmlInclude(typeof(steeltoedboots))]
+[XmlInclude(typeof(knockoutboots))]
+[XmlInclude(typeof(shockwaveboots))]
 public class battleAccessory : battleEquipable
 {
     public battleAccessory() : base()
@@ -140,6 +147,9 @@ public class battleAccessory : battleEquipable
 [XmlInclude(typeof(flaros))]
 [XmlInclude(typeof(woolsprout))]
 [XmlInclude(typeof(donut))]
+[XmlInclude(typeof(trickdust))]
+[XmlInclude(typeof(radiantflora))]
+[XmlInclude(typeof(direpowder))]
 public class battleConsumable : battleEquipable
 {
     protected static T Instantiate<T>(T original) where T : UnityEngine.Object { return UnityEngine.Object.Instantiate(original); }
