@@ -1,0 +1,227 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Slips of the first commit seen in play: a battle trigger's routine, the AI's aimed attacks, a fire patch in
+// single player, a caravan's save with every item, and the deep copy.
+public class SlipTests : IDisposable
+{
+	readonly string dir = Directory.CreateTempSubdirectory("tslips").FullName;
+	unit knight;
+
+	public SlipTests()
+	{
+		StandIn.Reset();
+		fgm.inst = null;
+		manager.inst = null;
+		player.inst = null;
+		winner.inst = null;
+		soundPlayer.inst = null;
+		abilityPrefabs.inst = null;
+		spriteRef.inst = null;
+		jobNames.inst = null;
+		Pathfinder.inst = null;
+		Gridmap.inst = null;
+		loadingScreen.inst = null;
+		dialogueScreen.inst = null;
+		gameStateIndex.ResetAll();
+		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
+		fgm.cutscene = manager.cutscene = manager.cannotExecute = loadingScreen.isLoading = false;
+		loadingScreen.done = true;
+		unit.timeScale = 1f;
+		unit.GlobalDamageCheckers.Clear();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
+		Host.Scenes.RegisterPrefabs();
+	}
+
+	public void Dispose()
+	{
+		StandIn.Reset();
+		gameStateIndex.ResetAll();
+		fgm.cutscene = manager.cutscene = manager.cannotExecute = false;
+		Directory.Delete(dir, true);
+	}
+
+	// A battle scene as AITests builds it: the game manager, camera, loading screen, the map's grid with its
+	// pathfinder, the player's knight at the given spot and the manager.
+	void Battle(Vector2 knightAt)
+	{
+		tools.CreateFromResources("fgm");
+		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		var loading = new GameObject("Loading Screen");
+		loading.AddComponent<Camera>().enabled = false;
+		var ls = loading.AddComponent<loadingScreen>();
+		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
+		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
+		var map = new GameObject("Gridmap");
+		map.SetActive(false);
+		Gridmap gm = map.AddComponent<Gridmap>();
+		gm.autoStart = gm.createFromScan = true;
+		gm.scanWidth = 320;
+		gm.scanHeight = 96;
+		gm.scanMask = LayerMask.GetMask("obstacle");
+		map.AddComponent<Pathfinder>().currentGrid = gm;
+		map.SetActive(true);
+		knight = new UnitToSpawn(new man { name = "Knight", _vitality = 20 }) { position = (Vector3)knightAt }.Spawn();
+		manager m = new GameObject("manager").AddComponent<manager>();
+		m.canWin = m.canLose = false;
+		m.noTransitionSound = true;
+	}
+
+	// An enemy of the given type and abilities, spawned as a level's MainSpawner does.
+	static unit Enemy(EnemyType type, string[] abilities, Vector2 at)
+	{
+		StandIn.Prefab("HumanTypes/Grunt", go =>
+		{
+			var h = go.AddComponent<HumanTypeInfo>();
+			h.hairColors = new SerializedColor[] { Color.black };
+			h.skinColors = new SerializedColor[] { Color.white };
+			h.hairTypes = new[] { 0 };
+		});
+		StandIn.Prefab("Enemies/" + type, go =>
+		{
+			var info = go.AddComponent<EnemyTypeInfo>();
+			info.myType = type;
+			info.vit = 10;
+			info.str = 4;
+			info.rng = 2;
+			info.abilities = abilities;
+			info.mobName = info.behavior = "";
+			go.AddComponent<gruntAI>();
+		});
+		var s = new GameObject("spawner");
+		s.SetActive(false);
+		s.transform.position = at;
+		var spawner = s.AddComponent<MainSpawner>();
+		spawner.enemyType = type;
+		spawner.items = new string[0];
+		s.SetActive(true);
+		StandIn.Frame();
+		return spawner.Spawned();
+	}
+
+	static void Plan()
+	{
+		for (int n = 0; n < 900 && (manager.GetCurrentState() != transition.PLANNING_PHASE || manager.inst.waitingForAIs); n++) StandIn.Frame();
+		Assert.False(manager.inst.waitingForAIs);
+	}
+
+	static void Execute()
+	{
+		manager.PressPhaseButton();
+		for (int n = 0; n < 10 && manager.GetCurrentState() != transition.ACTION_PHASE; n++) StandIn.Frame();
+		Assert.Equal(transition.ACTION_PHASE, manager.GetCurrentState());
+	}
+
+	[Fact]
+	public void ABattleTriggerRunsItsRoutineOnce()
+	{
+		Battle(new Vector2(40, 48));
+		// A zone far from the knight that fires while no friendly stands in it, earning 10 silver.
+		var zone = new GameObject("trigger");
+		zone.SetActive(false);
+		zone.transform.position = new Vector3(280, 48, 0);
+		zone.AddComponent<BoxCollider2D>().size = new Vector2(16, 16);
+		var earn = zone.AddComponent<cutsceneActionReader>();
+		earn.runOnStart = earn.runAfterPreparation = earn.stopGameplay = false;
+		earn.arr = new[] { new cutsceneActionReader.action { text = "/earn:10" } };
+		var trigger = zone.AddComponent<BattleTrigger>();
+		trigger.toActivate = trigger.toDeactivate = new GameObject[0];
+		trigger.routines = new doRoutine[] { earn };
+		trigger.runRoutinesConsecutively = true;
+		zone.SetActive(true);
+		int silver = fgm.CurrentSave().saveCaravan.silver;
+
+		StandIn.Run(5f);
+
+		Assert.True(trigger.HasBeenTriggered());
+		Assert.Equal(silver + 10, fgm.CurrentSave().saveCaravan.silver);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void AnEnemysCleaveDashesAtItsTarget()
+	{
+		// The origin lies behind the enemy, away from the knight. With its stab cooling, the enemy weighs its
+		// cleave at each point of its walk.
+		Battle(new Vector2(200, 48));
+		unit grunt = Enemy(EnemyType.Soldier, new[] { "stab", "cleave" }, new Vector2(100, 48));
+		grunt.cooldowns[0] = 9;
+		var cleave = (cleave)grunt.powers[1];
+		Plan();
+		Assert.Equal(new ability[] { cleave }, grunt.AbilitiesPlanned());
+
+		Execute();
+		int full = knight.health;
+		for (int n = 0; n < 900 && manager.GetCurrentState() == transition.ACTION_PHASE && knight.health == full; n++) StandIn.Frame();
+		Assert.True(knight.health < full);
+		Assert.True(cleave.velocity.x > 0.9f);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void AnEnemyArcherAimsItsShotAtItsTarget()
+	{
+		Battle(new Vector2(200, 48));
+		unit archer = Enemy(EnemyType.Archer, new[] { "stab", "shoot" }, new Vector2(100, 48));
+		archer.cooldowns[0] = 9;
+		Plan();
+		ability shot = Assert.Single(archer.AbilitiesPlanned());
+		Assert.Same(archer.powers[1], shot);
+		Assert.Equal(knight.GetHome(), shot.clickPos);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void AFirePatchBurnsWhoStandsInItInSinglePlayer()
+	{
+		Battle(new Vector2(40, 48));
+		Plan();
+		var fire = new GameObject("fire patch");
+		fire.transform.position = new Vector3(40, 48, 0);
+		fire.AddComponent<damageCircle>().fire = true;
+		StandIn.Frame();
+		Assert.False(knight.ConditionPreventsAI());
+
+		// Set alight in the turn, the knight burns through the next and is out at the one after.
+		Execute();
+		StandIn.Frame();
+		Assert.True(knight.ConditionPreventsAI());
+		Plan();
+		int full = knight.health;
+		Execute();
+		StandIn.Run(3f);
+		Assert.True(knight.health < full);
+		Plan();
+		Assert.False(knight.ConditionPreventsAI());
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void ACaravanWithABreastplateIsSavedAndLoadedBack()
+	{
+		tools.CreateFromResources("fgm");
+		gameSaveLoader.AllSaves();
+		var gs = new gameSave(true, "Ann");
+		gs.saveCaravan.AddItem(getBattleEquipable.GetBattleEquipable("Breastplate"));
+		gameSaveLoader.Save(gs, gs.saveName);
+
+		Assert.Contains(gameSaveLoader.Load("Ann.flam").saveCaravan.inventory, i => i is breastplate);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void ObjectCopierClonesAnObjectEqualAndSeparate()
+	{
+		var p = new partyMember { character = flamChar.Logan, level = 3, prevJobs = new[] { fjob.Soldier } };
+
+		partyMember copy = ObjectCopier.Clone(p);
+
+		Assert.NotSame(p, copy);
+		Assert.NotSame(p.prevJobs, copy.prevJobs);
+		Assert.Equal((flamChar.Logan, 3), (copy.character, copy.level));
+		Assert.Equal(p.prevJobs, copy.prevJobs);
+	}
+}
