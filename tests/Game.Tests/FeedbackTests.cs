@@ -1,20 +1,16 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text.Json;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
 public class FeedbackTests : IDisposable
 {
-	readonly HttpListener server = new HttpListener();
+	readonly LocalServer local = new LocalServer();
 	readonly string dir = Directory.CreateTempSubdirectory("feedbacktests-").FullName;
 	Camera cam;
 	FeedbackMenu menu;
 
-	// A loopback analytics server, and the feedback menu open as the title screen opens it.
+	// The servers' stand-in, and the feedback menu open as the title screen opens it.
 	public FeedbackTests()
 	{
 		StandIn.Reset();
@@ -26,14 +22,6 @@ public class FeedbackTests : IDisposable
 		Screen.width = 800;
 		Screen.height = 600;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		server.Prefixes.Add("http://127.0.0.1:" + port + "/a/");
-		server.Start();
-		Environment.SetEnvironmentVariable("ANALYTICS_URL", "http://127.0.0.1:" + port + "/a/");
 
 		GameManager();
 		cam = new GameObject("feedbackCam").AddComponent<Camera>();
@@ -62,8 +50,7 @@ public class FeedbackTests : IDisposable
 
 	public void Dispose()
 	{
-		server.Close();
-		Environment.SetEnvironmentVariable("ANALYTICS_URL", null);
+		local.Dispose();
 		FeedbackMenu.active = false;
 		Screen.width = 1920;
 		Screen.height = 1080;
@@ -117,12 +104,10 @@ public class FeedbackTests : IDisposable
 	[Fact]
 	public void SendPostsTheFeedbackOnlyOnceThereIsAMessage()
 	{
-		Task<HttpListenerContext> request = server.GetContextAsync();
-
 		Fill("Tester", "");
 		Assert.False(menu.sendBtn.gameObject.activeSelf);
 		Click(menu.sendBtn);
-		Assert.False(request.Wait(1000));
+		Assert.False(NetTests.RunUntil(() => local.server.posted.Count > 0, 1000));
 
 		Click(menu.textField);
 		StandIn.Type("This is a real message");
@@ -131,15 +116,11 @@ public class FeedbackTests : IDisposable
 		Assert.True(menu.sendBtn.gameObject.activeSelf);
 		Click(menu.sendBtn);
 
-		Assert.True(request.Wait(5000));
-		HttpListenerRequest got = request.Result.Request;
-		string body = new StreamReader(got.InputStream).ReadToEnd();
-		request.Result.Response.Close();
-		Assert.Equal("POST", got.HttpMethod);
-		Assert.Equal("/a/feedback", got.Url.AbsolutePath);
-		JsonElement json = JsonDocument.Parse(body).RootElement;
-		Assert.Equal("Tester", json.GetProperty("name").GetString());
-		Assert.StartsWith("This is a real message [", json.GetProperty("text").GetString());
+		Assert.True(NetTests.RunUntil(() => local.server.posted.Count > 0));
+		var (endpoint, body) = Assert.Single(local.server.posted);
+		Assert.Equal("feedback", endpoint);
+		Assert.Equal("Tester", (string)body["name"]);
+		Assert.StartsWith("This is a real message [", (string)body["text"]);
 		Assert.True(menu.thankYou.activeSelf);
 		Assert.Equal("", menu.nameField.Text());
 		Assert.Equal("", menu.textField.Text());

@@ -53,7 +53,7 @@ public class NetTests
 		}
 	}
 
-	static void Fresh()
+	internal static void Fresh()
 	{
 		StandIn.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("nettests").FullName);
@@ -71,7 +71,7 @@ public class NetTests
 		FInput.clicked_down_on = null;
 	}
 
-	static bool RunUntil(Func<bool> done, int ms = 5000)
+	internal static bool RunUntil(Func<bool> done, int ms = 5000)
 	{
 		DateTime end = DateTime.UtcNow.AddMilliseconds(ms);
 		while (!done() && DateTime.UtcNow < end)
@@ -82,7 +82,7 @@ public class NetTests
 		return done();
 	}
 
-	static SocketIOComponent Socket()
+	internal static SocketIOComponent Socket()
 	{
 		var go = new GameObject("socket");
 		SocketIOComponent socket = go.AddComponent<SocketIOComponent>();
@@ -90,21 +90,21 @@ public class NetTests
 		return socket;
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	internal static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
 	}
 
-	static T Under<T>(GameObject parent, string name) where T : Component
+	internal static T Under<T>(GameObject parent, string name) where T : Component
 	{
 		return Child(parent, name).AddComponent<T>();
 	}
 
 	// The multiplayer menu as the scene holds it, started at its identity step, with the remembered login
 	// in PlayerPrefs, a main camera and FInput so the login button can be clicked.
-	static NetGamesClient Client(out menuButton loginButton)
+	internal static NetGamesClient Client(out menuButton loginButton)
 	{
 		PlayerPrefs.SetInt("Net_Remember", 1);
 		PlayerPrefs.SetString("Net_Email", "ann@example.com");
