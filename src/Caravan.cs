@@ -132,10 +132,10 @@ public class caravan
             {
                 party[i].level = m.level;
                 party[i].experience = m.experience;
-                party[i].vitality = m.vitality;
-                party[i].strength = m.strength;
-                party[i].speed = m.speed;
-                party[i].range = m.range;
+                party[i].vitality = m._vitality;
+                party[i].strength = m._strength;
+                party[i].speed = m._speed;
+                party[i].range = m._range;
 
                 if (u != null)
                 {

@@ -16,7 +16,7 @@ public static class alliesPresent
 		man m;
 		if (c != null && c.HasPartyMember(fc))
 		{
-			m = c.CallPartyMember(fc).ToMan();
+			return SpawnPartyMember(c.CallPartyMember(fc), point, facingUp, facingLeft, existing);
 		}
 		else
 		{
@@ -36,7 +36,11 @@ public static class alliesPresent
 
 	public static unit SpawnPartyMember(partyMember pm, Vector2 point, bool facingUp, bool facingLeft, unit existing = null)
 	{
-		return Place(pm.ToMan(), point, facingUp, facingLeft, existing);
+		man m = pm.ToMan();
+		m.currentWeapon = pm.currentWeapon;
+		m.currentAccessory = pm.currentAccessory;
+		m.currentConsumable = pm.currentConsumable;
+		return Place(m, point, facingUp, facingLeft, existing);
 	}
 
 	static unit Place(man m, Vector2 point, bool facingUp, bool facingLeft, unit existing)

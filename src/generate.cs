@@ -475,6 +475,7 @@ public class partyMember
         ret.strength = strength;
         ret.speed = speed;
         ret.range = range;
+        ret.experience = experience;
 
         toMan = ret;
         return ret;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// the end of the planned path; while acting, it walks the queue at moveSpeed, starting the
 /// abilities queued at each point.
 /// </summary>
-public class unit : MonoBehaviour, SerializedBehaviour
+public class unit : MonoBehaviour, SerializedBehaviour, NotifyOnSceneLoad
 {
 	public enum DamageReturn
 	{
@@ -113,7 +113,8 @@ public class unit : MonoBehaviour, SerializedBehaviour
 	public bool cannonOnly;
 	public bool noCannon;
 
-	public order[] queue;
+	/// <summary>Holds the home (SetHome) before Awake, which makes room for the orders.</summary>
+	public order[] queue = { new order() };
 	public int queuePoints;
 	public int currentPoint;
 	public bool moving;
@@ -290,7 +291,17 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (manager.inst != null && manager.allUnits != null)
 		{
 			manager.AddUnit(this, override_gsi_id);
+			loadingScreen.AddRecipient(this);
 		}
+	}
+
+	/// <summary>
+	/// The scene-load reset (fgm.OnSceneLoad) empties gameStateIndex after the scene's units have
+	/// started: they are indexed again.
+	/// </summary>
+	public void OnSceneLoad()
+	{
+		gameStateIndex.Add(this, gameObject, override_gsi_id);
 	}
 
 	public int cid()
@@ -1047,6 +1058,12 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (killer != null && killer.team == player.Team() && team != player.Team())
 		{
 			allyExp += Mathf.RoundToInt(CalcExperience(killer, this, false));
+			manager.inst.kills++;
+			EnemyTypeInfo eti = GetComponent<EnemyTypeInfo>();
+			if (eti != null)
+			{
+				manager.inst.silver += eti.silver;
+			}
 		}
 
 		if (battleID >= 0)
@@ -1958,6 +1975,10 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		prevPos = truePos;
 		currentPoint = 1;
 		actTime = 0f;
+		foreach (statusCondition sc in new List<statusCondition>(statuses))
+		{
+			sc.StartActingPhase();
+		}
 		moving = queuePoints > 0;
 		kickedThisTurn.Clear();
 		stunTurnUnderway = stun_turns > 0;
@@ -1965,10 +1986,6 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (queue[0].power != null)
 		{
 			StartOrWatch(queue[0].power);
-		}
-		foreach (statusCondition sc in new List<statusCondition>(statuses))
-		{
-			sc.StartActingPhase();
 		}
 		foreach (battleEquipable be in Equipment())
 		{
@@ -2148,6 +2165,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (currentPoint > queuePoints)
 		{
 			moving = false;
+			ShowcaseMoveLogger.UnitStopReport(this);
 			return;
 		}
 		if (!status.CanMove() || (usingPower != null && !usingPower.CanMoveDuring()))
@@ -2187,6 +2205,7 @@ public class unit : MonoBehaviour, SerializedBehaviour
 		if (currentPoint > queuePoints && (usingPower == null || !usingPower.CanMoveDuring()))
 		{
 			moving = false;
+			ShowcaseMoveLogger.UnitStopReport(this);
 		}
 	}
 

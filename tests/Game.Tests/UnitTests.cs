@@ -3,7 +3,7 @@ using Xunit;
 
 public class UnitTests
 {
-	static unit Spawn(string name, int team, Vector2 pos)
+	internal static unit Spawn(string name, int team, Vector2 pos)
 	{
 		var go = new GameObject(name);
 		go.transform.position = pos;
