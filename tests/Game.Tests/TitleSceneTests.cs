@@ -14,7 +14,12 @@ public class TitleSceneTests : IDisposable
 		StandIn.Reset();
 		fgm.inst = null;
 		loadingScreen.inst = null;
+		OptionsMenu.inst = null;
+		OptionsMenu.active = false;
+		cutsceneActionReader.current = null;
 		unit.timeScale = 1f;
+		Screen.width = 1920;
+		Screen.height = 1080;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
 		flamChallengeLoader.dataPath = Application.persistentDataPath + "/challenges/" + version.GetVersion();
@@ -23,6 +28,7 @@ public class TitleSceneTests : IDisposable
 	public void Dispose()
 	{
 		StandIn.Reset();
+		fgm.cutscene = manager.cutscene = manager.cannotExecute = false;
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 
@@ -86,6 +92,63 @@ public class TitleSceneTests : IDisposable
 
 		Assert.Equal(new[] { "Two.flch" }, Files(flamChallengeLoader.dataPath));
 		Assert.Equal("newTitle", SceneManager.GetActiveScene().name);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void SettingsCheckboxesSetTheOnOffPrefsTheGameReads()
+	{
+		Host.Scenes.Start();
+		Do("key Space");
+		Do("click Settings");
+		Assert.Equal((0, 1), (PlayerPrefs.GetInt("Edge Pan", -1), PlayerPrefs.GetInt("Ability Tooltip", -1)));
+
+		Do("click Edge Pan");
+		Do("click Ability Tooltip");
+
+		Assert.Equal((1, 0), (PlayerPrefs.GetInt("Edge Pan", -1), PlayerPrefs.GetInt("Ability Tooltip", -1)));
+		Do("click Edge Pan");
+		Assert.False(PrefCheckbox.IsTrue("Edge Pan"));
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A cutscene's blink closes the game manager's lids, and the cutscene goes on once they are shut.
+	[Fact]
+	public void ACutscenesBlinkClosesTheGameManagersLidsAndEnds()
+	{
+		Host.Scenes.RegisterPrefabs();
+		KnowledgeEyelids lids = tools.CreateFromResources("fgm").GetComponentInChildren<KnowledgeEyelids>();
+		var scene = new GameObject("cutscene");
+		scene.SetActive(false);
+		scene.AddComponent<cutsceneActionReader>().arr = new[] { new cutsceneActionReader.action { text = "/blink:true" } };
+		scene.SetActive(true);
+
+		StandIn.Run(1f);
+
+		Assert.Equal(new Vector3(0, -5, 0), lids.transform.Find("Upper Eyelid").localPosition);
+		Assert.Equal(new Vector3(0, 5, 0), lids.transform.Find("Lower Eyelid").localPosition);
+		Assert.Null(cutsceneActionReader.current);
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A peaceful scene's avatar gets its body (the drag simulator) where it stands.
+	[Fact]
+	public void APeacefulAvatarGetsItsBodyWhereItStands()
+	{
+		Host.Scenes.RegisterPrefabs();
+		var cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<camSnapper>();
+		var go = new GameObject("Avatar");
+		go.SetActive(false);
+		go.transform.position = new Vector3(40, -20, 0);
+		go.AddComponent<peaceDrawer>();
+		var avatar = go.AddComponent<peacefulAvatar>();
+
+		go.SetActive(true);
+
+		Assert.Equal(new Vector2(40, -20), avatar.TruePos());
 		Assert.Empty(StandIn.errors);
 	}
 }
