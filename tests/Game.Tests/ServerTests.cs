@@ -45,6 +45,7 @@ public class ServerTests
 	{
 		using var local = new LocalServer("alpha,letmein");
 		StandIn.Reset();
+		unit.timeScale = 1f;
 		fgm.inst = null;
 		loadingScreen.inst = null;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("servertests").FullName);
