@@ -354,6 +354,8 @@ namespace Host
 			return u;
 		}
 
+		// An enemy type's prefab: plain stats, the humans it is drawn from, its abilities and its AI, after its name;
+		// the AIs written for a kind (krow, the dark mark, the rogue) get the slots their plans use.
 		static void Enemy(GameObject go, EnemyType t)
 		{
 			string n = t.ToString();
@@ -365,9 +367,14 @@ namespace Host
 			info.mobName = info.behavior = info.profile = info.shortDescription = "";
 			info.tattle = new System.Collections.Generic.List<Tip>();
 			info.humanType = n.StartsWith("Elite") ? HumanType.Elite : n.EndsWith("Knight") ? HumanType.Titan : HumanType.Grunt;
-			info.abilities = n.EndsWith("Archer") ? new[] { "shoot" } : t == EnemyType.Swordsman ? new[] { "lunge" } : t == EnemyType.Elite_Swordsman ? new[] { "stab", "lunge" } : n == "Medic" ? new[] { "cure" }
-				: n.EndsWith("Knight") ? new[] { "cleave" } : t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
-			if (t != EnemyType.Dummie) go.AddComponent<gruntAI>();
+			info.abilities = n.EndsWith("Archer") ? new[] { "shoot" } : t == EnemyType.Swordsman ? new[] { "lunge" } : t == EnemyType.Elite_Swordsman ? new[] { "stab", "lunge" }
+				: t == EnemyType.Medic ? new[] { "cure" } : n.EndsWith("Knight") ? new[] { "cleave" } : t == EnemyType.Krow ? new[] { "stab", "parry" }
+				: t == EnemyType.Black_Mark ? new[] { "stab", "blink", "sneak", "bflare" } : t == EnemyType.Dread_Rogue ? new[] { "stab", "blink", "sneak" }
+				: t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
+			if (t == EnemyType.Krow) go.AddComponent<krowAI>();
+			else if (t == EnemyType.Black_Mark) go.AddComponent<BlackMarkDarkAI>();
+			else if (t == EnemyType.Dread_Rogue) go.AddComponent<rogueAI>();
+			else if (t != EnemyType.Dummie) go.AddComponent<gruntAI>();
 		}
 	}
 }

@@ -45,11 +45,13 @@ public class AITests : IDisposable
 		StandIn.Prefab("Enemies/Elite Swordsman", go => Enemy(go, EnemyType.Elite_Swordsman, "stab", "lunge").overrideAggroDist = 250);
 		tools.CreateFromResources("fgm");
 
-		// The battle scene: its camera, the loading screen kept from the title, the map's grid with its
+		// The battle scene: its camera, the map's info, the loading screen kept from the title, the map's grid with its
 		// pathfinder, the player's knight and the manager.
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
+		cam.AddComponent<camScript>();
+		new GameObject("Map Info").AddComponent<mapInfo>().skipPreparation = true;
 		var loading = new GameObject("Loading Screen");
 		loading.AddComponent<Camera>().enabled = false;
 		var ls = loading.AddComponent<loadingScreen>();

@@ -31,6 +31,8 @@ public class BattleTests
 		unit.timeScale = 1f;
 		unit.GlobalDamageCheckers.Clear();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("tbattle").FullName);
+		// The manager runs here without the battle's UI, which reads the level's camera, map and save.
+		StandIn.Prefab("TOTALUI", null);
 
 		var holder = new GameObject("holder");
 		holder.SetActive(false);

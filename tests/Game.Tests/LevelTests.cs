@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// A level as its scene file holds it (walls, the map's info, the party's spawn zone, enemy spawners, the
-// battle's set-up and the manager), played through the prefabs that the start registers.
+// A level as its scene file holds it (the map's info, a wall, the battle's set-up with its placeholder camera, the
+// manager, the party's spawn zone and unit spawners), played through the prefabs that the start registers.
 public class LevelTests : IDisposable
 {
 	readonly string dir = Directory.CreateTempSubdirectory("tlevel").FullName;
@@ -44,12 +44,13 @@ public class LevelTests : IDisposable
 	public void Dispose()
 	{
 		StandIn.Reset();
+		NewPostBattleScreen.active = false;
 		Directory.Delete(dir, true);
 	}
 
-	// The level's scene: the loading screen kept from the title, the map's info, a wall, the battle set-up
-	// (its placeholder camera), the manager, the party's spawn zone, an allied archer with a vulnerary and an
-	// enemy spawner.
+	// The level: the loading screen kept from the title, then the scene's objects. The party (the debug save's
+	// Logan) is deployed at once at the spawn zone; beside him a spawner puts an archer of the player's with a
+	// vulnerary, and across the field an enemy spawner puts the given type.
 	static void BuildLevel(EnemyType enemy)
 	{
 		var loading = new GameObject("Loading Screen");
@@ -102,46 +103,114 @@ public class LevelTests : IDisposable
 		Frames(2);
 	}
 
-	static string State()
+	// Frames until the planning phase with every AI's plan laid (false if the battle ended first).
+	static bool Plan()
 	{
-		return "state " + manager.GetCurrentState() + " sel " + player.inst.selected + " aim " + player.inst.selected?.aimingPower + " planned " + (player.inst.selected == null ? "" : string.Join(",", player.inst.selected.AbilitiesPlanned().Select(a => a?.name)))
-			+ " won " + manager.HasWon() + " lost " + manager.HasLost() + " " + string.Join(",", manager.allUnits.Where(u => u != null).Select(u => u.name + "/" + u.team + "/" + u.GetHome() + "/" + u.health));
+		for (int n = 0; n < 1200 && (manager.GetCurrentState() != transition.PLANNING_PHASE || manager.inst.waitingForAIs); n++) StandIn.Frame();
+		return manager.GetCurrentState() == transition.PLANNING_PHASE;
+	}
+
+	static void Execute()
+	{
+		manager.PressPhaseButton();
+		for (int n = 0; n < 30 && manager.GetCurrentState() == transition.PLANNING_PHASE; n++) StandIn.Frame();
+	}
+
+	static unit[] Units(int team) { return manager.allUnits.Where(u => u != null && u.team == team).ToArray(); }
+
+	[Fact]
+	public void ALevelAssemblesItsBattleDeploysThePartyAndTheArcherAimedByTheMouseWinsIt()
+	{
+		BuildLevel(EnemyType.Swordsman);
+		Assert.True(Plan());
+		// The battle's grid, camera and UI are up; the scene's placeholder camera is off.
+		Assert.True(Gridmap.inst.ClosestGrid(new Vector2(0, 60)).blocked);
+		Assert.Same(camScript.inst.GetComponent<Camera>(), Camera.main);
+		Assert.NotNull(uiCam.UICam());
+		Assert.Equal("Logan", spawnAllies.followersUnits.Single().repMan.name);
+		Assert.Equal(new Vector2(-40, 0), spawnAllies.followersUnits[0].truePos);
+		unit archer = Units(0).Single(u => u.repMan.name == "Archer");
+		unit foe = Units(1).Single();
+		Assert.IsType<gruntAI>(foe.currentAI);
+		int[] full = Units(0).Select(u => u.health).ToArray();
+
+		// Picked by a click, the archer aims her shot by the ability button and the mouse, then the vulnerary by
+		// its key and the mouse, toward Logan.
+		Click(Camera.main, archer.GetHome() + new Vector2(0, 5));
+		Assert.Same(archer, player.inst.selected);
+		Click(uiCam.UICam(), totalUI.inst.transform.Find("infoCard/Ability 0").position);
+		Assert.Same(archer.powers[0], archer.aimingPower);
+		Click(Camera.main, foe.GetHome() + new Vector2(0, 5));
+		StandIn.ButtonDown("Item");
+		Frames(1);
+		StandIn.ButtonUp("Item");
+		Assert.IsType<useitem>(archer.aimingPower);
+		Click(Camera.main, new Vector3(-40, 30, 0));
+		Assert.Equal(new[] { "Shoot", "Use Item" }, archer.AbilitiesPlanned().Select(a => a.name));
+		Assert.Null(archer.aimingPower);
+
+		// The arrow wounds the swordsman, who lunges at the party; the archer shoots each turn she can till he falls.
+		int foeFull = foe.health;
+		Execute();
+		Assert.True(Plan());
+		Assert.True(foe.health < foeFull);
+		Assert.Contains(Units(0), u => u.health < full[Array.IndexOf(Units(0), u)]);
+		for (int turn = 0; turn < 8 && Plan(); turn++)
+		{
+			if (archer.cooldowns[0] == 0)
+			{
+				Click(Camera.main, archer.GetHome() + new Vector2(0, 5));
+				Click(uiCam.UICam(), totalUI.inst.transform.Find("infoCard/Ability 0").position);
+				Click(Camera.main, foe.GetHome() + new Vector2(0, 5));
+			}
+			Execute();
+		}
+		Frames(300);
+
+		// Won: the victory music plays and the post-battle screen shows.
+		Assert.True(foe.Dead());
+		Assert.True(manager.HasWon());
+		Assert.True(winner.inst.alreadyWon);
+		Assert.True(winner.inst.loopMusic.audOne.isPlaying);
+		Assert.True(winner.inst.postBat.gameObject.activeInHierarchy);
+		Assert.True(NewPostBattleScreen.Active());
+		Assert.Empty(StandIn.errors);
 	}
 
 	[Fact]
-	public void ALevelAssemblesItsBattleDeploysThePartyAndFightsItOut()
+	public void WhenThePartyFallsTheBattleIsLost()
 	{
 		BuildLevel(EnemyType.Swordsman);
-		var log = new System.Collections.Generic.List<string>();
+		for (int turn = 0; turn < 8 && Plan(); turn++) Execute();
 		Frames(60);
-		log.Add(State());
-		unit archer = manager.allUnits.First(u => u != null && u.name.StartsWith("Archer"));
-		unit foe = manager.allUnits.First(u => u != null && u.team == 1);
-		Camera ui = uiCam.UICam();
-		for (int turn = 0; turn < 6 && !manager.HasWon() && !manager.HasLost(); turn++)
+		Assert.True(manager.HasLost());
+		Assert.All(Units(0), u => Assert.True(u.Dead()));
+		Assert.True(defeat.inst.defeatObject.activeSelf);
+		Assert.Equal(new Vector3(-10000, -10000, -10000), totalUI.inst.transform.position);
+		Assert.Empty(StandIn.errors);
+	}
+
+	[Fact]
+	public void EveryEnemyTypeSpawnsFromItsPrefabWithItsAIAndFightsATurn()
+	{
+		BuildLevel(EnemyType.Dummie);
+		EnemyType[] types = Enum.GetValues(typeof(EnemyType)).Cast<EnemyType>().Where(t => t != EnemyType.None).ToArray();
+		for (int i = 0; i < types.Length; i++)
 		{
-			Click(Camera.main, archer.GetHome() + new Vector2(0, 5));
-			log.Add("clicked archer: " + State());
-			Click(ui, totalUI.inst.transform.Find("infoCard/Ability 0").position);
-			log.Add("clicked ability: " + State());
-			Click(Camera.main, foe.GetHome() + new Vector2(0, 5));
-			log.Add("clicked foe: " + State());
-			if (turn == 0)
-			{
-				StandIn.ButtonDown("Item");
-				Frames(1);
-				StandIn.ButtonUp("Item");
-				Frames(1);
-				log.Add("pressed item: " + State());
-				Click(Camera.main, new Vector3(-40, 30, 0));
-				log.Add("aimed item: " + State());
-			}
-			manager.PressPhaseButton();
-			for (int i = 0; i < 30 && manager.GetCurrentState() != 0 || i < 3; i++) { Frames(30); log.Add(i + ": " + State()); }
+			var go = new GameObject(types[i] + " Spawner");
+			go.SetActive(false);
+			Spawner(go, types[i], 1, new Vector2(-40, 0) + (Vector2)(Quaternion.Euler(0, 0, 13 * i) * new Vector3(70, 0, 0)));
+			go.SetActive(true);
 		}
-		for (int i = 0; i < 20; i++) { Frames(30); log.Add("post " + i + ": " + winner.inst.postBat.gameObject.activeSelf + " " + winner.inst.postBat.active + " " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name); if (i == 15) { StandIn.KeyDown(KeyCode.Space); Frames(1); StandIn.KeyUp(KeyCode.Space); } }
-		File.WriteAllLines("/tmp/level_log.txt", log);
-		File.WriteAllLines("/tmp/level_errors.txt", StandIn.errors.Select(e => e.GetType().Name + ": " + e.Message + " @ " + string.Join(" < ", e.StackTrace.Split('\n').Take(3).Select(l => l.Trim().Replace("/work/wt-battle/", "")))).Distinct());
+		Assert.True(Plan());
+		unit[] foes = Units(1).Skip(1).ToArray();
+		Assert.Equal(types, foes.Select(u => u.GetComponent<EnemyTypeInfo>().myType));
+		Assert.All(foes, u => Assert.Equal(u.GetComponent<EnemyTypeInfo>().myType != EnemyType.Dummie, u.currentAI != null));
+		Assert.Contains(foes, u => u.AbilitiesPlanned().Count > 0);
+
+		Execute();
+		Plan();
+		Assert.All(Units(0), u => Assert.True(u.health < u.totalHealth));
 		Assert.Empty(StandIn.errors);
 	}
 }
