@@ -10,7 +10,7 @@ namespace Host
 		static void RegisterBattlePrefabs()
 		{
 			// A level's battle: the grid scanned from the obstacles over the manager's default bounds, with its
-			// pathfinder; the battle camera; what else the battle runs on.
+			// pathfinder; the battle camera. (Main Battle Objects, of which nothing is read, stays a blank placeholder.)
 			StandIn.Prefab("Battle Assets/Gridmap", go =>
 			{
 				Gridmap grid = go.AddComponent<Gridmap>();
@@ -27,7 +27,13 @@ namespace Host
 				cam.AddComponent<Camera>();
 				cam.AddComponent<camScript>();
 			});
-			StandIn.Prefab("Battle Assets/Main Battle Objects", go => { });
+			// A battle that breaks out in a peaceful place: the battle's set-up (its placeholder camera) and its manager.
+			StandIn.Prefab("Battle Assets/Battle Setup", go =>
+			{
+				go.AddComponent<Camera>();
+				go.AddComponent<Battle>();
+				Child(go, "manager").AddComponent<manager>().teamColors = new[] { Color.blue, Color.red, Color.white, Color.green };
+			});
 
 			// A party member's spawn marker in the preparations: dragged by its collider and body, drawn by its
 			// drawer, highlighted and selected by two sprites, with the unit it becomes (inactive till then).
@@ -90,6 +96,11 @@ namespace Host
 				var point = go.AddComponent<CheckmateCapturePoint>();
 				point.crown = Button(go, "Crown", 8, "").sprites[0];
 			});
+			// The map's edge, laid in segments copied from the border piece.
+			StandIn.Prefab("BorderConstructor", go => Fill(go.AddComponent<BorderConstructor>(), "borderObject"));
+			// The poses a unit can be put in (one frame each, every part at its place).
+			foreach (string pose in new[] { "regular", "leap", "stunned", "block" })
+				StandIn.Prefab("HumanAnimations/" + pose, go => go.AddComponent<HumanAnimation>().data = new HumanAnimation.Data { frames = new[] { new HumanAnimation.Frame() } });
 			StandIn.Prefab("teamColorsHolder", go => go.AddComponent<teamColorsHolder>().teamColors = new[] { Color.blue, Color.red, Color.white, Color.green });
 
 			// Totem powers: dragged from their slot by the placer, dropped as a timed effect on the timeline, each
@@ -355,7 +366,7 @@ namespace Host
 		}
 
 		// An enemy type's prefab: plain stats, the humans it is drawn from, its abilities and its AI, after its name;
-		// the AIs written for a kind (krow, the dark mark, the rogue) get the slots their plans use.
+		// the AIs and behaviour written for a kind (krow, the dark mark, the rogue, the champion) get the slots they use.
 		static void Enemy(GameObject go, EnemyType t)
 		{
 			string n = t.ToString();
@@ -370,7 +381,8 @@ namespace Host
 			info.abilities = n.EndsWith("Archer") ? new[] { "shoot" } : t == EnemyType.Swordsman ? new[] { "lunge" } : t == EnemyType.Elite_Swordsman ? new[] { "stab", "lunge" }
 				: t == EnemyType.Medic ? new[] { "cure" } : n.EndsWith("Knight") ? new[] { "cleave" } : t == EnemyType.Krow ? new[] { "stab", "parry" }
 				: t == EnemyType.Black_Mark ? new[] { "stab", "blink", "sneak", "bflare" } : t == EnemyType.Dread_Rogue ? new[] { "stab", "blink", "sneak" }
-				: t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
+				: t == EnemyType.Omosh_Champion || t == EnemyType.Elite_Leaper ? new[] { "leap" } : t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
+			if (t == EnemyType.Omosh_Champion) info.behavior = "omosh_champion_behavior";
 			if (t == EnemyType.Krow) go.AddComponent<krowAI>();
 			else if (t == EnemyType.Black_Mark) go.AddComponent<BlackMarkDarkAI>();
 			else if (t == EnemyType.Dread_Rogue) go.AddComponent<rogueAI>();

@@ -213,4 +213,38 @@ public class LevelTests : IDisposable
 		Assert.All(Units(0), u => Assert.True(u.health < u.totalHealth));
 		Assert.Empty(StandIn.errors);
 	}
+
+	// A peaceful place (its camera, map info and the game manager kept from before) where the O key starts a
+	// fight on the spot: the battle's set-up comes in with its own camera, grid and manager.
+	[Fact]
+	public void APeacefulPlaceBreaksIntoBattleOnTheSpot()
+	{
+		var loading = new GameObject("Loading Screen");
+		loading.AddComponent<Camera>().enabled = false;
+		var ls = loading.AddComponent<loadingScreen>();
+		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
+		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
+		tools.CreateFromResources("fgm");
+		var cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		new GameObject("Map Info").AddComponent<mapInfo>().name = "Meadow";
+		var spot = new GameObject("Sudden Battle");
+		spot.transform.position = new Vector3(30, 40, 0);
+		spot.AddComponent<SuddenBattle>();
+		Frames(5);
+		StandIn.KeyDown(KeyCode.O);
+		Frames(1);
+		StandIn.KeyUp(KeyCode.O);
+		Frames(30);
+
+		Assert.True(Plan());
+		Assert.True(mapInfo.inst.skipPreparation);
+		Assert.False(cam.activeSelf);
+		Assert.Same(camScript.inst.GetComponent<Camera>(), Camera.main);
+		Assert.Equal(new Vector2(30, 40), camScript.inst.truePos);
+		Assert.True(Gridmap.Created());
+		Assert.NotNull(totalUI.inst);
+		Assert.Empty(StandIn.errors);
+	}
 }
