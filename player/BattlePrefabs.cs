@@ -357,7 +357,7 @@ namespace Host
 		}
 
 		// A unit as the spawners leave it: its drawer, the unit on the unit layer, its trigger box and hitbox.
-		internal static unit Unit(GameObject go)
+		static unit Unit(GameObject go)
 		{
 			go.AddComponent<unitDrawer>();
 			unit u = go.AddComponent<unit>();
