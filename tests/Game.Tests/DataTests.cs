@@ -30,6 +30,10 @@ public class DataTests : IDisposable
 		winner.inst = null;
 		Pathfinder.inst = null;
 		Gridmap.inst = null;
+		mapInfo.inst = null;
+		camScript.inst = null;
+		uiCam.inst = null;
+		totalUI.inst = null;
 		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
 		manager.cutscene = manager.cannotExecute = fgm.cutscene = preparationsMenu.preparing = false;
 		cutsceneActionReader.current = cutsceneActionReader.currentScene = null;
@@ -45,6 +49,10 @@ public class DataTests : IDisposable
 	{
 		StandIn.Reset();
 		fgm.cutscene = manager.cutscene = manager.cannotExecute = false;
+		mapInfo.inst = null;
+		camScript.inst = null;
+		uiCam.inst = null;
+		totalUI.inst = null;
 		Directory.Delete(dir, true);
 	}
 
@@ -110,11 +118,16 @@ public class DataTests : IDisposable
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
+		cam.AddComponent<camScript>();
 		var loading = new GameObject("Loading Screen");
 		loading.AddComponent<Camera>().enabled = false;
 		var ls = loading.AddComponent<loadingScreen>();
 		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
 		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
+		var info = new GameObject("Map Info");
+		info.SetActive(false);
+		info.AddComponent<mapInfo>().skipPreparation = true;
+		info.SetActive(true);
 		var map = new GameObject("Gridmap");
 		map.SetActive(false);
 		Gridmap gm = map.AddComponent<Gridmap>();
