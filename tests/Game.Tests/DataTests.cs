@@ -113,7 +113,7 @@ public class DataTests : IDisposable
 		foreach (FieldInfo f in typeof(abilityPrefabs).GetFields())
 			if (f.FieldType == typeof(GameObject) && f.GetValue(abilityPrefabs.inst) == null)
 				f.SetValue(abilityPrefabs.inst, StandIn.Prefab(f.Name, go => go.AddComponent<SpriteRenderer>()));
-		// A level's scene: its camera, the loading screen, the map's grid with its pathfinder, the manager, a
+		// A level's scene: its camera, the loading screen, the map's info, its grid with its pathfinder, the manager, a
 		// spawner for Hommel, one for an enemy archer and a grunt spawner.
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
