@@ -233,6 +233,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			SceneManagement.SceneManager.Reset();
+			Random.InitState(0);
 		}
 	}
 }

@@ -249,6 +249,8 @@ public class BattleRulesTests
 		loadingScreen.isLoading = false;
 		loadingScreen.done = true;
 		GameManager();
+		// The manager runs here without the battle's UI, as in BattleTests.StartBattle.
+		StandIn.Prefab("TOTALUI", null);
 		unit[] units = new unit[2];
 		SceneManager.sceneLoaded += (scene, mode) =>
 		{

@@ -25,6 +25,7 @@ public class SlipTests : IDisposable
 		Gridmap.inst = null;
 		loadingScreen.inst = null;
 		dialogueScreen.inst = null;
+		camScript.inst = null;
 		gameStateIndex.ResetAll();
 		manager.stillActing = manager.preventTurnEnd = manager.STAYONNOPHASE = manager.totalPause = false;
 		fgm.cutscene = manager.cutscene = manager.cannotExecute = loadingScreen.isLoading = false;
@@ -49,7 +50,10 @@ public class SlipTests : IDisposable
 	void Battle(Vector2 knightAt)
 	{
 		tools.CreateFromResources("fgm");
-		new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+		cam.AddComponent<Camera>();
+		cam.AddComponent<camScript>();
+		new GameObject("Map Info").AddComponent<mapInfo>().skipPreparation = true;
 		var loading = new GameObject("Loading Screen");
 		loading.AddComponent<Camera>().enabled = false;
 		var ls = loading.AddComponent<loadingScreen>();

@@ -45,8 +45,8 @@ public class TotemTests : IDisposable
 		// Surge costs 3 blood, 2 light and 1 shadow; each of the others 5 blood.
 		Power("surge", 3, 2, 1);
 		foreach (string p in new[] { "fortify", "spire", "restoration", "shade", "twilight", "shockwave" }) Power(p, 5, 0, 0);
-		GameObject f = tools.CreateFromResources("fgm");
-		menu = Host.Scenes.TotemMenuPart(f);
+		tools.CreateFromResources("fgm");
+		menu = TotemMenu.inst;
 		fgm.LoadSave(new gameSave(true, "Ann"));
 		caravan c = fgm.GetCaravan();
 		(c.blood, c.light, c.shadow) = (blood, light, shadow);
