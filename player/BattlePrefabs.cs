@@ -158,6 +158,13 @@ namespace Host
 				Fill(trap, "rest", "hit");
 				trap.hit.gameObject.SetActive(false);
 			});
+			// The spin slash's blade: the spin lasts while its frames play; it widens the trail.
+			StandIn.Prefab("SpinSlashAnim", go =>
+			{
+				go.AddComponent<SpriteRenderer>();
+				go.AddComponent<anim2D>().frames = Resources.LoadAll<Sprite>("SpinSlashAnim");
+				Child(go, "Trail").AddComponent<TrailRenderer>();
+			});
 			StandIn.Prefab("GrapplingHookLine", go => { go.AddComponent<LineRenderer>(); go.AddComponent<TensionLine>(); });
 			StandIn.Prefab("cannonReticle", go => go.AddComponent<cannonReticle>().dotObject = Resources.Load<GameObject>("Reticle Dot"));
 			// The auto-fire reticle: a cone of dots with the cone it draws under it.

@@ -175,6 +175,13 @@ public class LevelTests : IDisposable
 		Assert.True(winner.inst.loopMusic.audOne.isPlaying);
 		Assert.True(winner.inst.postBat.gameObject.activeInHierarchy);
 		Assert.True(NewPostBattleScreen.Active());
+		// A key leaves the screen once it has counted the experience, which the save's Logan keeps.
+		Frames(300);
+		StandIn.KeyDown(KeyCode.Space);
+		Frames(2);
+		man won = spawnAllies.followersUnits[0].repMan;
+		Assert.True(won.experience > 0);
+		Assert.Equal((won.level, won.experience), (fgm.GetParty()[0].level, fgm.GetParty()[0].experience));
 		Assert.Empty(StandIn.errors);
 	}
 

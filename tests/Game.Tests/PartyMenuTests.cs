@@ -31,7 +31,7 @@ public class PartyMenuTests : IDisposable
 	public void Dispose()
 	{
 		StandIn.Reset();
-		partyMenu.enabled = false;
+		partyMenu.enabled = rankUpScreen.active = false;
 		worldMapAvatar.inst = null;
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
@@ -139,48 +139,34 @@ public class PartyMenuTests : IDisposable
 		Assert.Empty(StandIn.errors);
 	}
 
-	// The job table as the promotion reads it: a block per job (name and rank, then ability; the growth rows), with
-	// the jobs it promotes to in the row under the block.
-	const string PromotionTable = "Soldier,0,,,\nHP,STR,,SPD,RNG\n18,5,0,4,3\n1,1,0,0,0\n1,0,0,1,0\n1,1,0,0,0\n1,0,0,0,1\n1,1,0,1,0\nWarrior,,,,\n\n"
-		+ "Warrior,1,cleave,,\nHP,STR,,SPD,RNG\n20,6,0,4,3\n1,1,0,0,0\n1,0,0,1,0\n1,1,0,0,0\n1,0,0,0,1\n3,2,0,1,0\n\n\n";
-
+	// With the job table in Resources: a soldier at level 10 is offered the warrior, whose growth row adds 2 vitality.
 	[Fact]
 	public void PromoteAtLevelTenOffersTheNextJobAndPromotesTheMemberToIt()
 	{
-		StandIn.Register("excel/levelValues", new TextAsset(PromotionTable));
-		try
-		{
-			rankUpScreen.active = false;
-			StartOnTheMap();
-			partyMember logan = fgm.GetParty()[0];
-			logan.level = 10;
-			int vitality = logan.vitality;
-			// The map avatar's look, which the promotion refreshes.
-			manRef look = Part<manRef>(worldMapAvatar.inst.gameObject, "Logan");
-			look.overrideCharacter = flamChar.Logan;
-			look.checkPartyForCharacter = true;
-			worldMapAvatar.inst.pd = look.gameObject.AddComponent<peaceDrawer>();
-			partyMenu menu = Open();
+		rankUpScreen.active = false;
+		StartOnTheMap();
+		partyMember logan = fgm.GetParty()[0];
+		logan.level = 10;
+		int vitality = logan.vitality;
+		// The map avatar's look, which the promotion refreshes.
+		manRef look = Part<manRef>(worldMapAvatar.inst.gameObject, "Logan");
+		look.overrideCharacter = flamChar.Logan;
+		look.checkPartyForCharacter = true;
+		worldMapAvatar.inst.pd = look.gameObject.AddComponent<peaceDrawer>();
+		partyMenu menu = Open();
 
-			Click(menu.cam, menu.rankUpButton);
-			Frames(60);
-			rankUpScreen up = menu.classUpgrade;
-			Assert.Equal(fjob.Warrior, up.choices[0].current.jobType);
-			Assert.False(up.choices[1].gameObject.activeSelf);
-			Click(menu.cam, up.clickToPromote);
-			Frames(120);
+		Click(menu.cam, menu.rankUpButton);
+		Frames(60);
+		rankUpScreen up = menu.classUpgrade;
+		Assert.Equal(fjob.Warrior, up.choices[0].current.jobType);
+		Assert.False(up.choices[1].gameObject.activeSelf);
+		Click(menu.cam, up.clickToPromote);
+		Frames(120);
 
-			Assert.Equal((fjob.Warrior, fjob.Soldier, vitality + 3), (logan.job, Assert.Single(logan.prevJobs), logan.vitality));
-			Assert.Same(logan, menu.mainChar.currentPM);
-			Assert.Equal(fjob.Warrior, worldMapAvatar.inst.pd.selfMan.jobType);
-			Assert.False(up.clickToPromote.gameObject.activeSelf);
-			Assert.Empty(StandIn.errors);
-		}
-		finally
-		{
-			StandIn.Register("excel/levelValues", null);
-			fgm.inst?.LoadNecessaryCSVs();
-			rankUpScreen.active = false;
-		}
+		Assert.Equal((fjob.Warrior, fjob.Soldier, vitality + 2), (logan.job, Assert.Single(logan.prevJobs), logan.vitality));
+		Assert.Same(logan, menu.mainChar.currentPM);
+		Assert.Equal(fjob.Warrior, worldMapAvatar.inst.pd.selfMan.jobType);
+		Assert.False(up.clickToPromote.gameObject.activeSelf);
+		Assert.Empty(StandIn.errors);
 	}
 }
