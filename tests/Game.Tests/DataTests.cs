@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -109,10 +108,6 @@ public class DataTests : IDisposable
 	public void InBattleAPartyMemberAndAnEnemyOfAJobEachHaveTheirTwoAbilitiesAndTheEnemyPlans()
 	{
 		OnSave("CH2");
-		// The effect prefabs that the abilities make, which the start's fgm prefab leaves empty for now.
-		foreach (FieldInfo f in typeof(abilityPrefabs).GetFields())
-			if (f.FieldType == typeof(GameObject) && f.GetValue(abilityPrefabs.inst) == null)
-				f.SetValue(abilityPrefabs.inst, StandIn.Prefab(f.Name, go => go.AddComponent<SpriteRenderer>()));
 		// A level's scene: its camera, the loading screen, the map's info, its grid with its pathfinder, the manager, a
 		// spawner for Hommel, one for an enemy archer and a grunt spawner.
 		var cam = new GameObject("Main Camera");
