@@ -45,18 +45,22 @@ public class AITests : IDisposable
 		StandIn.Prefab("Enemies/Elite Swordsman", go => Enemy(go, EnemyType.Elite_Swordsman, "stab", "lunge").overrideAggroDist = 250);
 		tools.CreateFromResources("fgm");
 
-		// The battle scene: its camera, the map's info, the loading screen kept from the title, the map's grid with its
-		// pathfinder, the player's knight and the manager.
+		// The battle scene, the player's knight and the manager.
+		BattleScene();
+		knight = new UnitToSpawn(new man { name = "Knight", _vitality = 20 }) { position = new Vector3(40, 48, 0) }.Spawn();
+		Manager();
+	}
+
+	// A battle scene's objects before its units: its camera, the map's info, the loading screen kept from the title,
+	// and the map's grid (320 by 96, scanned from the obstacles) with its pathfinder.
+	internal static void BattleScene()
+	{
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<camScript>();
 		new GameObject("Map Info").AddComponent<mapInfo>().skipPreparation = true;
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
-		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 		var map = new GameObject("Gridmap");
 		map.SetActive(false);
 		Gridmap gm = map.AddComponent<Gridmap>();
@@ -66,7 +70,11 @@ public class AITests : IDisposable
 		gm.scanMask = LayerMask.GetMask("obstacle");
 		map.AddComponent<Pathfinder>().currentGrid = gm;
 		map.SetActive(true);
-		knight = new UnitToSpawn(new man { name = "Knight", _vitality = 20 }) { position = new Vector3(40, 48, 0) }.Spawn();
+	}
+
+	// The scene's manager, which neither wins nor loses on its own.
+	internal static void Manager()
+	{
 		manager m = new GameObject("manager").AddComponent<manager>();
 		m.canWin = m.canLose = false;
 		m.noTransitionSound = true;

@@ -22,11 +22,7 @@ public class BattleRulesTests
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = Part<SpriteRenderer>(loading, "cover");
-		ls.icon = Part<SpriteRenderer>(loading, "icon");
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 		tools.CreateFromResources("fgm");
 		StandIn.Frame();
 		caravan c = fgm.GetCaravan();

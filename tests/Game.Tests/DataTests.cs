@@ -108,33 +108,10 @@ public class DataTests : IDisposable
 	public void InBattleAPartyMemberAndAnEnemyOfAJobEachHaveTheirTwoAbilitiesAndTheEnemyPlans()
 	{
 		OnSave("CH2");
-		// A level's scene: its camera, the loading screen, the map's info, its grid with its pathfinder, the manager, a
-		// spawner for Hommel, one for an enemy archer and a grunt spawner.
-		var cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		cam.AddComponent<camScript>();
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
-		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
-		var info = new GameObject("Map Info");
-		info.SetActive(false);
-		info.AddComponent<mapInfo>().skipPreparation = true;
-		info.SetActive(true);
-		var map = new GameObject("Gridmap");
-		map.SetActive(false);
-		Gridmap gm = map.AddComponent<Gridmap>();
-		gm.autoStart = gm.createFromScan = true;
-		gm.scanWidth = 320;
-		gm.scanHeight = 96;
-		gm.scanMask = LayerMask.GetMask("obstacle");
-		map.AddComponent<Pathfinder>().currentGrid = gm;
-		map.SetActive(true);
-		manager m = new GameObject("manager").AddComponent<manager>();
-		m.canWin = m.canLose = false;
-		m.noTransitionSound = true;
+		// A level's scene: its objects as AITests builds them, the manager, a spawner for Hommel, one for an enemy
+		// archer and a grunt spawner.
+		AITests.BattleScene();
+		AITests.Manager();
 		var ally = new GameObject("ally").AddComponent<newSpawner>();
 		ally.character = flamChar.Hommel;
 		ally.transform.position = new Vector3(40, 48, 0);

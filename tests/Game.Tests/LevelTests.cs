@@ -43,11 +43,7 @@ public class LevelTests : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		Host.Scenes.RegisterPrefabs();
 		// The loading screen kept from the title.
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
-		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 	}
 
 	public void Dispose()

@@ -64,11 +64,7 @@ public class PartyMenuTests : IDisposable
 	// it makes, on the world map the menu opens over.
 	static void StartOnTheMap()
 	{
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = Part<SpriteRenderer>(loading, "cover");
-		ls.icon = Part<SpriteRenderer>(loading, "icon");
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 		tools.CreateFromResources("fgm");
 		// The menu looks for the map's avatar.
 		var map = new GameObject("World Map");

@@ -76,11 +76,7 @@ public class ServerTests
 		GameServer.Server server = local.server;
 		// The game manager and the loading screen, kept from the title.
 		FeedbackTests.GameManager();
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		loadingScreen ls = loading.AddComponent<loadingScreen>();
-		ls.cover = Add<SpriteRenderer>(loading, "cover");
-		ls.icon = Add<SpriteRenderer>(loading, "icon");
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 		PlayerPrefs.SetInt("Helped_MultiplayerIntro", 1);
 		// The server's policies, as its socket sends them: a match times out a day after its last move.
 		NetTests.Socket().Deliver("receive_server_policies", new JSONObject("{\"match_timeout_days\":1}"));

@@ -45,33 +45,14 @@ public class SlipTests : IDisposable
 		Directory.Delete(dir, true);
 	}
 
-	// A battle scene as AITests builds it: the game manager, camera, loading screen, the map's grid with its
-	// pathfinder, the player's knight at the given spot and the manager.
+	// A battle scene as AITests builds it: the game manager, the scene's objects, the player's knight at the given
+	// spot and the manager.
 	void Battle(Vector2 knightAt)
 	{
 		tools.CreateFromResources("fgm");
-		var cam = new GameObject("Main Camera") { tag = "MainCamera" };
-		cam.AddComponent<Camera>();
-		cam.AddComponent<camScript>();
-		new GameObject("Map Info").AddComponent<mapInfo>().skipPreparation = true;
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
-		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
-		var map = new GameObject("Gridmap");
-		map.SetActive(false);
-		Gridmap gm = map.AddComponent<Gridmap>();
-		gm.autoStart = gm.createFromScan = true;
-		gm.scanWidth = 320;
-		gm.scanHeight = 96;
-		gm.scanMask = LayerMask.GetMask("obstacle");
-		map.AddComponent<Pathfinder>().currentGrid = gm;
-		map.SetActive(true);
+		AITests.BattleScene();
 		knight = new UnitToSpawn(new man { name = "Knight", _vitality = 20 }) { position = (Vector3)knightAt }.Spawn();
-		manager m = new GameObject("manager").AddComponent<manager>();
-		m.canWin = m.canLose = false;
-		m.noTransitionSound = true;
+		AITests.Manager();
 	}
 
 	// An enemy of the given type and abilities, spawned as a level's MainSpawner does.

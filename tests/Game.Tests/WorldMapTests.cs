@@ -49,13 +49,7 @@ public class WorldMapTests : IDisposable
 	void LoadSave()
 	{
 		tools.CreateFromResources("fgm");
-		var loading = new GameObject("Loading Screen");
-		loading.AddComponent<Camera>().enabled = false;
-		var ls = loading.AddComponent<loadingScreen>();
-		ls.cover = new GameObject("cover").AddComponent<SpriteRenderer>();
-		ls.icon = new GameObject("icon").AddComponent<SpriteRenderer>();
-		ls.cover.transform.SetParent(loading.transform);
-		ls.icon.transform.SetParent(loading.transform);
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 		StandIn.Frame();
 		var gs = new gameSave(true, "Ann") { toIntro = false };
 		gs.variables.Add("mapState_forestEdge", "noVisit");
