@@ -31,17 +31,9 @@ public class AITests : IDisposable
 		unit.GlobalDamageCheckers.Clear();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 
-		// The start's prefabs, and what this battle's enemies are: the grunts' looks and two enemy types, each
-		// with its AI on it.
+		// The start's prefabs (the grunts' looks, the swordsman with his lunge and grunt AI), and an elite swordsman
+		// who spots from farther.
 		Host.Scenes.RegisterPrefabs();
-		StandIn.Prefab("HumanTypes/Grunt", go =>
-		{
-			var h = go.AddComponent<HumanTypeInfo>();
-			h.hairColors = new SerializedColor[] { Color.black };
-			h.skinColors = new SerializedColor[] { Color.white };
-			h.hairTypes = new[] { 0 };
-		});
-		StandIn.Prefab("Enemies/Swordsman", go => Enemy(go, EnemyType.Swordsman, "lunge"));
 		StandIn.Prefab("Enemies/Elite Swordsman", go => Enemy(go, EnemyType.Elite_Swordsman, "stab", "lunge").overrideAggroDist = 250);
 		tools.CreateFromResources("fgm");
 

@@ -80,13 +80,8 @@ public class BattleRulesTests
 		return go.AddComponent<T>();
 	}
 
-	static readOut Line(GameObject parent, string name)
-	{
-		return Part<TextMesh>(parent, name).gameObject.AddComponent<readOut>();
-	}
-
-	// The post-battle screen as winner holds it: covers, read-outs and the prompt; a figure and a card for each
-	// follower; the UI camera it scales to (its updates, which follow the main camera's camScript, stay off).
+	// The post-battle screen as the battle's UI holds it under its winner (a copy of the one in TOTALUI), and the UI
+	// camera it scales to (its updates, which follow the main camera's camScript, stay off).
 	static postBattleScreen PostBattleScreen()
 	{
 		var ui = new GameObject("uiCam");
@@ -96,40 +91,10 @@ public class BattleRulesTests
 		uc.deprec = false;
 		ui.SetActive(true);
 		uc.enabled = false;
-		GameObject figure = StandIn.Prefab("test/manDraw", go => go.AddComponent<manDrawer>());
-		GameObject card = StandIn.Prefab("test/card", go =>
-		{
-			go.AddComponent<AudioSource>();
-			var cc = go.AddComponent<charCard_postBattle>();
-			cc.drawer = Part<manDrawer>(go, "drawer");
-			cc.flashUpdate = Part<anim2D>(go, "flash");
-			cc.vit = Part<TextMesh>(go, "vit");
-			cc.str = Part<TextMesh>(go, "str");
-			cc.def = Part<TextMesh>(go, "def");
-			cc.spd = Part<TextMesh>(go, "spd");
-			cc.rng = Part<TextMesh>(go, "rng");
-			cc.lvl = Part<TextMesh>(go, "lvl");
-			cc.ex = Part<TextMesh>(go, "ex");
-			cc.name = Part<TextMesh>(go, "name");
-			cc.expBar = Part<SpriteRenderer>(go, "expBar");
-			cc.expBorder = Part<SpriteRenderer>(go, "expBorder");
-		});
-		var root = new GameObject("postBattle");
-		root.SetActive(false);
-		var pb = root.AddComponent<postBattleScreen>();
-		pb.mainCover = Part<SpriteRenderer>(root, "mainCover");
-		pb.art = Part<SpriteRenderer>(root, "art");
-		pb.backCover = Part<SpriteRenderer>(root, "backCover");
-		pb.victoryName = Line(root, "victoryName");
-		pb.kills = Line(root, "kills");
-		pb.gold = Line(root, "gold");
-		pb.totalEx = Line(root, "totalEx");
-		pb.stealth = Line(root, "stealth");
-		pb.pressToGo = Part<TextMesh>(root, "pressToGo").gameObject;
-		pb.manDraw = figure;
-		pb.card = card;
-		root.SetActive(true);
-		return pb;
+		GameObject held = Resources.Load<GameObject>("TOTALUI").GetComponentInChildren<postBattleScreen>(true).gameObject;
+		GameObject screen = UnityEngine.Object.Instantiate(held);
+		screen.SetActive(true);
+		return screen.GetComponent<postBattleScreen>();
 	}
 
 	[Fact]

@@ -58,13 +58,6 @@ public class SlipTests : IDisposable
 	// An enemy of the given type and abilities, spawned as a level's MainSpawner does.
 	static unit Enemy(EnemyType type, string[] abilities, Vector2 at)
 	{
-		StandIn.Prefab("HumanTypes/Grunt", go =>
-		{
-			var h = go.AddComponent<HumanTypeInfo>();
-			h.hairColors = new SerializedColor[] { Color.black };
-			h.skinColors = new SerializedColor[] { Color.white };
-			h.hairTypes = new[] { 0 };
-		});
 		StandIn.Prefab("Enemies/" + type, go =>
 		{
 			var info = go.AddComponent<EnemyTypeInfo>();
