@@ -87,6 +87,13 @@ namespace Host
 				go.AddComponent<BoxCollider2D>().size = new Vector2(32, 16);
 				go.AddComponent<spriteState>().states = new Sprite[2];
 			});
+			// The party chooser before a match (prematchSpawner): the cursors over a slot and a choice, each slot's
+			// highlight, the chosen member's text, the choice row's flash and the puff where a member switches in.
+			foreach (string cursor in new[] { "cursorSelect", "cursorHighlight", "charChooseHighlight" })
+				StandIn.Prefab(cursor, go => go.AddComponent<SpriteRenderer>());
+			StandIn.Prefab("choiceText", go => go.AddComponent<TextMesh>());
+			StandIn.Prefab("2bl", go => { go.AddComponent<SpriteRenderer>(); go.AddComponent<anim2D>(); });
+			StandIn.Prefab("charSwitch", go => { go.AddComponent<SpriteRenderer>(); go.AddComponent<anim2D>().frames = Resources.LoadAll<Sprite>("charSwitch"); });
 			// The point a checkmate match is won on: a ring of dots, a crown to click, its hover text.
 			StandIn.Prefab("CheckmateCapturePoint", go =>
 			{
