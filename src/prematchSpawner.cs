@@ -79,6 +79,7 @@ public class prematchSpawner : MonoBehaviour {
             previews[i] = preview.AddComponent<manDrawer>();
             preview.transform.parent = this.transform;
             preview.transform.position = points[i].position;
+            previews[i].originalPos = preview.transform.localPosition;
             previews[i].drawShadow = true;
             previews[i].drawWeapon = true;
             previews[i].SetMan(fgm.inst.currentSave.saveCaravan.party[i].ToMan());
@@ -96,6 +97,7 @@ public class prematchSpawner : MonoBehaviour {
             choices[i].transform.parent = holder.transform;
             choices[i].gameObject.layer = 13;
             choices[i].transform.localPosition = new Vector3(16 * i, 0);
+            choices[i].originalPos = choices[i].transform.localPosition;
             choices[i].drawShadow = true;
             choices[i].drawWeapon = true;
             choices[i].SetMan(fgm.GetParty()[i].ToMan());

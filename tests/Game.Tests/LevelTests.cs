@@ -366,4 +366,38 @@ public class LevelTests : IDisposable
 		Assert.All(spawnAllies.followersUnits, u => Assert.True(u.Dead()));
 		Assert.Empty(StandIn.errors);
 	}
+	// A match's level whose party chooser (a prematchSpawner with one place, at (-60, 0)) holds fewer places than
+	// the party (the debug save's Logan, and Orborel added): the place's figure stands at its point, the click on
+	// it shows the party in a row, a click on Orborel there swaps him in, and Begin spawns him at the place.
+	[Fact]
+	public void ThePrematchChooserSwapsInAPartyMemberAndBeginSpawnsHimAtThePlace()
+	{
+		var roots = new System.Collections.Generic.List<GameObject>();
+		GameObject Root(string name) { var go = new GameObject(name); go.SetActive(false); roots.Add(go); return go; }
+		Root("Map Info").AddComponent<mapInfo>().skipPreparation = true;
+		Root("Battle").AddComponent<Camera>().gameObject.AddComponent<Battle>();
+		Root("manager").AddComponent<manager>().teamColors = new[] { Color.blue, Color.red, Color.white, Color.green };
+		var chooser = Root("Prematch").AddComponent<prematchSpawner>();
+		chooser.points = new[] { Root("Point").transform };
+		chooser.points[0].position = new Vector3(-60, 0, 0);
+		chooser.numAlliesAllowed = 1;
+		chooser.addTheseCharacters = new[] { flamChar.Orborel };
+		foreach (GameObject r in roots) r.SetActive(true);
+		Frames(30);
+
+		manDrawer place = chooser.GetComponentsInChildren<manDrawer>().Single(d => d.name == "charPreview");
+		Assert.Equal(new Vector3(-60, 0, 0), place.transform.position);
+		Click(Camera.main, place.transform.position);
+		manDrawer[] row = GameObject.Find("choiceHolder").GetComponentsInChildren<manDrawer>();
+		Assert.Equal(new[] { -44f, -28f }, row.Select(d => d.transform.position.x));
+		Click(Camera.main, row.Single(d => d.current.currentCharacter == flamChar.Orborel).transform.position);
+		Assert.Equal(flamChar.Orborel, place.current.currentCharacter);
+		Click(uiCam.UICam(), chooser.GetComponentInChildren<spriteState>().transform.position);
+
+		Assert.True(Plan());
+		unit orborel = Assert.Single(spawnAllies.followersUnits);
+		Assert.Equal(flamChar.Orborel, orborel.repMan.currentCharacter);
+		Assert.Equal(new Vector2(-60, -4), orborel.truePos);
+		Assert.Empty(StandIn.errors);
+	}
 }
