@@ -183,12 +183,6 @@ public class currentGame : MonoBehaviour
 		inst.LoadFile(index);
 		inst.SaveToHere();
 		
-		
-		// Names lose their last character after every load.
-		inst.hero.name = inst.hero.name.Substring(0, inst.hero.name.Length - 1);
-		foreach(man m in inst.followers)
-			m.name = m.name.Substring(0, m.name.Length - 1);
-		
 		ToWorldMap();
 	}
 	

@@ -29,7 +29,8 @@ public class LegacySaveTests : IDisposable
 	}
 
 	// The hero made on the creation screen, armed as it hands him on, starts a new legacy game: the save is
-	// written and read back with the hero's and each follower's weapon.
+	// written and read back with the hero's and each follower's weapon, and the names stay whole through
+	// the new game and a later load.
 	[Fact]
 	public void NewGameSavesAndReadsBackArmedHeroes()
 	{
@@ -39,6 +40,7 @@ public class LegacySaveTests : IDisposable
 		game.possibleFollowerJobs = new[] { 1, 6 };
 		var hero = new man { jobType = fjob.Soldier, GenerateRandom = true, level = 10 };
 		hero.KickStart();
+		hero.name = "fenn";
 		hero.currentWeapon = new battleWeapon();
 
 		currentGame.NewGame(hero, 5, 0);
@@ -48,6 +50,10 @@ public class LegacySaveTests : IDisposable
 		foreach (man m in new[] { currentGame.GetHero(), currentGame.GetFollowers()[0], currentGame.GetFollowers()[4] })
 			Assert.Same(m, m.currentWeapon.selfMan);
 		Assert.Equal(fjob.Soldier, currentGame.GetHero().jobType);
+		string follower = saveLoad.ReadXML("save0.xml").followers[0].name;
+		currentGame.LoadGame(0);
+		Assert.Equal("fenn", currentGame.GetHero().name);
+		Assert.Equal(follower, currentGame.GetFollowers()[0].name);
 		Assert.Empty(StandIn.errors);
 	}
 }
