@@ -259,6 +259,8 @@ public class loadingScreen : MonoBehaviour
         }
         worldMapNode.numNodes = 0;
 		mapLocation.numLocations = 0;
+		skit.numSkitsAvailable = 0;
+		skit.currentSkit = 0;
 		fgm.cutscene = false;
 		systemMenu.active = false;
         if (path != string.Empty && path[0] == '[')

@@ -187,4 +187,39 @@ public class WorldMapTests : IDisposable
 		Assert.Same(tower, worldMapAvatar.inst.host);
 		Assert.Empty(StandIn.errors);
 	}
+
+	// A skit standing on the map, waiting for nothing.
+	static skit Skit(string name)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		go.AddComponent<cutsceneActionReader>().arr = new[] { new cutsceneActionReader.action { text = "Around the fire." } };
+		var sk = go.AddComponent<skit>();
+		sk.conditions = new saveCondition[0];
+		sk.requiredUnlocks = sk.mustNotBeUnlocked = new mapLocation[0];
+		sk.requiredCharacters = new flamChar[0];
+		sk.requiredFacts = new string[0];
+		go.SetActive(true);
+		return sk;
+	}
+
+	// The map is left and loaded again, its skit waking with the scene as a return to it would bring.
+	[Fact]
+	public void SecondVisitOffersAndPlaysItsOwnSkit()
+	{
+		LoadSave();
+		Skit("Campfire Stories");
+		StandIn.Frame();
+		skit again = null;
+		SceneManager.sceneLoaded += (s, m) => again = Skit("Campfire Stories");
+		loadingScreen.LoadLevel(-1, "abbolMap", 0, false, true);
+		StandIn.Frame();
+		Host.Program.Settle();
+
+		Assert.Same(again, skit.SkitAvailable());
+		skit.GetSkit().Play();
+		Assert.Equal("played", gameSave.GetString("skit_Campfire Stories"));
+		Assert.Null(skit.SkitAvailable());
+		Assert.Empty(StandIn.errors);
+	}
 }
