@@ -1185,7 +1185,7 @@ public class cutsceneActionReader : doRoutine
 			pitch = parseHelper.ParseFloat (ss [1]);
 		}
 		string filename = ss [0];
-		soundPlayer.PlayFromResources ("sounds/" + filename, pitch, 1f);
+		soundPlayer.PlayFromResources ("sounds/" + filename, 1f, pitch);
 		yield break;
 	}
 	

@@ -72,10 +72,12 @@ public class DialogueTests : IDisposable
 		go.SetActive(true);
 	}
 
+	// The conversation opens with a door sound at a raised pitch.
 	[Fact]
 	public void ConversationShowsEachLineWithItsSpeakerUntilAPressAndAChoiceIsKeptAsAFact()
 	{
-		Scene("/speaker:logan:left",
+		Scene("/sfx:door:1.5",
+			"/speaker:logan:left",
 			"We should leave before dark.",
 			"/speaker:right:petra",
 			"Or we could stay the night.",
@@ -87,6 +89,8 @@ public class DialogueTests : IDisposable
 			"/addfact:left_town");
 
 		StandIn.Run(4f);
+		AudioSource door = Array.Find(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip?.name == "door");
+		Assert.Equal((1f, 1.5f), (door.volume, door.pitch));
 		Assert.True(fgm.cutscene);
 		Assert.Equal("Logan", Shown(screen.name));
 		Assert.Equal("We should leave before dark.", Shown(screen.currentText));
