@@ -120,7 +120,7 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 				{
 					if (this.regs.Length > k && this.regs[k].current != null)
 					{
-						this.regs[k].lastLoc.text = this.regs[k].current.mapName;
+						this.regs[k].lastLoc.text = this.regs[k].current.unplayable ? "Unplayable" : this.regs[k].current.mapName;
 						this.regs[k].editButton.active = true;
 						this.regs[k].editButton.gameObject.SetActive(true);
 						this.regs[k].mb.active = !this.regs[k].current.unplayable;

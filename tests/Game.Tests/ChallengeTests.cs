@@ -129,4 +129,23 @@ public class ChallengeTests : IDisposable
 		Assert.Equal(new[] { false, true }, challengePlayer.inst.musics.Select(m => m.activeSelf));
 		Assert.Empty(StandIn.errors);
 	}
+
+	// Delete mode, entered and left, puts each slot's label back: an unfinished challenge reads Unplayable again.
+	[Fact]
+	public void LeavingDeleteModeLabelsAnUnfinishedChallengeUnplayable()
+	{
+		flamChallengeLoader.AllChallenges();
+		flamChallengeLoader.Save(new flamChallenge("Draft") { mapName = "nochwood", unplayable = true, allUnits = new challengeUnit[0] }, "Draft");
+		Host.Scenes.Start();
+		Do("key Space");
+		Do("click Challenges");
+		string shown = Host.View.Show();
+
+		Do("click Delete");
+		Assert.Contains("Delete?", Host.View.Show());
+		Do("click Delete");
+		Assert.Equal(shown, Host.View.Show());
+		Assert.Contains("Unplayable", shown);
+		Assert.Empty(StandIn.errors);
+	}
 }
