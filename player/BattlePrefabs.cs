@@ -131,8 +131,10 @@ namespace Host
 			// What abilities throw, shoot and drop, with the parts they set.
 			foreach (string shot in new[] { "arrow", "snipeArrow", "blastBullet", "interceptorLance", "felinaDashArrow", "SwordwaveShot" })
 				StandIn.Prefab(shot, go => Projectile(go));
-			foreach (string shot in new[] { "arrowBouncer", "aerialArrow", "aerialFlamingArrow", "felinaShootUp" })
+			foreach (string shot in new[] { "arrowBouncer", "aerialArrow", "aerialFlamingArrow" })
 				StandIn.Prefab(shot, go => { go.AddComponent<SpriteRenderer>(); go.AddComponent<arrowBouncer>(); Child(go, "Trail").AddComponent<TrailRenderer>(); });
+			// The arrow Felina shoots up with each bomb of her volley is for show: the bomb does the damage.
+			StandIn.Prefab("felinaShootUp", go => { go.AddComponent<SpriteRenderer>(); go.AddComponent<arrowBouncer>().explode = false; });
 			foreach (string vial in new[] { "vialObj", "flarosObj" })
 				StandIn.Prefab(vial, go => { go.AddComponent<SpriteRenderer>(); go.AddComponent<anim2D>(); Child(go, "vialShadow").AddComponent<SpriteRenderer>(); });
 			foreach (string sprite in new[] { "bflareObj", "yellowTornado", "SpriteOutline", "thinBlip", "thickTallBlip" })
@@ -373,7 +375,7 @@ namespace Host
 		}
 
 		// An enemy type's prefab: plain stats, the humans it is drawn from, its abilities and its AI, after its name;
-		// the AIs and behaviour written for a kind (krow, the dark mark, the rogue, the champion) get the slots they use.
+		// the AIs and behaviour written for a kind (krow, the dark mark, the rogue, the champion, Felina) get the slots they use.
 		static void Enemy(GameObject go, EnemyType t)
 		{
 			string n = t.ToString();
@@ -388,11 +390,14 @@ namespace Host
 			info.abilities = n.EndsWith("Archer") ? new[] { "shoot" } : t == EnemyType.Swordsman ? new[] { "lunge" } : t == EnemyType.Elite_Swordsman ? new[] { "stab", "lunge" }
 				: t == EnemyType.Medic ? new[] { "cure" } : n.EndsWith("Knight") ? new[] { "cleave" } : t == EnemyType.Krow ? new[] { "stab", "parry" }
 				: t == EnemyType.Black_Mark ? new[] { "stab", "blink", "sneak", "bflare" } : t == EnemyType.Dread_Rogue ? new[] { "stab", "blink", "sneak" }
-				: t == EnemyType.Omosh_Champion || t == EnemyType.Elite_Leaper ? new[] { "leap" } : t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
+				: t == EnemyType.Omosh_Champion || t == EnemyType.Elite_Leaper ? new[] { "leap" } : t == EnemyType.Felina ? new[] { "felinaAerialShot", "piercer", "felinaDashShot" }
+				: t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
 			if (t == EnemyType.Omosh_Champion) info.behavior = "omosh_champion_behavior";
+			if (t == EnemyType.Felina) info.mobName = "felina";
 			if (t == EnemyType.Krow) go.AddComponent<krowAI>();
 			else if (t == EnemyType.Black_Mark) go.AddComponent<BlackMarkDarkAI>();
 			else if (t == EnemyType.Dread_Rogue) go.AddComponent<rogueAI>();
+			else if (t == EnemyType.Felina) go.AddComponent<sniperAI>();
 			else if (t != EnemyType.Dummie) go.AddComponent<gruntAI>();
 		}
 	}

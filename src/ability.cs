@@ -332,7 +332,7 @@ public class ability{
 		if(s == null) return null;
 		s = s.ToLower ();
 		string type = s;
-		System.Type t = System.Type.GetType(type);
+		System.Type t = System.Type.GetType(type, false, true);
 		if(t == null){
 			return null;
 		}

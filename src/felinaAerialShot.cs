@@ -235,7 +235,7 @@ public class felinaAerialShot : ability
 
     void Fire()
     {
-        unit enemy = parent.commander.FindRandomEnemy();
+        unit enemy = aiTools.FindClosestEnemy(parent, 10000f);
         camScript.inst.StartRumble(1, 0.1f, 30);
         // numLeft + numLaunched equals the full bomb count here, since the decrement comes after.
         // So every interval is 5 / total and the volley spans about 5 s. With 12 bombs that is

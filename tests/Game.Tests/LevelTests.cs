@@ -240,6 +240,8 @@ public class LevelTests : IDisposable
 	[Fact]
 	public void EveryEnemyTypeSpawnsFromItsPrefabWithItsAIAndFightsATurn()
 	{
+		// Felina's sniper AI relocates between the scene's nodes.
+		new GameObject("Node").transform.SetParent(new GameObject("SniperAI Nodes").transform);
 		BuildLevel(EnemyType.Dummie);
 		EnemyType[] types = Enum.GetValues(typeof(EnemyType)).Cast<EnemyType>().Where(t => t != EnemyType.None).ToArray();
 		for (int i = 0; i < types.Length; i++)
@@ -258,6 +260,27 @@ public class LevelTests : IDisposable
 		Execute();
 		Plan();
 		Assert.All(Units(0), u => Assert.True(u.health < u.totalHealth));
+		Assert.Empty(StandIn.errors);
+	}
+
+	// Felina from her spawner fights as her sniper AI plans: her aerial volley first, its twelve bombs falling on the
+	// party in the next turn, in which she plans her piercer.
+	[Fact]
+	public void FelinaBombardsThePartyWithHerVolleyThenPlansHerPiercer()
+	{
+		new GameObject("Node").transform.SetParent(new GameObject("SniperAI Nodes").transform);
+		BuildLevel(EnemyType.Felina);
+		Assert.True(Plan());
+		unit felina = Units(1).Single();
+		Assert.IsType<sniperAI>(felina.currentAI);
+		Assert.IsType<felinaAerialShot>(Assert.Single(felina.AbilitiesPlanned()));
+		Execute();
+		Assert.True(Plan());
+		Assert.Equal(12, UnityEngine.Object.FindObjectsOfType<battleBomb>().Length);
+		Assert.IsType<piercer>(Assert.Single(felina.AbilitiesPlanned()));
+		Execute();
+		Plan();
+		Assert.All(Units(0), u => Assert.True(u.Dead()));
 		Assert.Empty(StandIn.errors);
 	}
 
