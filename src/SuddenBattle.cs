@@ -37,6 +37,8 @@ public class SuddenBattle : MonoBehaviour
         tools.CreateFromResources("Battle Assets/Battle Setup");
 
         List<flamChar> spawnedChars = new List<flamChar>();
+        spawnAllies.followers = new List<man>();
+        spawnAllies.followersUnits = new List<unit>();
 
         if (civilian.allCivilians != null)
         {
@@ -58,6 +60,8 @@ public class SuddenBattle : MonoBehaviour
                         partyMember p = fgm.GetCaravan().CallPartyMember(c);
                         
                         unit u = alliesPresent.SpawnAlly(c, mr.transform.position, p.level, mr.GetComponent<peaceDrawer>().facingUp, mr.GetComponent<peaceDrawer>().facingLeft, true);
+                        spawnAllies.followers.Add(u.repMan);
+                        spawnAllies.followersUnits.Add(u);
                         
                         spawnedChars.Add(c);
                     }
@@ -73,6 +77,8 @@ public class SuddenBattle : MonoBehaviour
                     partyMember p = fgm.GetCaravan().CallPartyMember(c);
 
                     unit u = alliesPresent.SpawnAlly(c, pp.transform.position, p.level, pp.GetComponent<peaceDrawer>().facingUp, pp.GetComponent<peaceDrawer>().facingLeft, true);
+                    spawnAllies.followers.Add(u.repMan);
+                    spawnAllies.followersUnits.Add(u);
                     spawnedChars.Add(c);
                 
                 }

@@ -284,10 +284,12 @@ public class LevelTests : IDisposable
 		Assert.Empty(StandIn.errors);
 	}
 
-	// A peaceful place (its camera, map info and the game manager kept from before) where the O key starts a
-	// fight on the spot: the battle's set-up comes in with its own camera, grid and manager.
+	// A peaceful place (its camera, map info and the game manager kept from before, Logan of the party among its
+	// townsfolk) where the O key starts a fight on the spot: the battle's set-up comes in with its own camera, grid
+	// and manager, and Logan fights where he stood. When a foe spawned there falls to him, the post-battle screen
+	// counts his experience, which the save keeps.
 	[Fact]
-	public void APeacefulPlaceBreaksIntoBattleOnTheSpot()
+	public void APeacefulPlaceBreaksIntoBattleOnTheSpotAndItsWinGivesThePartyItsExperience()
 	{
 		tools.CreateFromResources("fgm");
 		var cam = new GameObject("Main Camera");
@@ -297,6 +299,12 @@ public class LevelTests : IDisposable
 		var spot = new GameObject("Sudden Battle");
 		spot.transform.position = new Vector3(30, 40, 0);
 		spot.AddComponent<SuddenBattle>();
+		var logan = new GameObject("Logan");
+		logan.transform.position = new Vector3(10, 40, 0);
+		logan.AddComponent<BoxCollider2D>();
+		logan.AddComponent<peaceDrawer>();
+		logan.AddComponent<manRef>().overrideCharacter = flamChar.Logan;
+		logan.AddComponent<civilian>();
 		Frames(5);
 		StandIn.KeyDown(KeyCode.O);
 		Frames(1);
@@ -310,6 +318,21 @@ public class LevelTests : IDisposable
 		Assert.Equal(new Vector2(30, 40), camScript.inst.truePos);
 		Assert.True(Gridmap.Created());
 		Assert.NotNull(totalUI.inst);
+		unit ally = Assert.Single(spawnAllies.followersUnits);
+		var go = new GameObject("Foe Spawner");
+		go.SetActive(false);
+		Spawner(go, EnemyType.Dummie, 1, new Vector2(60, 40));
+		go.SetActive(true);
+		Frames(2);
+		Units(1).Single().Die(ally);
+		Frames(300);
+		Assert.True(winner.inst.postBat.gameObject.activeInHierarchy);
+		Assert.Same(ally.repMan, Assert.Single(winner.inst.postBat.followers));
+		Frames(300);
+		StandIn.KeyDown(KeyCode.Space);
+		Frames(2);
+		Assert.True(ally.repMan.experience > 0);
+		Assert.Equal(ally.repMan.experience, fgm.GetCaravan().CallPartyMember(flamChar.Logan).experience);
 		Assert.Empty(StandIn.errors);
 	}
 
