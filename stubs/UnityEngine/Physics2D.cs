@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Physics2D (with RaycastHit2D, ContactFilter2D, LayerMask and Rigidbody2D): its queries
-// answered from the live colliders' shapes; no simulation.
+// answered from the live colliders' shapes, and the trigger messages sent each physics step; no simulation.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,6 +117,45 @@ namespace UnityEngine
 		}
 
 		static RaycastHit2D First(RaycastHit2D[] hits) { return hits.Length > 0 ? hits[0] : new RaycastHit2D(); }
+
+		// The pairs of colliders that touched at the last step.
+		static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+		// After FixedUpdate, as Unity does: each pair of live colliders that overlap, one a trigger and one on a Rigidbody2D
+		// (not the same), gets OnTriggerEnter2D at the first step, OnTriggerStay2D at the next ones, and OnTriggerExit2D
+		// when they part or one leaves the scene.
+		internal static void Step()
+		{
+			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
+			var now = new HashSet<(Collider2D, Collider2D)>();
+			foreach (Collider2D a in all)
+			{
+				Rigidbody2D body = a.GetComponentInParent<Rigidbody2D>();
+				if (body == null) continue;
+				Shape2D s = a.Shape();
+				s.Box(out Vector2 min, out Vector2 max);
+				foreach (Collider2D b in all)
+					if ((a.isTrigger || b.isTrigger) && b.GetComponentInParent<Rigidbody2D>() != body && !now.Contains((b, a))
+						&& b.Shape().Near(min, max) && b.Shape().Overlaps(s)) now.Add((a, b));
+			}
+			foreach (var p in now) Send(p, touching.Contains(p) || touching.Contains((p.Item2, p.Item1)) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+			foreach (var p in touching) if (!now.Contains(p) && !now.Contains((p.Item2, p.Item1))) Send(p, "OnTriggerExit2D");
+			touching = now;
+		}
+		internal static void Reset() { touching.Clear(); }
+
+		// To the scripts on each collider's object and on its body's, with the other collider.
+		static void Send((Collider2D a, Collider2D b) p, string message)
+		{
+			foreach (var (self, other) in new[] { (p.a, p.b), (p.b, p.a) })
+			{
+				var objects = new List<GameObject> { self.gameObject };
+				Rigidbody2D body = self.GetComponentInParent<Rigidbody2D>();
+				if (body != null && body.gameObject != self.gameObject) objects.Add(body.gameObject);
+				foreach (GameObject go in objects)
+					foreach (MonoBehaviour m in go.GetComponents<MonoBehaviour>()) if (!m.destroyed) m.Send(message, other);
+			}
+		}
 	}
 
 	public struct RaycastHit2D

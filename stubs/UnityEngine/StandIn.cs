@@ -1,6 +1,6 @@
 // The stand-in's own host API, in place of the Unity player: the live scene's objects, the frame loop
-// (one Frame() call runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, destruction),
-// the host's input, and the prefabs the host registers for Resources.Load.
+// (one Frame() call runs one frame: Start, FixedUpdate and the trigger messages, Update, Invoke, coroutines,
+// LateUpdate, destruction), the host's input, and the prefabs the host registers for Resources.Load.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -117,6 +117,7 @@ namespace UnityEngine
 				fixedClock -= Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				Each("FixedUpdate");
+				Physics2D.Step();
 				Resume(Phase.Fixed);
 				Time.inFixedStep = false;
 			}
@@ -230,6 +231,7 @@ namespace UnityEngine
 			invokes.Clear();
 			errors.Clear();
 			fixedClock = 0f;
+			Physics2D.Reset();
 			Time.Reset();
 			Input.Reset();
 			SceneManagement.SceneManager.Reset();
