@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Rules of a battle as the game joins them: deployment, kills and silver, the won battle in the save, burning,
-// the scene-load reset of the index and the move log.
+// the scene-load reset of the index, the move log and cover.
 public class BattleRulesTests
 {
 	// The game manager with its save (Logan, level 5) and Arberine (level 10, 30 experience) joined to the party,
@@ -257,6 +257,34 @@ public class BattleRulesTests
 		Assert.Equal(new Vector2(30, 0), orders[0].orders[orders[0].orders.Count - 1]);
 		Assert.Equal(1, orders[1].team);
 		Assert.Equal(new Vector2(30, 100), orders[1].orders[orders[1].orders.Count - 1]);
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A bush of the level's (a trigger on a static body) hides while the player's knight stands in it and shows
+	// again when he walks out.
+	[Fact]
+	public void ACoverHidesWhileAUnitOfThePlayersTeamStandsInIt()
+	{
+		Battle();
+		var bush = new GameObject("Bush");
+		bush.transform.position = new Vector3(30, 0, 0);
+		SpriteRenderer sprite = bush.AddComponent<SpriteRenderer>();
+		bush.AddComponent<BoxCollider2D>().size = new Vector2(16, 16);
+		bush.GetComponent<BoxCollider2D>().isTrigger = true;
+		bush.AddComponent<Rigidbody2D>();
+		bush.AddComponent<cover>();
+		unit knight = new UnitToSpawn(new man { name = "Knight", _vitality = 20 }).Spawn();
+		ToPlanning();
+		Assert.True(sprite.enabled);
+
+		knight.PathfindBlipsAllAtOnce(new Vector2(30, 0), false);
+		Execute();
+		ToPlanning();
+		Assert.False(sprite.enabled);
+		knight.PathfindBlipsAllAtOnce(new Vector2(70, 0), false);
+		Execute();
+		ToPlanning();
+		Assert.True(sprite.enabled);
 		Assert.Empty(StandIn.errors);
 	}
 }
