@@ -89,8 +89,10 @@ public class mapAvatar : MonoBehaviour
 			{
 				moveLoc = Camera.main.ScreenToWorldPoint(FInput.mousePosition);
 			}
-			// Any click cancels an arrival at a location, even one outside the allowed area.
-			targetLoc = null;
+			// Any click cancels an arrival at a location, even one outside the allowed area, but the one that
+			// picked it, seen here a frame after worldMap's LateUpdate.
+			if(targetLoc != null && !targetLoc.GetComponent<Collider2D>().OverlapPoint(mPos))
+			{targetLoc = null;}
 		}
 		
 		truePos = Vector2.MoveTowards(truePos, moveLoc, runSpeed * unit.dt());
@@ -109,10 +111,12 @@ public class mapAvatar : MonoBehaviour
 	{
 		if(c.gameObject.tag == "forest")
 		{inForest = true;}
-		// Entering a location happens only if it was picked through GoToLoc.
+		// Entering a location happens only if it was picked through GoToLoc, and once (each new load request
+		// restarts the loading screen's wait).
 		if(c.gameObject.tag == "mapLoc" && c.GetComponent<mapLocationOLD>() == targetLoc)
 		{
 			currentGame.GoToLocation(targetLoc);				
+			targetLoc = null;
 		}
 	}
 }

@@ -187,4 +187,65 @@ public class WorldMapTests : IDisposable
 		Assert.Same(tower, worldMapAvatar.inst.host);
 		Assert.Empty(StandIn.errors);
 	}
+
+	// The legacy world map's scene: its camera, the map with its zone holding a camp and a town (trigger boxes on
+	// the location layer), and the avatar (a body and collider, its drawer's own updates off, its forest cover).
+	// Clicking the town picks it and a click elsewhere cancels it; picked again, it is walked to and entered.
+	[Fact]
+	public void ClickedLegacyLocationIsWalkedToAndEnteredAndAClickElsewhereCancels()
+	{
+		tools.CreateFromResources("fgm");
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
+		var scene = new GameObject("World Map");
+		scene.SetActive(false);
+		Transform s = scene.transform;
+		GameObject camGo = Node(s, "Main Camera", 0, 0);
+		camGo.tag = "MainCamera";
+		camGo.transform.position = new Vector3(0, 0, -500);
+		cam = camGo.AddComponent<Camera>();
+		cam.orthographicSize = 90;
+		var map = scene.AddComponent<worldMap>();
+		map.locationTag = Node(s, "Tag", 0, 0).AddComponent<SpriteRenderer>();
+		map.tagText = Node(s, "Tag Text", 0, 0).AddComponent<TextMesh>();
+		map.selector = Node(s, "Selector", 0, 0).transform;
+		map.locationMask = LayerMask.GetMask("location");
+		var zone = Node(s, "Zone", 0, 0).AddComponent<zoneGen>();
+		zone.localOrigin = new Vector2(-100, -100);
+		zone.size = new Vector2(200, 200);
+		mapLocationOLD town = null;
+		foreach (var (name, x) in new[] { ("Camp", -30), ("Town", 0) })
+		{
+			GameObject go = Node(zone.transform, name, x, 0);
+			go.tag = "mapLoc";
+			go.layer = LayerMask.NameToLayer("location");
+			go.AddComponent<SpriteRenderer>();
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(12, 12);
+			box.isTrigger = true;
+			town = go.AddComponent<mapLocationOLD>();
+			town.gen = false;
+			town.locationName = name;
+		}
+		GameObject avatar = Node(s, "Avatar", 0, 0);
+		avatar.AddComponent<Rigidbody2D>();
+		avatar.AddComponent<CircleCollider2D>().radius = 2;
+		avatar.AddComponent<unitDrawer>().enabled = false;
+		GameObject forest = Node(avatar.transform, "Forest Cover", 0, 0);
+		forest.AddComponent<SpriteRenderer>();
+		forest.AddComponent<anim2D>();
+		avatar.AddComponent<mapAvatar>().forestCover = forest.GetComponent<SpriteRenderer>();
+		scene.SetActive(true);
+		StandIn.Run(0.5f);
+
+		Click(town.transform.position);
+		Click(new Vector3(30, 0, 0));
+		StandIn.Run(6f);
+		Assert.Equal((new Vector3(30, 0, -40), "", false), (avatar.transform.position, SceneManager.GetActiveScene().name, loadingScreen.isLoading));
+		Click(town.transform.position);
+		StandIn.Run(4f);
+		Assert.True(loadingScreen.isLoading);
+		Host.Program.Settle();
+		Assert.Equal("battle02", SceneManager.GetActiveScene().name);
+		Assert.Empty(StandIn.errors);
+	}
 }
