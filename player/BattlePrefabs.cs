@@ -96,6 +96,21 @@ namespace Host
 				var point = go.AddComponent<CheckmateCapturePoint>();
 				point.crown = Button(go, "Crown", 8, "").sprites[0];
 			});
+			// The multiplayer maps, their origin at the center: each team's spawn point (team 1 faces left) and two
+			// points the enemies come from.
+			foreach (string map in new[] { "Test Map", "nochwood", "uhr", "city" })
+				StandIn.Prefab("NetGamesMaps/" + map, go =>
+				{
+					go.AddComponent<NetGamesMap>();
+					foreach (var (team, enemy, x, y) in new[] { (0, false, -64, 0), (1, false, 64, 0), (0, true, 0, 96), (0, true, 0, -96) })
+					{
+						var point = Child(go, enemy ? "Enemy Spawn" : "Team " + team + " Spawn").AddComponent<NetGamesMap_Spawn>();
+						point.team = team;
+						point.enemy = enemy;
+						point.transform.localPosition = new Vector3(x, y, 0);
+						if (team == 1) point.transform.up = Vector2.left;
+					}
+				});
 			// The map's edge, laid in segments copied from the border piece.
 			StandIn.Prefab("BorderConstructor", go => Fill(go.AddComponent<BorderConstructor>(), "borderObject"));
 			// The poses a unit can be put in (one frame each, every part at its place).
