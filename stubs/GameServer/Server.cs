@@ -178,6 +178,7 @@ namespace GameServer
 					joined["team"] = match.teams[cid];
 					joined["chat"] = new JsonArray();
 					joined["states"] = match.states.DeepClone();
+					joined["outcomes"] = Outcomes(match);
 					return joined.ToJsonString();
 				case "deletegame":
 					if (cid != 0) { code = 403; return "Only the match's creator can delete it."; }
@@ -190,7 +191,8 @@ namespace GameServer
 					return Status("State received.");
 				case "getstates":
 					int after = Int(q, "after_turn", -2);
-					return new JsonObject { ["states"] = new JsonArray(match.states.Where(s => Int(s.AsObject(), "turn", -1) >= after).Select(s => s.DeepClone()).ToArray()) }.ToJsonString();
+					return new JsonObject { ["states"] = new JsonArray(match.states.Where(s => Int(s.AsObject(), "turn", -1) >= after).Select(s => s.DeepClone()).ToArray()),
+						["outcomes"] = Outcomes(match) }.ToJsonString();
 			}
 			code = 404;
 			return "No such endpoint.";
@@ -211,6 +213,9 @@ namespace GameServer
 			m.updated = DateTime.UtcNow;
 			return m.players.Count - 1;
 		}
+
+		// One outcome a player, empty: the game reports its outcomes over its socket, which reaches no server here.
+		static JsonArray Outcomes(Match m) { return new JsonArray(m.players.Select(p => (JsonNode)"").ToArray()); }
 
 		// A match as the lobby lists it, seen by the given player.
 		JsonObject Info(Match m, User u)
