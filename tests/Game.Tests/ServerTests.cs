@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using SocketIO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -151,6 +154,128 @@ public class ServerTests
 			Assert.True(NetTests.RunUntil(() => c.p00_holder.activeInHierarchy && c.p00_game_buttons.AllButtons()?.FirstOrDefault()?.config_texts[6].text == label));
 			StandIn.Frame();
 		}
+	}
+
+	[Fact]
+	public void TwoAccountsPlayAMatchOnItsMapForTwoTurnsToItsOutcome()
+	{
+		NetTests.Fresh();
+		Tooltip_Choice.inst = null;
+		TeamDrafter.inst = null;
+		TeamDrafter_MoneyDisplay.inst = null;
+		NetGamemodeManager.current = null;
+		manager.inst = null;
+		using var local = new LocalServer();
+		GameServer.Server server = local.server;
+		FeedbackTests.GameManager();
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
+		PlayerPrefs.SetInt("Helped_MultiplayerIntro", 1);
+		fgm.SetPref("Hide_Tutorial_For_Checkmate", true);
+		SocketIOComponent socket = NetTests.Socket();
+		// Ann's account with her party of one, and Bob's, as their clients posted them.
+		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Knight", _vitality = 20 } } });
+		string bob = Account("Bob", "bob@example.com", null);
+		TipBox();
+		NetGamesClient c = NetTests.Client(out menuButton login);
+		Lobby(c);
+		InMatch(c);
+
+		// Ann logs in and creates a match; Bob joins it from his client, and the socket tells Ann who is in it.
+		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
+		Press(login);
+		Assert.True(NetTests.RunUntil(() => c.p00_holder.activeInHierarchy && c.p00_game_buttons.AllButtons()?.FirstOrDefault()?.config_texts[6].text == "NO MATCHES AVAILABLE"));
+		StandIn.Frame();
+		Press(c.p00_create_match_button);
+		Assert.True(NetTests.RunUntil(() => c.p01_holder.activeInHierarchy));
+		c.p01_match_name.SetText("Ann's match");
+		Assert.True(NetTests.RunUntil(() => c.p01_create_button.gameObject.activeSelf));
+		Press(c.p01_create_button);
+		Assert.True(NetTests.RunUntil(() => c.p02_holder.activeInHierarchy));
+		string mid = NetGamesClient.GET_CURRENT_MATCH_ID();
+		socket.Deliver("receive_player_infos", new JSONObject(Post("joingame", new JsonObject { ["pid"] = bob, ["mid"] = mid }).ToJsonString()));
+
+		// Ann takes her party to the match, on its map.
+		Assert.True(NetTests.RunUntil(() => c.p02_go_btn.gameObject.activeSelf));
+		Press(c.p02_go_btn);
+		Assert.True(NetTests.RunUntil(() => NetGamesMap.inst != null && NewPhaseButton.inst != null, 15000));
+
+		// Two turns submitted by both: the draft (turn -1), which starts the match, and turn 0, whose orders are
+		// executed. Bob brought no party, so his lord is not on the field and Ann's checkmate wins as it executes.
+		Phase("SUBMIT");
+		Assert.True(NetTests.RunUntil(() => { lock (server) return server.matches[0].states.Count == 1; }));
+		Bob("draft", -1);
+		Phase("START");
+		// Ann's knight and the lord her checkmate adds stand at her team's spawn point on the map.
+		Assert.Equal(new[] { new Vector2(-64, 0), new Vector2(-52, 0) }, manager.AllUnits().Where(u => u != null).Select(u => (Vector2)u.transform.position));
+		Phase("SUBMIT");
+		Bob("resting", 0);
+		Bob("orders", 0);
+		// Chat in the match: Bob's line, from the socket, under his name.
+		socket.Deliver("receive_chat", new JSONObject("{\"message\":{\"cid\":1,\"text\":\"good luck\"}}"));
+		Phase("EXECUTE");
+		Assert.True(NetTests.RunUntil(() => Tooltip_Choice.inst.holder.activeSelf, 15000));
+		Assert.Equal("Victory! Congratulations, you've won!", Tooltip_Choice.inst.questionText.text);
+		Assert.Equal("victory", Assert.Single(socket.sent, e => e.name == "report_outcome").data.GetField("outcome").str);
+		Assert.Equal("Bob", Assert.Single(NetChat.inst.log).name);
+		Assert.Empty(StandIn.errors);
+
+		// Bob's state for the turn, sent from his client; the server tells Ann's socket.
+		void Bob(string type, int turn)
+		{
+			Post("sendstate", new JsonObject { ["mid"] = mid, ["pid"] = bob, ["st_type"] = type, ["turn"] = turn, ["data"] = JsonNode.Parse(new gameState().ToJSONObject().ToString()) });
+			socket.Deliver("refresh_states", new JSONObject("{\"turn\":" + turn + "}"));
+		}
+	}
+
+	// Clicks the phase button once it reads label.
+	static void Phase(string label)
+	{
+		NewPhaseButton b = NewPhaseButton.inst;
+		Assert.True(NetTests.RunUntil(() => b.texts[4] == label && b.Button().active, 15000), label);
+		FeedbackTests.Click(b.Button().overrideCam.WorldToScreenPoint(b.transform.position));
+	}
+
+	// An account as its client registered it, logged in and saved its parties; its player id.
+	static string Account(string name, string email, Net_Team_Config party)
+	{
+		Post("adduser", new JsonObject { ["name"] = name, ["email"] = email, ["pass"] = NetIO.Encrypt("pw") });
+		string id = (string)Post("login", new JsonObject { ["email"] = email, ["pass"] = NetIO.Encrypt("pw") })["id"];
+		if (party != null) Post("save_team_configs", new JsonObject { ["pid"] = id, ["teams"] = JsonNode.Parse("[" + party.ToJSON() + "]") });
+		return id;
+	}
+
+	static JsonNode Post(string endpoint, JsonObject body)
+	{
+		using var http = new HttpClient();
+		HttpResponseMessage reply = http.PostAsync(NetIO.prirorixURL + endpoint, new StringContent(body.ToJsonString())).Result;
+		Assert.True(reply.IsSuccessStatusCode);
+		return JsonNode.Parse(reply.Content.ReadAsStringAsync().Result);
+	}
+
+	// The match's part of the Net Lobby scene: its buttons, the main camera's snapper, and the battle's objects it
+	// makes (the map's info, the chat, the manager and the grid over the map).
+	static void InMatch(NetGamesClient c)
+	{
+		c.gameObject.AddComponent<HideUIElements>();
+		Camera.main.gameObject.AddComponent<camSnapper>();
+		c.cool_team_colors = new[] { Color.blue, Color.cyan };
+		c.warm_team_colors = new[] { Color.red, Color.yellow };
+		c.p03_submit_button = Button(c.p03_holder, "submit", 120, -80);
+		c.p03_refresh_button = Button(c.p03_holder, "refresh", 120, -60);
+		c.p03_compile_button = Button(c.p03_holder, "compile", 120, -40);
+		c.p03_leave_match_button = Button(c.p03_holder, "leave", 120, -20);
+		c.p03_references_prefab = StandIn.Prefab("match references", go =>
+		{
+			NetTests.Child(go, "Map Info").AddComponent<mapInfo>().skipPreparation = true;
+			NetTests.Child(go, "chat").AddComponent<TextMesh>().gameObject.AddComponent<NetChat>();
+			NetTests.Child(go, "manager").AddComponent<manager>().teamColors = new[] { Color.blue, Color.red, Color.white, Color.green };
+			GameObject map = NetTests.Child(go, "Gridmap");
+			Gridmap gm = map.AddComponent<Gridmap>();
+			gm.autoStart = gm.createFromScan = true;
+			gm.scanOrigin = new Vector2(-160, -160);
+			gm.scanWidth = gm.scanHeight = 320;
+			map.AddComponent<Pathfinder>().currentGrid = gm;
+		});
 	}
 
 	static void Press(menuButton b)
@@ -325,6 +450,14 @@ public class ServerTests
 		d.team_preset_colors = new List<Color> { Color.white };
 		d.team_presets = Set(p02, "parties", Preset(p02, "party"));
 		d.unit_presets = Set(p02, "unit presets", Preset(p02, "unit preset"));
-		d.current_party_buttons = Set(p02, "party units", Button(p02, "party unit", -100, -20));
+		menuButton unit = Button(p02, "party unit", -100, -20);
+		partyMenuChar shown = unit.gameObject.AddComponent<partyMenuChar>();
+		shown.drawerParent = Part(unit.gameObject, "drawer parent");
+		shown.drawer = Add<manDrawer>(shown.drawerParent, "drawer");
+		shown.mobDraw = Add<SpriteRenderer>(unit.gameObject, "mob");
+		shown.level = Add<TextMesh>(unit.gameObject, "level");
+		shown.name = Add<TextMesh>(unit.gameObject, "name");
+		shown.items = Enumerable.Range(0, 3).Select(i => Add<SpriteRenderer>(unit.gameObject, "item " + i)).ToArray();
+		d.current_party_buttons = Set(p02, "party units", unit);
 	}
 }
