@@ -46,9 +46,13 @@ namespace Host
 					return View.Click(arg) ? null : "no button \"" + arg + "\" on the screen";
 				case "key":
 					if (!Enum.TryParse(arg, true, out KeyCode key)) return "no key " + arg;
+					// The project's input settings give Escape the Menu button.
+					string button = key == KeyCode.Escape ? "Menu" : null;
 					StandIn.KeyDown(key);
+					if (button != null) StandIn.ButtonDown(button);
 					StandIn.Frame();
 					StandIn.KeyUp(key);
+					if (button != null) StandIn.ButtonUp(button);
 					StandIn.Run(1.5f);
 					return null;
 				case "type":

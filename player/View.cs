@@ -1,5 +1,5 @@
-// What the screen shows, as text: the active texts and buttons that the main camera sees (or the options
-// menu's camera while it is open); and the player's mouse click on a shown button.
+// What the screen shows, as text: the active texts and buttons that the main camera sees (or the options,
+// feedback or pause menu's camera while it is open); and the player's mouse click on a shown button.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,9 @@ namespace Host
 	{
 		static Camera Seeing(Vector3 position)
 		{
-			Camera cam = OptionsMenu.active && OptionsMenu.inst != null ? OptionsMenu.inst.cam : Camera.main;
+			Camera cam = OptionsMenu.active && OptionsMenu.inst != null ? OptionsMenu.inst.cam
+				: FeedbackMenu.active && UnityEngine.Object.FindObjectOfType<FeedbackMenu>() is FeedbackMenu f ? f.cam
+				: systemMenu.active && systemMenu.inst != null ? systemMenu.inst.cam : Camera.main;
 			if (cam == null) return null;
 			Vector3 v = cam.WorldToViewportPoint(position);
 			return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 ? cam : null;

@@ -10,7 +10,7 @@ public class FeedbackTests : IDisposable
 	Camera cam;
 	FeedbackMenu menu;
 
-	// The servers' stand-in, and the feedback menu open as the title screen opens it.
+	// The servers' stand-in, and the start's feedback menu (a part of fgm) open as the pause menu opens it.
 	public FeedbackTests()
 	{
 		StandIn.Reset();
@@ -23,27 +23,8 @@ public class FeedbackTests : IDisposable
 		Screen.height = 600;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 
-		GameManager();
-		cam = new GameObject("feedbackCam").AddComponent<Camera>();
-		cam.transform.position = new Vector3(0, 0, -10);
-
-		var root = new GameObject("feedback");
-		root.SetActive(false);
-		menu = root.AddComponent<FeedbackMenu>();
-		menu.cam = cam;
-		menu.emailBtn = Button("email", 5, 4);
-		menu.twitterBtn = Button("twitter", 5, 2);
-		menu.backBtn = Button("back", -5, -4);
-		menu.sendBtn = Button("send", 3, -3);
-		menu.thanksButton = Button("thanks", 0, 4);
-		menu.thanksBackButton = Button("thanksBack", 500, 0);
-		menu.nameField = Button("name", -3, 2).gameObject.AddComponent<menuTextField>();
-		menu.textField = Button("text", -3, 0).gameObject.AddComponent<menuTextField>();
-		menu.thankYou = new GameObject("thankYou");
-		menu.shadow = new GameObject("shadow").AddComponent<SpriteRenderer>();
-		menu.shadow.gameObject.AddComponent<menuButton>();
-		root.SetActive(true);
-
+		menu = GameManager().GetComponentInChildren<FeedbackMenu>();
+		cam = menu.cam;
 		FeedbackMenu.active = true;
 		StandIn.Run(1f);
 	}
@@ -62,16 +43,6 @@ public class FeedbackTests : IDisposable
 	{
 		Host.Scenes.RegisterPrefabs();
 		return tools.CreateFromResources("fgm").GetComponent<fgm>();
-	}
-
-	menuButton Button(string name, float x, float y)
-	{
-		var go = new GameObject(name);
-		go.transform.position = new Vector3(x, y, 0);
-		go.AddComponent<BoxCollider2D>().size = new Vector2(2, 1);
-		var b = go.AddComponent<menuButton>();
-		b.overrideCam = cam;
-		return b;
 	}
 
 	void Click(Component at)
@@ -135,6 +106,7 @@ public class FeedbackTests : IDisposable
 
 		Click(menu.textField);
 		StandIn.Type("!");
+		StandIn.Frame();
 		StandIn.Frame();
 		Assert.True(menu.sendBtn.gameObject.activeSelf);
 
