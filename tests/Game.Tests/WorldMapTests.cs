@@ -187,4 +187,25 @@ public class WorldMapTests : IDisposable
 		Assert.Same(tower, worldMapAvatar.inst.host);
 		Assert.Empty(StandIn.errors);
 	}
+
+	// Escape on the map opens the pause menu with the map's buttons; Save writes the game, Resume closes the menu.
+	[Fact]
+	public void ThePauseMenuOnTheMapSavesTheGameAndResumes()
+	{
+		LoadSave();
+		BuildMap(out _, out _, out _, out _);
+		StandIn.Run(0.5f);
+		Assert.Null(Host.Program.Do("key Escape"));
+		Assert.Equal("[abbolMap]\n  [RESUME]\n  [SAVE Ann\nForest Edge\n25%]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+
+		gameSaveLoader.AllSaves(); // the listing that makes the folder
+		string file = Path.Combine(gameSaveLoader.dataPath, "Ann.flam");
+		Assert.False(File.Exists(file));
+		Assert.Null(Host.Program.Do("click Save"));
+		Assert.True(File.Exists(file));
+		Assert.Null(Host.Program.Do("click Resume"));
+		Assert.False(systemMenu.active);
+		Assert.Equal("[abbolMap]", Host.View.Show().Split('\n')[0]);
+		Assert.Empty(StandIn.errors);
+	}
 }
