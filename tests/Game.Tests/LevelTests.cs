@@ -366,4 +366,31 @@ public class LevelTests : IDisposable
 		Assert.All(spawnAllies.followersUnits, u => Assert.True(u.Dead()));
 		Assert.Empty(StandIn.errors);
 	}
+
+	// In battle the pause menu offers Forfeit, which fells the party; after the defeat it offers Restart and Map, and
+	// Restart takes back what the lost level gave (Orborel, marked as joining in it) and loads the level again.
+	[Fact]
+	public void ThePauseMenuForfeitsTheBattleAndAfterTheDefeatRestartsTheLevel()
+	{
+		UnityEngine.SceneManagement.SceneManager.LoadScene("forestEdge");
+		StandIn.Frame();
+		Level<MainSpawner>(true, new Vector2(60, 0)).enemyType = EnemyType.Dummie;
+		Assert.True(Plan());
+		void Do(string line) { Assert.Null(Host.Program.Do(line)); Host.Program.Settle(); }
+		Do("key Escape");
+		Assert.Equal("[forestEdge]\n  [RESUME]\n  [FORFEIT]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+		Do("click Forfeit");
+		Assert.All(Units(0), u => Assert.True(u.Dead()));
+		Frames(60);
+		Assert.True(defeat.inst.defeatObject.activeSelf);
+		Do("key Escape");
+		Assert.Equal("[forestEdge]\n  [RESTART]\n  [MAP]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+		fgm.GetParty().Single(m => m.character == flamChar.Orborel).justAddedThisLevel = true;
+
+		Do("click Restart");
+		Assert.Equal("forestEdge", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(manager.inst == null);
+		Assert.DoesNotContain(fgm.GetParty(), m => m.character == flamChar.Orborel);
+		Assert.Empty(StandIn.errors);
+	}
 }
