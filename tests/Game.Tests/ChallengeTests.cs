@@ -129,4 +129,26 @@ public class ChallengeTests : IDisposable
 		Assert.Equal(new[] { false, true }, challengePlayer.inst.musics.Select(m => m.activeSelf));
 		Assert.Empty(StandIn.errors);
 	}
+
+	// In the challenge player the pause menu offers Quit Challenge, which goes back to the title's challenge list.
+	[Fact]
+	public void ThePauseMenuQuitsTheChallengeToTheTitlesChallenges()
+	{
+		flamChallengeLoader.AllChallenges();
+		flamChallengeLoader.Save(new flamChallenge("Duel") { mapName = "nochwood", musicName = "battle", unplayable = false,
+			allUnits = new[] { new challengeUnit { team = 0 }, new challengeUnit { team = 1, position = new Vector2(40, 0) } } }, "Duel");
+		Host.Scenes.Start();
+		Do("key Space");
+		Do("click Challenges");
+		Do("click Duel");
+		Do("wait 1"); // the loading screen lifts
+		Do("key Escape");
+		Assert.Equal("[challengePlayer]\n  [RESUME]\n  [QUIT CHALLENGE]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+
+		Do("click Quit Challenge");
+		Assert.Equal("newTitle", SceneManager.GetActiveScene().name);
+		Assert.Equal(5, TitleMenu.inst.current);
+		Assert.Contains("[Duel", Host.View.Show());
+		Assert.Empty(StandIn.errors);
+	}
 }
