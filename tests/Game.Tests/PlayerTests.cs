@@ -49,4 +49,32 @@ public class PlayerTests : IDisposable
 		Assert.Equal("Ann", fgm.CurrentSave().saveName);
 		Assert.Empty(StandIn.errors);
 	}
+
+	// Past the title, Escape opens the pause menu; its Options and Feedback open those menus, whose Back comes back to
+	// it, and its Title goes back to the title.
+	[Fact]
+	public void ThePauseMenuOpensTheOptionsAndFeedbackAndGoesBackToTheTitle()
+	{
+		Do("key Escape");
+		Assert.False(systemMenu.active);
+		Do("key Space");
+		Do("click Campaign");
+		Do("click New Game");
+		Do("type Ann");
+		Do("key Return");
+		Do("wait 1");
+		Do("key Escape");
+		Assert.Equal("[developmentNotice]\n  [RESUME]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+
+		Do("click Options");
+		Assert.Contains("[MASTER VOLUME]", Host.View.Show());
+		Do("click Back");
+		Do("click Feedback");
+		Assert.StartsWith("[developmentNotice]\n  [Name:]\n  [Message:]\n  [EMAIL]", Host.View.Show());
+		Do("click Back");
+		Assert.True(systemMenu.active);
+		Do("click Title");
+		Assert.Equal("newTitle", SceneManager.GetActiveScene().name);
+		Assert.Empty(StandIn.errors);
+	}
 }
