@@ -240,4 +240,27 @@ public class NetTests
 		Assert.Equal(DateTimeKind.Utc, m.sent_time.Kind);
 		Assert.Empty(StandIn.errors);
 	}
+
+	// In the multiplayer lobby the pause menu offers Logout, which the client carries out by loading the lobby afresh.
+	[Fact]
+	public void ThePauseMenuInTheLobbyLogsOut()
+	{
+		Fresh();
+		Socket();
+		// The game manager and the loading screen, kept from the title.
+		FeedbackTests.GameManager();
+		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Net Lobby");
+		StandIn.Frame();
+		var lobby = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
+		Client(out _);
+		Assert.Null(Host.Program.Do("key Escape"));
+		Assert.Equal("[Net Lobby]\n  [RESUME]\n  [LOGOUT]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+
+		Assert.Null(Host.Program.Do("click Logout"));
+		Assert.False(systemMenu.LOGOUT_COMMAND);
+		Assert.Equal("Net Lobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.True(UnityEngine.SceneManagement.SceneManager.GetActiveScene() != lobby);
+		Assert.Empty(StandIn.errors);
+	}
 }
