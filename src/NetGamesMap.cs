@@ -48,7 +48,8 @@ public class NetGamesMap : MonoBehaviour {
 	/// <summary>
 	/// Spawns the configured units, one a frame, on the configured team's spawn points in turn
 	/// (12 units apart when a point gets more than one), as members of team, commanded by the
-	/// local player's cid, facing the way their point faces.
+	/// local player's cid, facing the way their point faces. Their IDs are the cid's own, so they
+	/// differ from the other players' units when the states are merged.
 	/// </summary>
 	public IEnumerator Spawn(int team) {
 		if (dormant)
@@ -69,7 +70,7 @@ public class NetGamesMap : MonoBehaviour {
 			uts.cid = player.CID();
 			uts.facingLeft = point.up.x < 0;
 			uts.facingUp = point.up.y > 0;
-			uts.Spawn();
+			uts.Spawn().override_gsi_id = "cid" + uts.cid + "_" + i.ToString("000");
 
 			yield return 1;
 		}

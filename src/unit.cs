@@ -192,6 +192,8 @@ public class unit : MonoBehaviour, SerializedBehaviour, NotifyOnSceneLoad
 		gameObject.tag = "unit";
 		queue = new order[MAX_ORDERS];
 		queue[0] = new order(transform.position, null, 0f);
+		status = new statusEffect();
+		status.parent = this;
 	}
 
 	void Start()
@@ -200,8 +202,6 @@ public class unit : MonoBehaviour, SerializedBehaviour, NotifyOnSceneLoad
 		{
 			drawer = GetComponent<unitDrawer>();
 		}
-		status = new statusEffect();
-		status.parent = this;
 		if (repMan == null)
 		{
 			repMan = new man();
@@ -2267,6 +2267,7 @@ public class unit : MonoBehaviour, SerializedBehaviour, NotifyOnSceneLoad
 	{
 		SerializedUnit se = new SerializedUnit();
 		se.position = truePos;
+		se.spawn = new UnitToSpawn(this);
 		ReadWrite(se, true);
 		return se;
 	}
