@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -173,7 +174,7 @@ public class ServerTests
 		fgm.SetPref("Hide_Tutorial_For_Checkmate", true);
 		SocketIOComponent socket = NetTests.Socket();
 		// Ann's account with her party of one, and Bob's, as their clients posted them.
-		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Knight", _vitality = 20 } } });
+		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Archer", jobType = fjob.Archer, _strength = 4, _range = 2 } } });
 		string bob = Account("Bob", "bob@example.com", null);
 		TipBox();
 		NetGamesClient c = NetTests.Client(out menuButton login);
@@ -194,44 +195,75 @@ public class ServerTests
 		string mid = NetGamesClient.GET_CURRENT_MATCH_ID();
 		socket.Deliver("receive_player_infos", new JSONObject(Post("joingame", new JsonObject { ["pid"] = bob, ["mid"] = mid }).ToJsonString()));
 
+		// Bob's client, as player 1 on team 1: his map spawns the lord his checkmate adds to his (empty) party at his
+		// team's point, and the state he sends is what the game serializes from its index.
+		player.inst.cid = player.inst.team = 1;
+		var bobs = new List<man>();
+		NetGamemodeManager.GetGamemode("Checkmate").Alter_StartingUnits(bobs);
+		NetGamesMap bobsMap = NetGamesMap.SpawnMap("city");
+		bobsMap.Configure(1, bobs);
+		for (IEnumerator spawn = bobsMap.Spawn(1); spawn.MoveNext();) StandIn.Frame();
+		StandIn.Frame();
+		foreach (unit u in UnityEngine.Object.FindObjectsOfType<unit>()) gameStateIndex.Add(u, u.gameObject, u.override_gsi_id);
+		JsonNode bobsState = JsonNode.Parse(new gameState(true).ToJSONObject().ToString());
+		gameStateIndex.DestroyAll();
+		gameStateIndex.ResetAll();
+		UnityEngine.Object.Destroy(bobsMap.gameObject);
+
 		// Ann takes her party to the match, on its map.
 		Assert.True(NetTests.RunUntil(() => c.p02_go_btn.gameObject.activeSelf));
 		Press(c.p02_go_btn);
 		Assert.True(NetTests.RunUntil(() => NetGamesMap.inst != null && NewPhaseButton.inst != null, 15000));
 
-		// Two turns submitted by both: the draft (turn -1), which starts the match, and turn 0, whose orders are
-		// executed. Bob brought no party, so his lord is not on the field and Ann's checkmate wins as it executes.
+		// The draft (turn -1), submitted by both, starts the match: Ann's archer and lord, and Bob's lord, at their
+		// teams' spawn points on the map.
 		Phase("SUBMIT");
 		Assert.True(NetTests.RunUntil(() => { lock (server) return server.matches[0].states.Count == 1; }));
 		Bob("draft", -1);
 		Phase("START");
-		// Ann's knight and the lord her checkmate adds stand at her team's spawn point on the map.
-		Assert.Equal(new[] { new Vector2(-64, 0), new Vector2(-52, 0) }, manager.AllUnits().Where(u => u != null).Select(u => (Vector2)u.transform.position));
-		Phase("SUBMIT");
-		Bob("resting", 0);
-		Bob("orders", 0);
+		StandIn.Frame();
+		Assert.Equal(new[] { new Vector2(-64, 0), new Vector2(-52, 0), new Vector2(64, 0) },
+			manager.AllUnits().Where(u => u != null && u.gameObject.activeSelf).Select(u => (Vector2)u.transform.position).OrderBy(p => p.x));
+		// Two turns of orders, submitted by both and executed; on the second, Ann's archer, picked by a click, aims
+		// her shot (its key, then a click) at Bob's lord, who falls.
+		for (int turn = 0; turn < 2; turn++)
+		{
+			Phase("SUBMIT", turn == 1 ? Aim : null);
+			Bob("resting", turn);
+			Bob("orders", turn);
+			Phase("EXECUTE");
+		}
 		// Chat in the match: Bob's line, from the socket, under his name.
 		socket.Deliver("receive_chat", new JSONObject("{\"message\":{\"cid\":1,\"text\":\"good luck\"}}"));
-		Phase("EXECUTE");
 		Assert.True(NetTests.RunUntil(() => Tooltip_Choice.inst.holder.activeSelf, 15000));
 		Assert.Equal("Victory! Congratulations, you've won!", Tooltip_Choice.inst.questionText.text);
 		Assert.Equal("victory", Assert.Single(socket.sent, e => e.name == "report_outcome").data.GetField("outcome").str);
 		Assert.Equal("Bob", Assert.Single(NetChat.inst.log).name);
 		Assert.Empty(StandIn.errors);
 
+		void Aim()
+		{
+			FeedbackTests.Click(Camera.main.WorldToScreenPoint(new Vector3(-64, 5, 0)));
+			StandIn.ButtonDown("Ability0");
+			StandIn.Frame();
+			StandIn.ButtonUp("Ability0");
+			FeedbackTests.Click(Camera.main.WorldToScreenPoint(new Vector3(64, 5, 0)));
+		}
+
 		// Bob's state for the turn, sent from his client; the server tells Ann's socket.
 		void Bob(string type, int turn)
 		{
-			Post("sendstate", new JsonObject { ["mid"] = mid, ["pid"] = bob, ["st_type"] = type, ["turn"] = turn, ["data"] = JsonNode.Parse(new gameState().ToJSONObject().ToString()) });
+			Post("sendstate", new JsonObject { ["mid"] = mid, ["pid"] = bob, ["st_type"] = type, ["turn"] = turn, ["data"] = bobsState.DeepClone() });
 			socket.Deliver("refresh_states", new JSONObject("{\"turn\":" + turn + "}"));
 		}
 	}
 
-	// Clicks the phase button once it reads label.
-	static void Phase(string label)
+	// Clicks the phase button once it reads label, after the orders given before it.
+	static void Phase(string label, Action orders = null)
 	{
 		NewPhaseButton b = NewPhaseButton.inst;
 		Assert.True(NetTests.RunUntil(() => b.texts[4] == label && b.Button().active, 15000), label);
+		orders?.Invoke();
 		FeedbackTests.Click(b.Button().overrideCam.WorldToScreenPoint(b.transform.position));
 	}
 
