@@ -224,6 +224,10 @@ public class ServerTests
 		StandIn.Frame();
 		Assert.Equal(new[] { new Vector2(-64, 0), new Vector2(-52, 0), new Vector2(64, 0) },
 			manager.AllUnits().Where(u => u != null && u.gameObject.activeSelf).Select(u => (Vector2)u.transform.position).OrderBy(p => p.x));
+		// In the match the pause menu offers what a match needs.
+		Assert.Null(Host.Program.Do("key Escape"));
+		Assert.Equal("[]\n  [RESUME]\n  [REFRESH MATCH]\n  [LEAVE MATCH]\n  [LOGOUT]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+		Assert.Null(Host.Program.Do("click Resume"));
 		// Two turns of orders, submitted by both and executed; on the second, Ann's archer, picked by a click, aims
 		// her shot (its key, then a click) at Bob's lord, who falls.
 		for (int turn = 0; turn < 2; turn++)
