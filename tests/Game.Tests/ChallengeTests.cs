@@ -42,9 +42,10 @@ public class ChallengeTests : IDisposable
 
 	// The challengePlayer scene in its plainest working form: the battle camera, the manager, the grid, the map
 	// switcher with one map (a wall on the obstacle layer) and its cover, the music objects and challengePlayer.
+	// The challengeEditor scene shares the camera and the maps and holds the editor's parts (Editor).
 	static void BuildArena(Scene scene, LoadSceneMode mode)
 	{
-		if (scene.name != "challengePlayer") return;
+		if (scene.name != "challengePlayer" && scene.name != "challengeEditor") return;
 		var roots = new System.Collections.Generic.List<GameObject>();
 		GameObject Root(string name) { var go = new GameObject(name); go.SetActive(false); roots.Add(go); return go; }
 
@@ -52,16 +53,6 @@ public class ChallengeTests : IDisposable
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<camScript>();
-		Root("manager").AddComponent<manager>();
-
-		var gridGo = Root("Gridmap");
-		Gridmap grid = gridGo.AddComponent<Gridmap>();
-		grid.createFromScan = true;
-		grid.scanWidth = 160;
-		grid.scanHeight = 160;
-		grid.scanOrigin = new Vector2(-80, -80);
-		grid.scanMask = LayerMask.GetMask("obstacle");
-		gridGo.AddComponent<Pathfinder>().currentGrid = grid;
 
 		var maps = Root("Maps");
 		var switcher = maps.AddComponent<mapSwitcher>();
@@ -73,14 +64,91 @@ public class ChallengeTests : IDisposable
 		wall.transform.SetParent(nochwood.transform);
 		wall.layer = LayerMask.NameToLayer("obstacle");
 		wall.AddComponent<BoxCollider2D>().size = new Vector2(8, 40);
+		GameObject[] musics = { new GameObject("Calm"), new GameObject("Battle") };
+		foreach (GameObject m in musics) m.SetActive(false);
 
-		var cp = Root("challengePlayer").AddComponent<challengePlayer>();
-		cp.switcher = switcher;
-		cp.grid = grid;
-		cp.musics = new[] { new GameObject("Calm"), new GameObject("Battle") };
-		foreach (GameObject m in cp.musics) m.SetActive(false);
-
+		if (scene.name == "challengeEditor") Editor(Root, switcher, musics);
+		else
+		{
+			Root("manager").AddComponent<manager>();
+			var gridGo = Root("Gridmap");
+			Gridmap grid = gridGo.AddComponent<Gridmap>();
+			grid.createFromScan = true;
+			grid.scanWidth = 160;
+			grid.scanHeight = 160;
+			grid.scanOrigin = new Vector2(-80, -80);
+			grid.scanMask = LayerMask.GetMask("obstacle");
+			gridGo.AddComponent<Pathfinder>().currentGrid = grid;
+			var cp = Root("challengePlayer").AddComponent<challengePlayer>();
+			cp.switcher = switcher;
+			cp.grid = grid;
+			cp.musics = musics;
+		}
 		foreach (GameObject r in roots) r.SetActive(true);
+	}
+
+	// The editor's parts: the UI camera; the map and music pickers; the pin's type and unit pickers and the save
+	// buttons, each button, text and sprite a 10 by 10 part on the UI layer (the team button first); challengeEditor
+	// with its placement cursor and the unit pin it copies (a collider, the line around it, two drawers and a tag).
+	static void Editor(Func<string, GameObject> Root, mapSwitcher switcher, GameObject[] musics)
+	{
+		var ui = Root("UI Camera").AddComponent<Camera>();
+		var uc = ui.gameObject.AddComponent<uiCam>();
+		uc.deprec = false;
+		uc.uiMask = LayerMask.GetMask("UI");
+		float x = 0;
+		Component Part(Component parent, string name, Type t)
+		{
+			var go = new GameObject(name) { layer = LayerMask.NameToLayer("UI") };
+			go.transform.SetParent(parent.transform, false);
+			go.transform.localPosition = new Vector3(x -= 12, 10, 0);
+			go.AddComponent<BoxCollider2D>().size = new Vector2(10, 10);
+			var sprite = go.AddComponent<SpriteRenderer>();
+			if (t == typeof(SpriteRenderer)) return sprite;
+			Component c = go.AddComponent(t);
+			if (c is menuButton b) b.overrideCam = ui;
+			return c;
+		}
+		T Fill<T>(T c) where T : Component
+		{
+			x = 0;
+			foreach (var f in typeof(T).GetFields().OrderBy(f => f.Name != "colorButton"))
+				if (f.FieldType == typeof(SpriteRenderer[])) f.SetValue(c, Enumerable.Range(0, 4).Select(i => Part(c, f.Name + i, typeof(SpriteRenderer))).Cast<SpriteRenderer>().ToArray());
+				else if (new[] { typeof(menuButton), typeof(TextMesh), typeof(SpriteRenderer) }.Contains(f.FieldType)) f.SetValue(c, Part(c, f.Name, f.FieldType));
+			return c;
+		}
+		foreach (GameObject m in musics)
+		{
+			var player = m.AddComponent<musicPlayer>();
+			player.playOnStart = false;
+			(player.audOne, player.audTwo) = (m.AddComponent<AudioSource>(), m.AddComponent<AudioSource>());
+		}
+		var settings = Fill(Root("Settings").AddComponent<challengeSettings>());
+		(settings.switcher, settings.musics) = (switcher, musics);
+		Fill(Root("Unit Editor").AddComponent<challengeUnitEditor>()).basics = Fill(Root("Basics").AddComponent<basicUnitEditor>());
+		var editor = Fill(Root("challengeEditor").AddComponent<challengeEditor>());
+		(editor.switcher, editor.cursor, editor.noGo, editor.unplayableNotifier) = (switcher, Root("Cursor"), Root("No Go"), Root("Unplayable"));
+		editor.unitPin = StandIn.Prefab("unitPin", go =>
+		{
+			go.AddComponent<BoxCollider2D>().size = new Vector2(8, 12);
+			go.AddComponent<LineRenderer>();
+			var pin = go.AddComponent<editorUnit>();
+			GameObject Child(string name) { var c = new GameObject(name); c.transform.SetParent(go.transform, false); return c; }
+			manDrawer Drawer(string name) { GameObject d = Child(name); d.AddComponent<SpriteRenderer>(); return d.AddComponent<manDrawer>(); }
+			(pin.drawer1, pin.drawer2) = (Drawer("drawer1"), Drawer("drawer2"));
+			(pin.htag, pin.noGo) = (Child("htag").AddComponent<SpriteRenderer>(), Child("noGo"));
+		});
+	}
+
+	// The player's click at a point as a camera sees it.
+	static void Click(Camera cam, Vector3 at)
+	{
+		StandIn.MoveMouse(cam.WorldToScreenPoint(at));
+		StandIn.Run(0.05f);
+		StandIn.MouseDown(0);
+		StandIn.Run(0.1f);
+		StandIn.MouseUp(0);
+		StandIn.Run(0.5f);
 	}
 
 	static void Do(string line)
@@ -168,6 +236,39 @@ public class ChallengeTests : IDisposable
 		Assert.Equal("newTitle", SceneManager.GetActiveScene().name);
 		Assert.Equal(5, TitleMenu.inst.current);
 		Assert.Contains("[Duel", Host.View.Show());
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A challenge made on the title and edited: Escape shows the pause menu, whose Quit Challenge goes back to the
+	// challenges; a pin of each team placed by the editor's clicks makes it playable, Save writes the pins, and Save &
+	// Play plays it with those units.
+	[Fact]
+	public void AChallengeMadeOnTheTitleIsEditedSavedAndPlayed()
+	{
+		Host.Scenes.Start();
+		foreach (string line in new[] { "key Space", "click Challenges", "click Challenge Name", "type Duel", "wait 0.1", "click Create", "click Edit" }) Do(line);
+		Assert.Equal("challengeEditor", SceneManager.GetActiveScene().name);
+		Do("wait 1"); // the loading screen lifts
+		Do("key Escape");
+		Assert.Equal("[challengeEditor]\n  [RESUME]\n  [QUIT CHALLENGE]\n  [TITLE]\n  [OPTIONS]\n  [FEEDBACK]", Host.View.Show());
+		Do("click Quit Challenge");
+		Assert.Equal(5, TitleMenu.inst.current);
+		Do("click Edit");
+
+		Assert.True(fgm.inst.currentChallenge.unplayable);
+		Click(Camera.main, new Vector3(-40, 0, 0));
+		Click(uiCam.UICam(), basicUnitEditor.inst.colorButton.transform.position);
+		Click(Camera.main, new Vector3(40, 0, 0));
+		Assert.False(fgm.inst.currentChallenge.unplayable);
+		Click(uiCam.UICam(), challengeEditor.inst.saveButton.transform.position);
+		flamChallenge saved = flamChallengeLoader.AllChallenges().Single();
+		Assert.False(saved.unplayable);
+		Assert.Equal(new[] { (0, new Vector2(-40, 0)), (1, new Vector2(40, 0)) }, saved.allUnits.Select(u => (u.team, u.position)));
+
+		Click(uiCam.UICam(), challengeEditor.inst.savePlay.transform.position);
+		Do("wait 1");
+		Assert.Equal("challengePlayer", SceneManager.GetActiveScene().name);
+		Assert.Equal(new[] { (0, new Vector2(-40, 0)), (1, new Vector2(40, 0)) }, UnityEngine.Object.FindObjectsOfType<unit>().OrderBy(u => u.team).Select(u => (u.team, u.truePos)));
 		Assert.Empty(StandIn.errors);
 	}
 }
