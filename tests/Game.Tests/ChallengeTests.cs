@@ -260,15 +260,19 @@ public class ChallengeTests : IDisposable
 		Click(uiCam.UICam(), basicUnitEditor.inst.colorButton.transform.position);
 		Click(Camera.main, new Vector3(40, 0, 0));
 		Assert.False(fgm.inst.currentChallenge.unplayable);
+		// A special unit, picked by the type's arrow, is pinned as its mob.
+		Click(uiCam.UICam(), challengeUnitEditor.inst.typeInc.transform.position);
+		Click(Camera.main, new Vector3(0, 40, 0));
 		Click(uiCam.UICam(), challengeEditor.inst.saveButton.transform.position);
 		flamChallenge saved = flamChallengeLoader.AllChallenges().Single();
 		Assert.False(saved.unplayable);
-		Assert.Equal(new[] { (0, new Vector2(-40, 0)), (1, new Vector2(40, 0)) }, saved.allUnits.Select(u => (u.team, u.position)));
+		Assert.Equal(new[] { (0, new Vector2(-40, 0), null), (1, new Vector2(40, 0), null), (1, new Vector2(0, 40), "Black Knight") },
+			saved.allUnits.Select(u => (u.team, u.position, string.IsNullOrEmpty(u.mobName) ? null : u.mobName)));
 
 		Click(uiCam.UICam(), challengeEditor.inst.savePlay.transform.position);
 		Do("wait 1");
 		Assert.Equal("challengePlayer", SceneManager.GetActiveScene().name);
-		Assert.Equal(new[] { (0, new Vector2(-40, 0)), (1, new Vector2(40, 0)) }, UnityEngine.Object.FindObjectsOfType<unit>().OrderBy(u => u.team).Select(u => (u.team, u.truePos)));
+		Assert.Equal(new[] { (0, new Vector2(-40, 0)), (1, new Vector2(40, 0)), (1, new Vector2(0, 40)) }, UnityEngine.Object.FindObjectsOfType<unit>().OrderBy(u => u.team).Select(u => (u.team, u.truePos)));
 		Assert.Empty(StandIn.errors);
 	}
 }
