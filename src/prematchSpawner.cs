@@ -245,6 +245,7 @@ public class prematchSpawner : MonoBehaviour {
 
         holder.SetActive(false);
 
+        spawnAllies.spawned = true;
         spawnAllies.followers = new List<man>();
         spawnAllies.followersUnits = new List<unit>();
         // Spawns whoever holds each slot, rebuilding spawnAllies.followers in slot order.

@@ -31,6 +31,7 @@ public class LevelTests : IDisposable
 		partyMenu.inst = null;
 		partyMenu.enabled = TotemMenu.active = false;
 		spawnAllies.inst = null;
+		spawnAllies.spawned = false;
 		preparationsMenu.inst = null;
 		camScript.inst = null;
 		uiCam.inst = null;
@@ -444,6 +445,11 @@ public class LevelTests : IDisposable
 		unit orborel = Assert.Single(spawnAllies.followersUnits);
 		Assert.Equal(flamChar.Orborel, orborel.repMan.currentCharacter);
 		Assert.Equal(new Vector2(-60, -4), orborel.truePos);
+		// The first number key, the mouse off the chooser's button, selects the first of the party the chooser spawned.
+		StandIn.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(0, 60, 0)));
+		StandIn.Frame();
+		Assert.Null(Host.Program.Do("key Alpha1"));
+		Assert.Same(orborel, player.inst.selected);
 		Assert.Empty(StandIn.errors);
 	}
 
