@@ -126,17 +126,16 @@ namespace UnityEngine
 		// when they part or one leaves the scene.
 		internal static void Step()
 		{
-			Collider2D[] all = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToArray();
+			var all = Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled)
+				.Select(c => (collider: c, body: c.GetComponentInParent<Rigidbody2D>(), shape: c.Shape())).ToArray();
 			var now = new HashSet<(Collider2D, Collider2D)>();
-			foreach (Collider2D a in all)
+			foreach (var a in all)
 			{
-				Rigidbody2D body = a.GetComponentInParent<Rigidbody2D>();
-				if (body == null) continue;
-				Shape2D s = a.Shape();
-				s.Box(out Vector2 min, out Vector2 max);
-				foreach (Collider2D b in all)
-					if ((a.isTrigger || b.isTrigger) && b.GetComponentInParent<Rigidbody2D>() != body && !now.Contains((b, a))
-						&& b.Shape().Near(min, max) && b.Shape().Overlaps(s)) now.Add((a, b));
+				if (a.body == null) continue;
+				a.shape.Box(out Vector2 min, out Vector2 max);
+				foreach (var b in all)
+					if ((a.collider.isTrigger || b.collider.isTrigger) && b.body != a.body && !now.Contains((b.collider, a.collider))
+						&& b.shape.Near(min, max) && b.shape.Overlaps(a.shape)) now.Add((a.collider, b.collider));
 			}
 			foreach (var p in now) Send(p, touching.Contains(p) || touching.Contains((p.Item2, p.Item1)) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
 			foreach (var p in touching) if (!now.Contains(p) && !now.Contains((p.Item2, p.Item1))) Send(p, "OnTriggerExit2D");
