@@ -89,7 +89,7 @@ public class AITests : IDisposable
 		return go.AddComponent<gruntAI>();
 	}
 
-	static unit Spawn(EnemyType type, Vector2 at)
+	internal static unit Spawn(EnemyType type, Vector2 at)
 	{
 		var go = new GameObject("spawner");
 		go.SetActive(false);
@@ -103,7 +103,7 @@ public class AITests : IDisposable
 	}
 
 	// Frames until the planning phase has begun and every AI has laid its plan.
-	static void Plan()
+	internal static void Plan()
 	{
 		for (int n = 0; n < 900 && (manager.GetCurrentState() != transition.PLANNING_PHASE || manager.inst.waitingForAIs); n++) StandIn.Frame();
 		Assert.Equal(transition.PLANNING_PHASE, manager.GetCurrentState());

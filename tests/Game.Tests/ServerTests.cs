@@ -69,19 +69,28 @@ public class ServerTests
 		Assert.Empty(StandIn.errors);
 	}
 
-	[Fact]
-	public void InTheLobbyAPlayerRegistersLogsInCreatesJoinsListsAndDeletesAMatch()
+	// A fresh multiplayer client's world and the server stand-in: the game manager and the loading screen, kept from
+	// the title, and the multiplayer intro seen.
+	static LocalServer Multiplayer()
 	{
 		NetTests.Fresh();
 		Tooltip_Choice.inst = null;
 		TeamDrafter.inst = null;
 		TeamDrafter_MoneyDisplay.inst = null;
-		using var local = new LocalServer();
-		GameServer.Server server = local.server;
-		// The game manager and the loading screen, kept from the title.
+		NetGamemodeManager.current = null;
+		manager.inst = null;
+		var local = new LocalServer();
 		FeedbackTests.GameManager();
 		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
 		PlayerPrefs.SetInt("Helped_MultiplayerIntro", 1);
+		return local;
+	}
+
+	[Fact]
+	public void InTheLobbyAPlayerRegistersLogsInCreatesJoinsListsAndDeletesAMatch()
+	{
+		using var local = Multiplayer();
+		GameServer.Server server = local.server;
 		// The server's policies, as its socket sends them: a match times out a day after its last move.
 		NetTests.Socket().Deliver("receive_server_policies", new JSONObject("{\"match_timeout_days\":1}"));
 		Tooltip tip = TipBox();
@@ -160,17 +169,8 @@ public class ServerTests
 	[Fact]
 	public void TwoAccountsPlayAMatchOnItsMapForTwoTurnsToItsOutcome()
 	{
-		NetTests.Fresh();
-		Tooltip_Choice.inst = null;
-		TeamDrafter.inst = null;
-		TeamDrafter_MoneyDisplay.inst = null;
-		NetGamemodeManager.current = null;
-		manager.inst = null;
-		using var local = new LocalServer();
+		using var local = Multiplayer();
 		GameServer.Server server = local.server;
-		FeedbackTests.GameManager();
-		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
-		PlayerPrefs.SetInt("Helped_MultiplayerIntro", 1);
 		fgm.SetPref("Hide_Tutorial_For_Checkmate", true);
 		SocketIOComponent socket = NetTests.Socket();
 		// Ann's account with her party of one, and Bob's, as their clients posted them.

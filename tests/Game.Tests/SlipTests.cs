@@ -69,21 +69,7 @@ public class SlipTests : IDisposable
 			info.mobName = info.behavior = "";
 			go.AddComponent<gruntAI>();
 		});
-		var s = new GameObject("spawner");
-		s.SetActive(false);
-		s.transform.position = at;
-		var spawner = s.AddComponent<MainSpawner>();
-		spawner.enemyType = type;
-		spawner.items = new string[0];
-		s.SetActive(true);
-		StandIn.Frame();
-		return spawner.Spawned();
-	}
-
-	static void Plan()
-	{
-		for (int n = 0; n < 900 && (manager.GetCurrentState() != transition.PLANNING_PHASE || manager.inst.waitingForAIs); n++) StandIn.Frame();
-		Assert.False(manager.inst.waitingForAIs);
+		return AITests.Spawn(type, at);
 	}
 
 	static void Execute()
@@ -128,7 +114,7 @@ public class SlipTests : IDisposable
 		unit grunt = Enemy(EnemyType.Soldier, new[] { "stab", "cleave" }, new Vector2(100, 48));
 		grunt.cooldowns[0] = 9;
 		var cleave = (cleave)grunt.powers[1];
-		Plan();
+		AITests.Plan();
 		Assert.Equal(new ability[] { cleave }, grunt.AbilitiesPlanned());
 
 		Execute();
@@ -145,7 +131,7 @@ public class SlipTests : IDisposable
 		Battle(new Vector2(200, 48));
 		unit archer = Enemy(EnemyType.Archer, new[] { "stab", "shoot" }, new Vector2(100, 48));
 		archer.cooldowns[0] = 9;
-		Plan();
+		AITests.Plan();
 		ability shot = Assert.Single(archer.AbilitiesPlanned());
 		Assert.Same(archer.powers[1], shot);
 		Assert.Equal(knight.GetHome(), shot.clickPos);
@@ -156,7 +142,7 @@ public class SlipTests : IDisposable
 	public void AFirePatchBurnsWhoStandsInItInSinglePlayer()
 	{
 		Battle(new Vector2(40, 48));
-		Plan();
+		AITests.Plan();
 		var fire = new GameObject("fire patch");
 		fire.transform.position = new Vector3(40, 48, 0);
 		fire.AddComponent<damageCircle>().fire = true;
@@ -167,12 +153,12 @@ public class SlipTests : IDisposable
 		Execute();
 		StandIn.Frame();
 		Assert.True(knight.ConditionPreventsAI());
-		Plan();
+		AITests.Plan();
 		int full = knight.health;
 		Execute();
 		StandIn.Run(3f);
 		Assert.True(knight.health < full);
-		Plan();
+		AITests.Plan();
 		Assert.False(knight.ConditionPreventsAI());
 		Assert.Empty(StandIn.errors);
 	}

@@ -82,20 +82,27 @@ public class WorldMapTests : IDisposable
 		return ml;
 	}
 
+	// A map scene, inactive until built, with its main camera.
+	GameObject Scene(string name)
+	{
+		var scene = new GameObject(name);
+		scene.SetActive(false);
+		GameObject camGo = Node(scene.transform, "Main Camera", 0, 0);
+		camGo.tag = "MainCamera";
+		camGo.transform.position = new Vector3(0, 0, -500);
+		cam = camGo.AddComponent<Camera>();
+		cam.orthographicSize = 90;
+		return scene;
+	}
+
 	// The map scene as it wakes: its camera, the road from the forest edge bending up to the tower (nodes
 	// under 24 apart link up), the cottage beside it, the crossing that no road reaches yet, the avatar
 	// standing on the forest edge, and the Go button. The road's plain nodes wake first: the first of them
 	// restarts the shared node list.
 	goButton BuildMap(out mapLocation forestEdge, out mapLocation tower, out mapLocation cottage, out mapLocation crossing)
 	{
-		var scene = new GameObject("Map");
-		scene.SetActive(false);
+		var scene = Scene("Map");
 		Transform s = scene.transform;
-		GameObject camGo = Node(s, "Main Camera", 0, 0);
-		camGo.tag = "MainCamera";
-		camGo.transform.position = new Vector3(0, 0, -500);
-		cam = camGo.AddComponent<Camera>();
-		cam.orthographicSize = 90;
 		var shops = Node(s, "Shops", 0, 0).AddComponent<shopLocation>();
 		shops.locations = new worldMapNode[0];
 		shops.shopStates = new shop.shopState[0];
@@ -231,14 +238,8 @@ public class WorldMapTests : IDisposable
 	{
 		tools.CreateFromResources("fgm");
 		Host.Scenes.LoadingScreen(new GameObject("Loading Screen"));
-		var scene = new GameObject("World Map");
-		scene.SetActive(false);
+		var scene = Scene("World Map");
 		Transform s = scene.transform;
-		GameObject camGo = Node(s, "Main Camera", 0, 0);
-		camGo.tag = "MainCamera";
-		camGo.transform.position = new Vector3(0, 0, -500);
-		cam = camGo.AddComponent<Camera>();
-		cam.orthographicSize = 90;
 		var map = scene.AddComponent<worldMap>();
 		map.locationTag = Node(s, "Tag", 0, 0).AddComponent<SpriteRenderer>();
 		map.tagText = Node(s, "Tag Text", 0, 0).AddComponent<TextMesh>();
