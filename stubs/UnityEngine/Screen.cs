@@ -46,6 +46,7 @@ namespace UnityEngine
 			height = h;
 			fullScreenMode = mode;
 		}
+		internal static void Reset() { SetResolution(1920, 1080, FullScreenMode.FullScreenWindow); }
 	}
 
 	public enum CursorLockMode { None }

@@ -219,7 +219,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Empties the scene and the loop's state (for a fresh start, as between tests); registered assets stay.
+		// Empties the scene and the loop's state and sets the window back to its size (for a fresh start, as between
+		// tests); registered assets stay.
 		public static void Reset()
 		{
 			foreach (GameObject r in roots.ToArray()) r.DestroyNow();
@@ -234,6 +235,7 @@ namespace UnityEngine
 			Physics2D.Reset();
 			Time.Reset();
 			Input.Reset();
+			Screen.Reset();
 			SceneManagement.SceneManager.Reset();
 			Random.InitState(0);
 		}

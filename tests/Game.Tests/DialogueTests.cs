@@ -47,8 +47,6 @@ public class DialogueTests : IDisposable
 		StandIn.Reset();
 		fgm.cutscene = false;
 		replacementMouse.show = true;
-		Screen.width = 1920;
-		Screen.height = 1080;
 		Directory.Delete(dir, true);
 	}
 

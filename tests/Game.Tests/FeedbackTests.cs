@@ -33,8 +33,6 @@ public class FeedbackTests : IDisposable
 	{
 		local.Dispose();
 		FeedbackMenu.active = false;
-		Screen.width = 1920;
-		Screen.height = 1080;
 		Directory.Delete(dir, true);
 	}
 

@@ -10,8 +10,6 @@ public class KnowledgeTests : IDisposable
 
 	public void Dispose()
 	{
-		Screen.width = 1920;
-		Screen.height = 1080;
 		Directory.Delete(dir, true);
 	}
 

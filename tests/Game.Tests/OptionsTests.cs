@@ -17,9 +17,6 @@ public class OptionsTests : IDisposable
 		OptionsMenu.active = false;
 		Options_Resolution.inst = null;
 		unit.timeScale = 1f;
-		Screen.width = 1920;
-		Screen.height = 1080;
-		Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
 		AudioListener.volume = 1f;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
@@ -29,8 +26,6 @@ public class OptionsTests : IDisposable
 
 	public void Dispose()
 	{
-		Screen.width = 1920;
-		Screen.height = 1080;
 		if (Directory.Exists(dir)) Directory.Delete(dir, true);
 	}
 

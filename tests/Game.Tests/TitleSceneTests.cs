@@ -18,8 +18,6 @@ public class TitleSceneTests : IDisposable
 		OptionsMenu.active = false;
 		cutsceneActionReader.current = null;
 		unit.timeScale = 1f;
-		Screen.width = 1920;
-		Screen.height = 1080;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
 		gameSaveLoader.dataPath = Application.persistentDataPath + "/Saves/" + version.GetVersion();
 		flamChallengeLoader.dataPath = Application.persistentDataPath + "/challenges/" + version.GetVersion();
