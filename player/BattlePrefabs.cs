@@ -387,9 +387,11 @@ namespace Host
 			foreach (readOut r in readOuts) r.gameObject.AddComponent<TextMesh>();
 		}
 
-		// A unit as the spawners leave it: its drawer, the unit on the unit layer, its trigger box and hitbox.
+		// A unit as the spawners leave it: its drawer, the unit on the unit layer, its trigger box and hitbox, and the
+		// selector that a perched unit hides.
 		static unit Unit(GameObject go)
 		{
+			new GameObject("unitSelector").transform.SetParent(go.transform);
 			go.AddComponent<unitDrawer>();
 			unit u = go.AddComponent<unit>();
 			MainSpawner.RepairObjectToUnit(u);
@@ -397,7 +399,8 @@ namespace Host
 		}
 
 		// An enemy type's prefab: plain stats, the humans it is drawn from, its abilities and its AI, after its name;
-		// the AIs and behaviour written for a kind (krow, the dark mark, the rogue, the champion, Felina) get the slots they use.
+		// the AIs and behaviours written for a kind (krow, the dark mark, the rogue, the champion, Felina, Gregor) get the
+		// slots they use. A mob moves at its speed as it stands, a man at 20 and 4 a point.
 		static void Enemy(GameObject go, EnemyType t)
 		{
 			string n = t.ToString();
@@ -406,6 +409,7 @@ namespace Host
 			info.vit = 10;
 			info.str = 4;
 			info.rng = 2;
+			info.spd = t == EnemyType.Felina || t == EnemyType.Gregor ? 40 : 1;
 			info.mobName = info.behavior = info.profile = info.shortDescription = "";
 			info.tattle = new System.Collections.Generic.List<Tip>();
 			info.humanType = n.StartsWith("Elite") ? HumanType.Elite : n.EndsWith("Knight") ? HumanType.Titan : HumanType.Grunt;
@@ -413,9 +417,11 @@ namespace Host
 				: t == EnemyType.Medic ? new[] { "cure" } : n.EndsWith("Knight") ? new[] { "cleave" } : t == EnemyType.Krow ? new[] { "stab", "parry" }
 				: t == EnemyType.Black_Mark ? new[] { "stab", "blink", "sneak", "bflare" } : t == EnemyType.Dread_Rogue ? new[] { "stab", "blink", "sneak" }
 				: t == EnemyType.Omosh_Champion || t == EnemyType.Elite_Leaper ? new[] { "leap" } : t == EnemyType.Felina ? new[] { "felinaAerialShot", "piercer", "felinaDashShot" }
+				: t == EnemyType.Gregor ? new[] { "greyknightthrow", "greyknightspin", "greyknightspin" }
 				: t == EnemyType.Dummie ? new string[0] : new[] { "stab" };
 			if (t == EnemyType.Omosh_Champion) info.behavior = "omosh_champion_behavior";
 			if (t == EnemyType.Felina) info.mobName = "felina";
+			if (t == EnemyType.Gregor) { info.mobName = "greyknight"; info.behavior = "greyknightBehavior"; }
 			if (t == EnemyType.Krow) go.AddComponent<krowAI>();
 			else if (t == EnemyType.Black_Mark) go.AddComponent<BlackMarkDarkAI>();
 			else if (t == EnemyType.Dread_Rogue) go.AddComponent<rogueAI>();

@@ -235,6 +235,8 @@ public class baseAI : MonoBehaviour {
 	public void ImportantObject(GameObject g)
 	{
         _ImportantObject(g);
+        if (self.behavior != null)
+            self.behavior.ImportantObject(g);
 	}
     protected virtual void _ImportantObject(GameObject g)
     {

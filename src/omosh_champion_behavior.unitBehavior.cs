@@ -38,6 +38,7 @@ public class unitBehavior
 
 	public void StartUp()
 	{
+		_StartUp();
 	}
 
 	protected virtual void _StartUp()

@@ -265,23 +265,91 @@ public class LevelTests : IDisposable
 	}
 
 	// Felina from her spawner fights as her sniper AI plans: her aerial volley first, its twelve bombs falling on the
-	// party in the next turn, in which she plans her piercer.
-	[Fact]
-	public void FelinaBombardsThePartyWithHerVolleyThenPlansHerPiercer()
+	// party in the next turn, in which she plans her piercer; wounded in her first turn, she plans her dash instead
+	// and lays her way to another of the level's sniper nodes.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void FelinaBombardsThePartyWithHerVolleyThenPlansHerPiercerOrOnceWoundedDashesToAnotherNode(bool wounded)
 	{
-		new GameObject("Node").transform.SetParent(new GameObject("SniperAI Nodes").transform);
+		var nodes = new GameObject("SniperAI Nodes").transform;
+		foreach (int y in new[] { 0, 150, -150 })
+		{
+			var node = new GameObject("Node");
+			node.transform.position = new Vector3(40, y, 0);
+			node.transform.SetParent(nodes);
+		}
 		BuildLevel(EnemyType.Felina);
 		Assert.True(Plan());
 		unit felina = Units(1).Single();
 		Assert.IsType<sniperAI>(felina.currentAI);
 		Assert.IsType<felinaAerialShot>(Assert.Single(felina.AbilitiesPlanned()));
 		Execute();
+		if (wounded) felina.health -= 3;
 		Assert.True(Plan());
 		Assert.Equal(12, UnityEngine.Object.FindObjectsOfType<battleBomb>().Length);
-		Assert.IsType<piercer>(Assert.Single(felina.AbilitiesPlanned()));
+		if (wounded)
+		{
+			Assert.IsType<felinaDashShot>(Assert.Single(felina.AbilitiesPlanned()));
+			Assert.InRange(Mathf.Abs(felina.GetCurrentDragPoint().y), 140, 160);
+		}
+		else Assert.IsType<piercer>(Assert.Single(felina.AbilitiesPlanned()));
 		Execute();
 		Plan();
 		Assert.All(Units(0), u => Assert.True(u.Dead()));
+		Assert.Empty(StandIn.errors);
+	}
+
+	// Gregor from his prefab fights with his behaviour: he throws his axe at the party first, and his behaviour is told
+	// where it lies, so he fights on unarmed until he picks it up.
+	[Fact]
+	public void GregorThrowsHisAxeAtTheParty()
+	{
+		BuildLevel(EnemyType.Gregor);
+		Assert.True(Plan());
+		unit gregor = Units(1).Single();
+		var behavior = Assert.IsType<greyknightBehavior>(gregor.behavior);
+		Assert.Equal(new[] { typeof(greyknightthrow), typeof(greyknightspin), typeof(greyknightspin) }, gregor.powers.Take(3).Select(p => p.GetType()));
+		Assert.IsType<greyknightthrow>(Assert.Single(gregor.AbilitiesPlanned()));
+		int partyHealth = Units(0).Sum(u => u.health);
+		Execute();
+		Assert.True(Plan());
+		Assert.True(Units(0).Sum(u => u.health) < partyHealth);
+		Assert.NotNull(behavior.axe);
+		Assert.False(gregor.mobStats.hasWeapon);
+		Assert.Empty(StandIn.errors);
+	}
+
+	// Felina from a level's own enemy spawner, with the level's roost (a golem node with its base and its perch) and
+	// escape node: her behaviour starts, she flees for two turns and in the third walks to the roost and perches there,
+	// out of reach.
+	[Fact]
+	public void FelinaFromALevelsSpawnerWalksToTheRoostAndPerches()
+	{
+		GameObject Node(string name, Vector2 at) { var node = new GameObject(name) { tag = "aiNode" }; node.transform.position = at; return node; }
+		GameObject roost = Node("golemnode", new Vector2(200, 0));
+		Node("base", new Vector2(200, 0)).transform.SetParent(roost.transform);
+		Node("roost", new Vector2(200, 24)).transform.SetParent(roost.transform);
+		Node("escapeNode", new Vector2(120, -80));
+		BuildLevel(EnemyType.Dummie);
+		var go = new GameObject("Felina Spawner");
+		go.SetActive(false);
+		go.transform.position = new Vector3(80, 0, 0);
+		var spawner = go.AddComponent<enemySpawner>();
+		spawner.team = 1;
+		spawner.level = 20;
+		spawner.mob = true;
+		spawner.mobStats = new mobStat { name = "felina", vitality = 30, speed = 40 };
+		go.SetActive(true);
+		Assert.True(Plan());
+		unit felina = spawner.spawned;
+		var behavior = Assert.IsType<felinaBehavior>(felina.behavior);
+		Assert.Equal("felina", behavior.code);
+		Assert.True(behavior.dodgeCannons);
+		for (int turn = 0; turn < 6 && !felina.status.keepStatic && Plan(); turn++) Execute();
+		Assert.Equal(new Vector2(200, 0), felina.truePos);
+		Assert.True(felina.status.keepStatic);
+		Assert.Equal(Vector3.zero, felina.transform.Find("unitSelector").localScale);
 		Assert.Empty(StandIn.errors);
 	}
 
