@@ -115,16 +115,11 @@ public class ServerTests
 		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
 		c.n01a_login_pass_field.SetText("secret");
 		Press(login);
-		Listed("NO MATCHES AVAILABLE");
+		Listed(c, "NO MATCHES AVAILABLE");
 		Assert.Equal("Ann", NetGamesClient.GET_PLAYER_NAME());
 
 		// Create: the creator is in the match and goes on to choose a party; back in the lobby, it is listed.
-		Press(c.p00_create_match_button);
-		Assert.True(NetTests.RunUntil(() => c.p01_holder.activeInHierarchy));
-		c.p01_match_name.SetText("Ann's match");
-		Assert.True(NetTests.RunUntil(() => c.p01_create_button.gameObject.activeSelf));
-		Press(c.p01_create_button);
-		Assert.True(NetTests.RunUntil(() => c.p02_holder.activeInHierarchy));
+		CreateMatch(c);
 		GameServer.Server.Match match = Assert.Single(server.matches);
 		Assert.Equal(new[] { ann }, match.players);
 		Assert.Equal("CHOOSE A PARTY", c.p02_title_text.text);
@@ -145,7 +140,7 @@ public class ServerTests
 		Press((menuButton)c.p00_game_buttons.AllButtons()[1].config_others[4]);
 		Assert.True(NetTests.RunUntil(() => Tooltip_Choice.inst.holder.activeSelf));
 		Press(Tooltip_Choice.inst.choice0btn);
-		Listed("NO MATCHES AVAILABLE");
+		Listed(c, "NO MATCHES AVAILABLE");
 		Assert.Empty(server.matches);
 		Assert.Empty(StandIn.errors);
 		NetSocket.server_policies = null;
@@ -155,14 +150,7 @@ public class ServerTests
 		{
 			c.p00_game_buttons.AllButtons()[0].config_texts[6].text = "";
 			Press(c.p02_back_btn);
-			Listed(label);
-		}
-
-		// Waits for the lobby's match list, its first line reading label.
-		void Listed(string label)
-		{
-			Assert.True(NetTests.RunUntil(() => c.p00_holder.activeInHierarchy && c.p00_game_buttons.AllButtons()?.FirstOrDefault()?.config_texts[6].text == label));
-			StandIn.Frame();
+			Listed(c, label);
 		}
 	}
 
@@ -184,14 +172,8 @@ public class ServerTests
 		// Ann logs in and creates a match; Bob joins it from his client, and the socket tells Ann who is in it.
 		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
 		Press(login);
-		Assert.True(NetTests.RunUntil(() => c.p00_holder.activeInHierarchy && c.p00_game_buttons.AllButtons()?.FirstOrDefault()?.config_texts[6].text == "NO MATCHES AVAILABLE"));
-		StandIn.Frame();
-		Press(c.p00_create_match_button);
-		Assert.True(NetTests.RunUntil(() => c.p01_holder.activeInHierarchy));
-		c.p01_match_name.SetText("Ann's match");
-		Assert.True(NetTests.RunUntil(() => c.p01_create_button.gameObject.activeSelf));
-		Press(c.p01_create_button);
-		Assert.True(NetTests.RunUntil(() => c.p02_holder.activeInHierarchy));
+		Listed(c, "NO MATCHES AVAILABLE");
+		CreateMatch(c);
 		string mid = NetGamesClient.GET_CURRENT_MATCH_ID();
 		socket.Deliver("receive_player_infos", new JSONObject(Post("joingame", new JsonObject { ["pid"] = bob, ["mid"] = mid }).ToJsonString()));
 
@@ -312,6 +294,24 @@ public class ServerTests
 			gm.scanWidth = gm.scanHeight = 320;
 			map.AddComponent<Pathfinder>().currentGrid = gm;
 		});
+	}
+
+	// Waits for the lobby's match list, its first line reading label.
+	static void Listed(NetGamesClient c, string label)
+	{
+		Assert.True(NetTests.RunUntil(() => c.p00_holder.activeInHierarchy && c.p00_game_buttons.AllButtons()?.FirstOrDefault()?.config_texts[6].text == label));
+		StandIn.Frame();
+	}
+
+	// Creates Ann's match from the lobby; its creator goes on to choose a party.
+	static void CreateMatch(NetGamesClient c)
+	{
+		Press(c.p00_create_match_button);
+		Assert.True(NetTests.RunUntil(() => c.p01_holder.activeInHierarchy));
+		c.p01_match_name.SetText("Ann's match");
+		Assert.True(NetTests.RunUntil(() => c.p01_create_button.gameObject.activeSelf));
+		Press(c.p01_create_button);
+		Assert.True(NetTests.RunUntil(() => c.p02_holder.activeInHierarchy));
 	}
 
 	static void Press(menuButton b)
