@@ -153,7 +153,8 @@ public class AutoReticle : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		transform.position = owner.Position ();
+		if (owner != null)
+			transform.position = owner.Position ();
 		if (!start_done)
 			DoStart ();
 		DoUpdate ();
