@@ -47,8 +47,8 @@ public class ButtonSet : MonoBehaviour {
 
     public int NumPages()
     {
-        // Divides by max_visible + 1, so NumPages and CurrentPage do not use the same page size.
-        return (numButtons / (max_visible + 1)) + 1;
+        // Uses the same page size as CurrentPage; an empty list still counts as one page.
+        return ((numButtons - 1) / max_visible) + 1;
     }
 
     public Vector3 GetPositionFromIndex(int i)
