@@ -21,6 +21,7 @@ public class DamageBuildupEffect : MonoBehaviour
             sr.enabled = false;
             return;
         }
+        sr.enabled = true;
         spinner.enabled = true;
         float t = parent.dmg_buildup;
         // Buildup is scaled to 0..1, reaching full at 100. For example, 50 gives t = 0.5, speed
