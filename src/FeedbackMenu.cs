@@ -94,6 +94,7 @@ public class FeedbackMenu : MonoBehaviour
                 soundPlayer.PlayFromResources("sounds/equipKey", 1f, 1f);
                 if(!TitleMenu.Active())
                     systemMenu.active = true;
+                return;
             }
 
             tools.MoveAlphaTo(shadow, shadowAlpha, Time.deltaTime * 3);
