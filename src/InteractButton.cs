@@ -32,9 +32,9 @@ public class InteractButton : MonoBehaviour
     public void SetHeight(float h)
     {
         height = h;
-        // Assigns a world position from local x and z, so the result differs from the local
-        // position whenever the parent is offset.
-        mb.transform.position = new Vector3(mb.transform.localPosition.x, h, mb.transform.localPosition.z);
+        // Assigns the local position, keeping local x and z, so the height matches the one Update
+        // slides toward.
+        mb.transform.localPosition = new Vector3(mb.transform.localPosition.x, h, mb.transform.localPosition.z);
     }
     public void SetText(string s)
     {
