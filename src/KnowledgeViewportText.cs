@@ -65,7 +65,7 @@ public class KnowledgeViewportText : MonoBehaviour
                             text2 = 
                                 text6 + "<link=\"" + 
                                 text3 + 
-                                "><#" + 
+                                "\"><#" + 
                                 text5 + ">" + 
                                 text4 + "</color></link>";
                             break;
