@@ -53,6 +53,7 @@ public class LerpFlasher : MonoBehaviour {
                 for (float t = timers[i]; t > 0; t -= Time.deltaTime) { yield return true; }
                 flashing = timeOn;
             }
+            yield return null;
         }
     }
 }
