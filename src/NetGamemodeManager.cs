@@ -427,8 +427,16 @@ public class NetGamemodeManager
 
         public override void ActingFixedUpdate(int turn)
         {
-            // Sized for two teams; a lord with team 2 or higher would index past the end.
-            bool[] lords_alive = new bool[2];
+            // Sized to cover the local team and every unit's team, with at least two slots.
+            int max_team = Mathf.Max(1, player.Team());
+            foreach (unit mu in manager.AllUnits())
+            {
+                if (mu != null && mu.team > max_team)
+                {
+                    max_team = mu.team;
+                }
+            }
+            bool[] lords_alive = new bool[max_team + 1];
             int active_teams = lords_alive.Length;
             int num_lords = 0;
 
