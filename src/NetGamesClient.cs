@@ -2867,7 +2867,7 @@ public class NetGamesClient : MonoBehaviour
 
         yield return 1;
 
-        yield return SC(CURRENT_MAP.Spawn(0));
+        yield return SC(CURRENT_MAP.Spawn(1));
 
 
 

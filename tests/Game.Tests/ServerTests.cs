@@ -244,6 +244,31 @@ public class ServerTests
 		}
 	}
 
+	// Testing a party from the drafter plays it against a copy of itself: the party on team 0 at its point, the copy on
+	// team 1 at team 1's.
+	[Fact]
+	public void TestingAPartyPutsItsCopyOnTheOtherTeam()
+	{
+		using var local = Multiplayer();
+		NetTests.Socket();
+		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Archer", jobType = fjob.Archer, _strength = 4, _range = 2 } } });
+		TipBox();
+		NetGamesClient c = NetTests.Client(out menuButton login);
+		Lobby(c);
+		InMatch(c);
+		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
+		Press(login);
+		Listed(c, "NO MATCHES AVAILABLE");
+		Press(c.p00_draft_team_btn);
+		Assert.True(NetTests.RunUntil(() => c.p02_holder.activeInHierarchy));
+		Press(c.p02_test_btn);
+
+		Assert.True(NetTests.RunUntil(() => NetGamesClient.InTestMode(), 15000));
+		Assert.Equal(new[] { (0, new Vector2(-64, 0)), (1, new Vector2(64, 0)) },
+			manager.AllUnits().Where(u => u != null).Select(u => (u.team, (Vector2)u.transform.position)).OrderBy(p => p.team));
+		Assert.Empty(StandIn.errors);
+	}
+
 	// Clicks the phase button once it reads label, after the orders given before it.
 	static void Phase(string label, Action orders = null)
 	{
