@@ -119,7 +119,7 @@ public class NewPhaseButton : MonoBehaviour {
 		}
 		// Custom labels of one character still let the phase text through; Refresh treats only
 		// labels over two characters as custom, so a two-character label is shown by neither.
-		if (texts.Length > manager.GetCurrentState() && custom_text.Length < 2) {
+		if (manager.GetCurrentState() >= 0 && texts.Length > manager.GetCurrentState() && custom_text.Length < 2) {
 			tm.SetText(texts[manager.GetCurrentState()]);
 		}
 
