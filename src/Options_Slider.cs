@@ -43,6 +43,8 @@ public class Options_Slider : MonoBehaviour
             // Maps the pointer's local x between minX and maxX to 0..1, then into min..max.
             float portion = (from.x - minX) / (maxX - minX);
 
+            portion = Mathf.Clamp(portion, 0, 1);
+
             portion = min + (max - min) * portion;
 
             currentPortion = portion;
