@@ -57,8 +57,9 @@ public class PeaceMobDrawer : CharDrawer
         }
 
         truePos = transform.position;
-        // A new "wep" child is made on every call, so each Refresh adds another renderer.
-        wep = new GameObject("wep").AddComponent<SpriteRenderer>();
+        // The "wep" child is made once and reused by later Refresh calls.
+        if (wep == null)
+            wep = new GameObject("wep").AddComponent<SpriteRenderer>();
         wep.transform.parent = transform;
         wep.transform.localPosition = new Vector3(0, 0, -0.2f);
         wep.sprite = Resources.Load<Sprite>("mobs/wep_" + name);
@@ -103,6 +104,8 @@ public class PeaceMobDrawer : CharDrawer
         // Sides are made by mirroring the scale.
         if (facingUp == facingLeft) {
             transform.localScale = new Vector3(-scale.x, scale.y, scale.z);
+        } else {
+            transform.localScale = new Vector3(scale.x, scale.y, scale.z);
         }
         
         if (running) {
