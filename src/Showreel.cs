@@ -69,8 +69,9 @@ public class Showreel : MonoBehaviour {
             }
             yield return new WaitForSeconds(4f);
 
+            trailer.Stop();
             trailer.enabled = false;
-            trailer.Play();
+            gameplay.enabled = true;
             gameplay.Play();
             yield return new WaitForSeconds(4f);
             while (gameplay.isPlaying)
