@@ -610,12 +610,12 @@ public class TeamDrafter_UnitInfo : MonoBehaviour {
 			string _itemname = string.Empty;
 
 			while(picker_sprite_buttons.CurrentClickOff() == -1){
-				// Typing into the search rebuilds the list from the query. button_texts is not
-				// cleared, so the price labels set before stay as they were.
+				// Typing into the search rebuilds the list from the query, price labels included.
 				if(choosing_items && !item_search.Equals(picker_item_search.Text().ToLower())){
 					item_search = picker_item_search.Text().ToLower();
 					button_configs.Clear();
 					sprites.Clear();
+					button_texts.Clear();
 					GetPickerItems(item_search,button_configs,sprites,button_texts);
 					picker_sprite_buttons.numButtons = sprites.Count;
 					picker_sprite_buttons.Refresh();
@@ -624,6 +624,11 @@ public class TeamDrafter_UnitInfo : MonoBehaviour {
 						// Set from Sprites
 						mb.config_sprites[0].sprite = sprites[i];
 						mb.config_sprites[0].color = spriteColor;
+						if(button_texts.Count > i){
+							mb.config_texts[0].text = button_texts[i];
+						}else{
+							mb.config_texts[0].text = string.Empty;
+						}
 					}
 				}
 				if(FInput.GetMouseButtonUp(0)){
