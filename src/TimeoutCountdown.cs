@@ -35,16 +35,16 @@ public class TimeoutCountdown : MonoBehaviour
         TimeSpan diff = timeOutDate.Subtract(utc);
 
         if (short_form)
-            tm.text = pre + diff.Hours + "h";
+            tm.text = pre + (int)diff.TotalHours + "h";
         else
-            tm.text = pre + diff.Hours + " hours";
+            tm.text = pre + (int)diff.TotalHours + " hours";
 
-        if (diff.Hours < 3)
+        if (diff.TotalHours < 3)
         {
             if (short_form)
-                tm.text = pre + diff.Hours + " hrs " + diff.Minutes + " min " + diff.Seconds + " sec";
+                tm.text = pre + (int)diff.TotalHours + " hrs " + diff.Minutes + " min " + diff.Seconds + " sec";
             else
-                tm.text = pre + diff.Hours + ":" + diff.Minutes.ToString("00") + ":" + diff.Seconds.ToString("00") + "";
+                tm.text = pre + (int)diff.TotalHours + ":" + diff.Minutes.ToString("00") + ":" + diff.Seconds.ToString("00") + "";
 
             if (diff.TotalMilliseconds <= 0)
             {
