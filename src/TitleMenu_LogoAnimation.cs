@@ -15,6 +15,7 @@ public class TitleMenu_LogoAnimation : MonoBehaviour
     void Awake()
     {
         inst = this;
+        if (sprites.Length > 0) baseColor = sprites[0].color;
     }
 
     void OnEnable()
@@ -27,10 +28,9 @@ public class TitleMenu_LogoAnimation : MonoBehaviour
 
     private IEnumerator Rtn()
     {
-        baseColor = Color.clear;
         for (int i = 0; i < sprites.Length; i++)
         {
-            sprites[i].color = baseColor;
+            sprites[i].color = Color.clear;
         }
         
         yield return new WaitForSeconds(.18f);
@@ -72,10 +72,9 @@ public class TitleMenu_LogoAnimation : MonoBehaviour
 
     private IEnumerator LilFlickRtn()
     {
-        baseColor = Color.clear;
         for (int i = 0; i < sprites.Length; i++)
         {
-            sprites[i].color = baseColor;
+            sprites[i].color = Color.clear;
         }
         
         yield return new WaitForSeconds(.18f);
