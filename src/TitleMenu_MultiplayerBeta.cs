@@ -17,7 +17,10 @@ public class TitleMenu_MultiplayerBeta : MonoBehaviour
 
     void Start()
     {
-        crtn = StartCoroutine(Rtn());
+        if (crtn == null)
+        {
+            crtn = StartCoroutine(Rtn());
+        }
     }
 
     private void OnEnable()
@@ -26,9 +29,8 @@ public class TitleMenu_MultiplayerBeta : MonoBehaviour
         {
             StopCoroutine(crtn);
         }
-        // This coroutine is not stored in crtn, so only the one started in Start can be stopped
-        // here.
-        StartCoroutine(Rtn());
+        // This coroutine is stored in crtn, so it can be stopped here on the next enable.
+        crtn = StartCoroutine(Rtn());
     }
 
     /// <summary>
