@@ -53,7 +53,7 @@ public class TwilightFog : MonoBehaviour
 
             // Rumble rises at 2 per second to a peak of 2, reached after about one second, then
             // falls back to 0 and stays there.
-            if (rumblePeaked && rumble > 0)
+            if (rumblePeaked)
             {
                 rumble -= Time.deltaTime * 2;
                 if (rumble < 0)
@@ -108,6 +108,7 @@ public class TwilightFog : MonoBehaviour
                             else
                             {
                                 manager.stillActing = true;
+                                yield return 1;
                             }
                         }
                     }
