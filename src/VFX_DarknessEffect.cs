@@ -15,6 +15,7 @@ public class VFX_DarknessEffect : MonoBehaviour {
 	private float max = 1.1f;
 	void Start () {
 		m = new Material( GetComponent<RawImage>().materialForRendering );
+		GetComponent<RawImage>().material = m;
 	}
 
 	void Update()
