@@ -32,6 +32,7 @@ public class WaveBackAndForth : MonoBehaviour {
 	IEnumerator ShakeShakeShakeToRemoveClouds()
     {
 		loadingScreen.levelIsGenerating = true;
+		shaking = true;
 		yield return new WaitForSeconds(0.25f);
 		yield return new WaitForFixedUpdate();
 		transform.localPosition = truePos + new Vector3(0, magnitude, 0);
@@ -42,6 +43,7 @@ public class WaveBackAndForth : MonoBehaviour {
 		yield return new WaitForFixedUpdate();
 		yield return 1;
 		transform.localPosition = truePos;
+		shaking = false;
 		loadingScreen.levelIsGenerating = false;
 		yield return new WaitForSeconds(0.4f);
 		var col = GetComponent<ParticleSystem>().collision;
