@@ -17,6 +17,11 @@ public class WetArea : MonoBehaviour
 		wetAreas.Add(this);
 	}
 
+	void OnDestroy()
+    {
+		wetAreas.Remove(this);
+    }
+
 	public bool OverlapPoint(Vector2 pos)
     {
 		return GetComponent<Collider2D>().OverlapPoint(pos);
