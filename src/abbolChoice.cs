@@ -52,7 +52,7 @@ public class abbolChoice : MonoBehaviour {
 					
 					// The saved value comes from the values entry at the same index, so values
 					// must be at least as long as choices.
-					gameSave.SetString("abbol_storm2", values[chosen]);
+					gameSave.SetString(keyToSet, values[chosen]);
 				}
 			}
 			else {
