@@ -92,7 +92,7 @@ public class abilityButton : MonoBehaviour
 	void SetExtraIcons()
 	{
 		// With no unit or an empty slot, both "can act after" markers are hidden.
-		if (parent.u == null || parent.u.powers[powerIndex] == null)
+		if (parent.u == null || parent.u.powers == null || parent.u.powers.Length <= powerIndex || parent.u.powers[powerIndex] == null)
 		{
 			canMoveAfter.SetActive(false);
 			canAbilityAfter.SetActive(false);
@@ -136,7 +136,7 @@ public class abilityButton : MonoBehaviour
 		SetExtraIcons();
 		// Clickable only for a power that is off cooldown, on a displayed card, with no ability
 		// used yet; otherwise a slot with a valid code is drawn without input handling.
-		if (active && player.inst != null && parent.display && parent.u != null && parent.u.cooldowns[powerIndex] <= 0 && !parent.u.usedAbility && parent.u.powers[powerIndex] != null)
+		if (active && player.inst != null && parent.display && parent.u != null && parent.u.powers != null && parent.u.powers.Length > powerIndex && parent.u.cooldowns[powerIndex] <= 0 && !parent.u.usedAbility && parent.u.powers[powerIndex] != null)
 		{
 			DoUpdate();
 		}
@@ -152,7 +152,7 @@ public class abilityButton : MonoBehaviour
 		if (parent != null && parent.u != null)
 		{
 			// Runs after the branches above, so an empty slot stays hidden whichever branch ran.
-			if (parent.u.powers == null || parent.u.powers[powerIndex] == null)
+			if (parent.u.powers == null || parent.u.powers.Length <= powerIndex || parent.u.powers[powerIndex] == null)
 			{
 				GetComponent<Renderer>().enabled = false;
 				art.GetComponent<Renderer>().enabled = false;
@@ -177,7 +177,7 @@ public class abilityButton : MonoBehaviour
 	}
 	void LateUpdate()
 	{
-		if (parent.u != null)
+		if (parent.u != null && parent.u.powers.Length > powerIndex)
 		{
 			// Half alpha plus the remaining turns while cooling down; quarter alpha when
 			// unavailable for any other reason.
