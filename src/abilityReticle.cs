@@ -190,7 +190,7 @@ public class abilityReticle : MonoBehaviour
 			secondReticle.transform.position = tools.RoundVector((Vector2)parent.transform.position + disp.normalized * secondRange, transform.position.z);
 			secondReticle.transform.right = transform.right;
 		}
-		else
+		else if (secondReticle != null)
 		{
 			secondReticle.enabled = false;
 		}
