@@ -25,8 +25,8 @@ public class activeUnitArrow : MonoBehaviour
 		Vector2 disp = watching.truePos - (Vector2)camScript.inst.truePos;
 		float height = Camera.main.orthographicSize * 2;
 		float width = height * 16 / 9;
-		// Only positive overshoot counts as off screen, using a 16:9 width.
-		if (disp.x > width / 2 || disp.y > height / 2)
+		// Overshoot in either direction counts as off screen, using a 16:9 width.
+		if (Mathf.Abs(disp.x) > width / 2 || Mathf.Abs(disp.y) > height / 2)
 		{
 			onScreen = false;
 		}
