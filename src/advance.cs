@@ -197,8 +197,8 @@ public class advance : ability {
     
     
     /// <summary>
-    /// Attacks with no attacker, or from farther than spearRange, return damaged; all others return
-    /// deflected.
+    /// Attacks with no attacker, or from farther than spearRange, return damaged; those within
+    /// degreesToBlock of direction return deflected, and all others return damaged.
     /// </summary>
     protected override unit.DamageReturn OnDamage(int dmg, unit attacker) {
         if (attacker == null) {
@@ -210,14 +210,16 @@ public class advance : ability {
             return unit.DamageReturn.damaged;
         }
         
-        // Raw degree difference, so angles either side of the wrap point, such as 359 and 1,
-        // differ by 358.
+        // Degree difference across the wrap point, so angles such as 359 and 1 differ by 2.
         float attackDifference = Mathf.Abs(tools.TrueAngleDegrees(direction.normalized) - tools.TrueAngleDegrees((attacker.truePos - parent.truePos).normalized));
+        if (attackDifference > 180f) {
+            attackDifference = 360f - attackDifference;
+        }
         if (attackDifference <= degreesToBlock) {
             return unit.DamageReturn.deflected;
         }
         
-        return unit.DamageReturn.deflected;
+        return unit.DamageReturn.damaged;
     }
 
 

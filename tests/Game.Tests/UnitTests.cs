@@ -63,24 +63,28 @@ public class UnitTests
 	}
 
 	[Fact]
-	public void AnAdvanceStanceInUseDeflectsNearHitsButNotUnblockableOrFarOnes()
+	public void AnAdvanceStanceInUseDeflectsNearHitsAlongItsSpearButNotFromBehindUnblockableOrFarOnes()
 	{
 		BattleTests.StartBattle();
 		unit a = Spawn("knight", 0, new Vector2(0, 0));
 		unit b = Spawn("spearman", 1, new Vector2(5, 0));
+		unit behind = Spawn("knight", 0, new Vector2(10, 0));
 		unit far = Spawn("archer", 0, new Vector2(60, 0));
 		FramesTo(transition.PLANNING_PHASE, 30);
 		var adv = new advance();
 		adv.StartUp(b);
+		adv.direction = a.truePos - b.truePos;
 		b.usingPower = adv;
 		int full = b.health;
 
 		Assert.Equal(unit.DamageReturn.deflected, b.Damage(a, 3, a));
 		Assert.Equal(full, b.health);
+		Assert.Equal(unit.DamageReturn.damaged, b.Damage(behind, 1, behind));
+		Assert.Equal(full - 1, b.health);
 		Assert.Equal(unit.DamageReturn.damaged, b.Damage(far, 3, far));
-		Assert.Equal(full - 3, b.health);
+		Assert.Equal(full - 4, b.health);
 		Assert.Equal(unit.DamageReturn.damaged, b.Damage(a, 3, a, unblockable: true));
-		Assert.Equal(full - 6, b.health);
+		Assert.Equal(full - 7, b.health);
 		Assert.Empty(StandIn.errors);
 	}
 
