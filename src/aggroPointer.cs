@@ -581,5 +581,27 @@ public class aggroPointer : MonoBehaviour
 
             }
         }
+
+        else if (parentHasAttack)
+        {
+            Vector2 target = currentAbility1.clickPos;
+
+            Vector2 initial = Vector2.MoveTowards(parent.GetHome(), target, t);
+
+            while (index < dots.Length)
+            {
+                dots[index].transform.position = tools.RoundVector(initial);
+
+                dots[index].GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = true;
+
+                dots[index].GetComponent<SpriteRenderer>().color = new Color(dotColor.r, dotColor.g, dotColor.b, alpha);
+
+                index++;
+
+                alpha = 1f - (float)index / (float)numDots;
+
+                initial = Vector2.MoveTowards(initial, target, speedOfDots);
+            }
+        }
     }
 }
