@@ -251,6 +251,7 @@ public class arrow : updateMe
                         transform.parent = u.transform;
                         stuck = true;
 
+                        active = true;
                         GetStuckArrow(collision.point, u);
                         abilityPrefabs.SpawnHitEffect(1, u);
 
