@@ -313,9 +313,9 @@ public class arrowRain : ability {
         arrw.numBounces = 0;
 
         DateTime d = System.DateTime.Now;
-        // The clock reseeds the generator every shot, so each landing point depends on real time,
-        // not on the battle state.
-        Random.InitState(d.Millisecond + 1000 * d.Second);
+        // The clock and the shot count reseed the generator every shot, so each landing point
+        // depends on real time and shots left, not on the battle state.
+        Random.InitState(d.Millisecond + 1000 * d.Second + 60000 * numLeft);
         Vector2 dt = targetPt;
 
         float dist = (dt - (Vector2)parent.truePos).magnitude;
