@@ -268,9 +268,9 @@ public class assassinate : ability {
     /// 0.5 seconds.
     /// </summary>
     private bool RayTest(Vector2 origin) {
-        if (noDamageTimer > 0f) {
+        bool noDamage = noDamageTimer > 0f;
+        if (noDamage) {
             noDamageTimer -= unit.fdt();
-            return false;
         }
         
         // Casts one frame of travel plus 5 units ahead so fast movement cannot skip past a hitbox.
@@ -292,7 +292,7 @@ public class assassinate : ability {
                 
                 unit.DamageReturn targetRet;
                 // Each unit is damaged at most once per dash and only if the parent may attack it.
-                if (targetU != null && parent.CanAttack(targetU) && ! alreadyHit) {
+                if (targetU != null && parent.CanAttack(targetU) && ! alreadyHit && !noDamage) {
                     targetRet = targetU.Damage(this, damage, parent);
                     enemiesHit[numHit] = targetU;
                     numHit += 1;
