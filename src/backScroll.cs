@@ -27,13 +27,13 @@ public class backScroll : MonoBehaviour
 		if (right) {
 			truePos += new Vector2 (speed * unit.dt (), 0);
 			if (truePos.x > range) {
-				// Jumps back by 2 * range and keeps the overshoot. The y value is reset to 0 here.
-				truePos = new Vector2 (truePos.x - range * 2, 0);
+				// Jumps back by 2 * range and keeps the overshoot. The y value is kept here.
+				truePos = new Vector2 (truePos.x - range * 2, truePos.y);
 			}
 		} else {
 			truePos -= new Vector2 (speed * unit.dt (), 0);
 			if (truePos.x < -range) {
-				truePos = new Vector2 (truePos.x + range * 2, 0);
+				truePos = new Vector2 (truePos.x + range * 2, truePos.y);
 			}
 		}
 	
