@@ -217,6 +217,7 @@ public class basicUnitEditor : MonoBehaviour
 				if (ji == 0) {
 					jobIndex [ji] = ff.Length - 1;//we wrap aroud
 				} else {
+					jobIndex [ji] = -1;
 					jobs [ji] = fjob.NONE;//or we can just empty it
 					RefreshJobs ();
 					return;
@@ -287,6 +288,8 @@ public class basicUnitEditor : MonoBehaviour
 		ffff = new fjob[3][];
 		for (int i = 0; i < 3; i++) {
 			ffff [i] = GetClasses (i).ToArray ();
+			if (jobIndex [i] < 0 || jobIndex [i] >= ffff [i].Length || ffff [i] [jobIndex [i]] != jobs [i])
+				jobIndex [i] = jobs [i] == fjob.NONE ? -1 : Array.IndexOf (ffff [i], jobs [i]);
 		}
 
 		int amt = 0;

@@ -239,6 +239,20 @@ public class ChallengeTests : IDisposable
 		Assert.Empty(StandIn.errors);
 	}
 
+	// An empty upgrade slot stepped down stays empty, and stepped up again shows the first upgrade on offer.
+	[Fact]
+	public void AnEmptyUpgradeSlotSteppedDownThenUpShowsTheFirstUpgrade()
+	{
+		Host.Scenes.Start();
+		foreach (string line in new[] { "key Space", "click Challenges", "click Challenge Name", "type Duel", "wait 0.1", "click Create", "click Edit", "wait 1" }) Do(line);
+		basicUnitEditor editor = basicUnitEditor.inst;
+		Click(uiCam.UICam(), editor.class1Decrement.transform.position);
+		Assert.Equal("No upgrade set", editor.class1.text);
+		Click(uiCam.UICam(), editor.class1Increment.transform.position);
+		Assert.Equal(editor.GetClasses(1)[0].ToString(), editor.class1.text);
+		Assert.Empty(StandIn.errors);
+	}
+
 	// A challenge made on the title and edited: Escape shows the pause menu, whose Quit Challenge goes back to the
 	// challenges; a pin of each team placed by the editor's clicks makes it playable, Save writes the pins, and Save &
 	// Play plays it with those units.
