@@ -249,8 +249,8 @@ public class blast : ability
 		soundPlayer.PlayFromResources("sounds/gunshot");
 
 		GameObject fireEffect = GameObject.Instantiate(Resources.Load("blastFire")) as GameObject;
-		// Uses drawer.drawBody with no null check, unlike Reset.
-		fireEffect.transform.position = parent.drawer.drawBody.position + (Vector3)direction.normalized * 3f;
+		// Uses drawer.drawBody, or the unit's transform when there is none, like Reset.
+		fireEffect.transform.position = (parent.drawer.drawBody != null ? parent.drawer.drawBody.position : parent.transform.position) + (Vector3)direction.normalized * 3f;
 		fireEffect.transform.forward = direction;
 
 		// OverrideStart is called after velocity, position, team, damage and tracking are set on
@@ -266,13 +266,14 @@ public class blast : ability
 		if (u == null) {return;}
 		if (u != null)
 		{
-			// The AI reach test uses arrowVelocity * arrowTimer, 600 * 5 = 3000 units, not range.
-			if (Vector2.Distance(parent.GetCurrentDragPoint(), u.GetHome()) < arrowVelocity * arrowTimer)
+			// The AI reach test uses range, the distance the slug travels before it stops.
+			if (Vector2.Distance(parent.GetCurrentDragPoint(), u.GetHome()) < range)
 			{
 				if (Physics2D.Linecast(parent.GetCurrentDragPoint() + origin, u.GetHome(), (int)abilityPrefabs.inst.justObstMask).collider == null)
 				{
 					parent.aimingPower = this;
 					direction = (u.GetHome() - parent.GetCurrentDragPoint()).normalized;
+					clickPos = u.GetHome();
 					parent.spendingLeft = 0f;
 					FinishAiming();
 				}
