@@ -317,8 +317,8 @@ public class blitz:ability{
 			return;
 		}
 		// Looks further ahead along the target's path by an estimate of how many queue points it
-		// passes during the charge. This divides by the distance to the first target point.
-		target = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed*track.moveSpeed/(5f * (target - parent.GetCurrentDragPoint()).magnitude)), out track, 5f);
+		// passes during the charge.
+		target = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((target - parent.GetCurrentDragPoint()).magnitude*track.moveSpeed/(5f * chargeSpeed)), out track, 5f);
 		// The zero vector is treated as having no target.
 		if(target != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(), target) < chargeSpeed*fullTimer){
 			RaycastHit2D hit = Physics2D.Linecast(parent.GetCurrentDragPoint() + new Vector2(0,6), target, abilityPrefabs.inst.obstMask);

@@ -289,7 +289,7 @@ public class blitz_deprec:ability{
 		if(track == null){
 			return;
 		}
-		target = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed*track.moveSpeed/(5f * (target - parent.GetCurrentDragPoint()).magnitude)), out track, 5f);
+		target = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((target - parent.GetCurrentDragPoint()).magnitude*track.moveSpeed/(5f * chargeSpeed)), out track, 5f);
 		if(target != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(), target) < chargeSpeed*fullTimer){
 			RaycastHit2D hit = Physics2D.Linecast(parent.GetCurrentDragPoint() + new Vector2(0,6), target, abilityPrefabs.inst.obstMask);
 			if(hit.collider == null){

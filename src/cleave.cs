@@ -389,8 +389,8 @@ public class cleave : ability{
 		}
 
 		// Estimates how many frames ahead to predict the target, scaling with the target's speed
-		// and inversely with its distance, then re-queries the target at that point.
-		int simulatedFrames = 1 + queuePoint + Mathf.RoundToInt(chargeSpeed * target.moveSpeed / (5 * (targetPos - parent.GetCurrentDragPoint()).magnitude));
+		// and its distance, then re-queries the target at that point.
+		int simulatedFrames = 1 + queuePoint + Mathf.RoundToInt((targetPos - parent.GetCurrentDragPoint()).magnitude * target.moveSpeed / (5 * chargeSpeed));
 		targetPos = aiTools.TargetForAbility(parent, simulatedFrames, out target, 5);
 		// Only 80% of the nominal reach is accepted, leaving margin for prediction error; a zero
 		// vector means no target was found.

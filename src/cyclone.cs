@@ -401,8 +401,8 @@ public class cyclone : ability
         }
 
         // Aims again at a later queue point, moved ahead by a count that grows with the target's
-        // speed and shrinks with its distance, to lead a moving target.
-        targ = aiTools.TargetForAbility(this.parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed * thisUnit.moveSpeed / (5 * (targ - parent.GetCurrentDragPoint()).magnitude)), out thisUnit);
+        // speed and its distance, to lead a moving target.
+        targ = aiTools.TargetForAbility(this.parent, 1 + queuePoint + Mathf.RoundToInt((targ - parent.GetCurrentDragPoint()).magnitude * thisUnit.moveSpeed / (5 * chargeSpeed)), out thisUnit);
         if (targ != Vector2.zero)
         {
             // Same reach as the player reticle, chargeSpeed * fullTimer.

@@ -46,9 +46,9 @@ public class greyknightspin : ability
         Vector2 home = aiTools.TargetForAbility(parent, queuePoint, out target, 5);
         if (target == null)
             return;
-        // Re-samples the target further along its queue, skipping more points when the target is
-        // fast relative to the distance; a target exactly on the drag point divides by zero.
-        home = aiTools.TargetForAbility(parent, queuePoint + 1 + Mathf.RoundToInt(chargeSpeed * target.moveSpeed / (5 * (home - parent.GetCurrentDragPoint()).magnitude)), out target, 5);
+        // Re-samples the target further along its queue, skipping more points the faster and
+        // farther the target is.
+        home = aiTools.TargetForAbility(parent, queuePoint + 1 + Mathf.RoundToInt((home - parent.GetCurrentDragPoint()).magnitude * target.moveSpeed / (5 * chargeSpeed)), out target, 5);
         if (home != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(),
             home) < chargeSpeed * fullTimer / 2)
         {

@@ -47,7 +47,7 @@ public class greyknightthrow : ability
         Vector2 home = aiTools.TargetForAbility(parent, queuePoint, out target,5);
         if (target == null)
             return;
-        home = aiTools.TargetForAbility(parent, queuePoint + 1 + Mathf.RoundToInt(chargeSpeed * target.moveSpeed / (5 * (home - parent.GetCurrentDragPoint()).magnitude)), out target, 5);
+        home = aiTools.TargetForAbility(parent, queuePoint + 1 + Mathf.RoundToInt((home - parent.GetCurrentDragPoint()).magnitude * target.moveSpeed / (5 * chargeSpeed)), out target, 5);
         if (home != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(),
             home) < chargeSpeed * fullTimer / 2)
         {

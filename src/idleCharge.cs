@@ -328,8 +328,8 @@ public class idleCharge : ability
 		}
 
 		// Estimates how many queue points ahead to lead the target, from its speed relative to the
-		// charge and the distance; a target standing right on the drag point would divide by zero.
-		int mod = Mathf.RoundToInt(chargeSpeed * t.moveSpeed / (5 * (pos - parent.GetCurrentDragPoint ()).magnitude));
+		// charge and the distance.
+		int mod = Mathf.RoundToInt((pos - parent.GetCurrentDragPoint ()).magnitude * t.moveSpeed / (5 * chargeSpeed));
 		pos = aiTools.TargetForAbility (parent, 1 + queuePoint + mod, out t, 5f, false);
 
 		if (pos != Vector2.zero && Vector2.Distance (parent.GetCurrentDragPoint (), pos) < chargeSpeed * fullTimer) {
