@@ -108,6 +108,10 @@ public class block_deprec : ability
 	
 	protected override unit.DamageReturn OnDamage (int dmg, unit attacker)
 	{
+		if(attacker==null)
+		{
+			return unit.DamageReturn.damaged;
+		}
 		float ang = tools.TrueAngle(attacker.truePos-parent.truePos);
 		
 		
@@ -169,9 +173,8 @@ public class block_deprec : ability
 		}
 
 		parent.moving=false;
-		// Rotate adds to the current rotation, so each cast turns the hitbox further from where
-		// the previous cast left it.
-		hb.transform.Rotate(new Vector3(0,0,angle*180f/Mathf.PI));
+		// Sets the hitbox rotation outright, so each cast points it at the chosen shield angle.
+		hb.transform.localRotation = Quaternion.Euler(0,0,angle*180f/Mathf.PI);
 
 	}
 	
