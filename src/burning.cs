@@ -49,7 +49,7 @@ public class burning : statusCondition {
         {
             timer -= unit.fdt();
             fullTimer -= unit.fdt();
-            if(timer <= 0)
+            if(timer <= 0 && fullTimer + unit.fdt() > 0)
             {
                 // Adding one rather than resetting to one keeps leftover time, so ticks stay one
                 // second apart even with uneven frame steps.
