@@ -592,9 +592,8 @@ public class camScript : camSnapper
 			}
 			if (toucher.NumTouches() == 2)
 			{
-				// A two-finger drag sets transform.position directly at 0.2 world units per pixel
-				// instead of going through truePos.
-				base.transform.position = prevPos + (panAnchor - touchPosition) * 0.2f;
+				// A two-finger drag sets truePos directly at 0.2 world units per pixel.
+				truePos = prevPos + (panAnchor - touchPosition) * 0.2f;
 			}
 			else
 			{
@@ -605,7 +604,7 @@ public class camScript : camSnapper
 		// A Focus target of Vector2.zero means none, so the world origin itself can't be focused.
 		if (desiredPosition != Vector2.zero)
 		{
-			base.transform.position = Vector2.Lerp(base.transform.position, desiredPosition, unit.dt() * 1f);
+			truePos = Vector2.Lerp(truePos, desiredPosition, unit.dt() * 1f);
 		}
 	}
 
