@@ -187,6 +187,7 @@ public class carry : ability
 			carryingThis.SetDrawBodyY(10f);
 			carryingThis = null;
 			carrying = false;
+			throwTurn = false;
 			soundPlayer.PlaySound(22);
 		}
 		// Updated after the drop check, so the check above uses the previous frame's position.
