@@ -338,7 +338,7 @@ public class challengeScreen : MonoBehaviour {
 								nameIsOK = false;
 						}
                     }
-					if (nameIsOK)
+					if (nameIsOK && s.Length > 0)
 					{
 						makingNewGame = false;
 						newGameName.text = "NEW GAME";
