@@ -277,7 +277,7 @@ public class chainblade : ability
 		parent.truePos += velocity*currentSpeed*unit.fdt();
 		// Once the 0.15s timer expires, the unit decelerates at the same rate it accelerated. At
 		// 9500/s, full speed of 500 drops to zero in about 0.05s.
-		if(timer <= 0)
+		if(timer <= 0 && !chaining)
 		{
 			currentSpeed -= unit.fdt()*acceleration;
 			if(currentSpeed <= 0)
