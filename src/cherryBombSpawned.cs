@@ -49,7 +49,8 @@ public class cherryBombSpawned : MonoBehaviour
             soundPlayer.PlayFromResources("sounds/cannonhit", 1, 1);
 
             // Balances the increment made on the first waiting frame.
-            manager.objectsActive--;
+            if (changed)
+                manager.objectsActive--;
 
             enabled = false;
         }
