@@ -64,8 +64,8 @@ public class civilian : MonoBehaviour
 
         if (random)
         {
-            // The upper bound is exclusive, so the last dialogue string is never chosen at random.
-            nextDialogue = Random.Range(0, totalDialogues.Length - 1);
+            // The upper bound is exclusive, so any dialogue string can be chosen at random.
+            nextDialogue = Random.Range(0, totalDialogues.Length);
         }
     }
 
@@ -150,7 +150,7 @@ public class civilian : MonoBehaviour
             {
                 if (random)
                 {
-                    nextDialogue = Random.Range(0, totalDialogues.Length - 1);
+                    nextDialogue = Random.Range(0, totalDialogues.Length);
                 }
                 else
                 {
@@ -187,7 +187,7 @@ public class civilian : MonoBehaviour
 
         if (random)
         {
-            nextDialogue = Random.Range(0, totalDialogues.Length - 1);
+            nextDialogue = Random.Range(0, totalDialogues.Length);
         }
         else
         {
