@@ -86,6 +86,7 @@ public class clearing_arberine : MonoBehaviour {
 							soundPlayer.PlaySound(19);
 
 							arb.gameObject.SetActive(false);
+							break;
 						}
 					}
 				}
