@@ -99,9 +99,14 @@ public class crush : ability{
 
 
 			if (unit.mouseClick && !uiCam.overlapGUI){
-				// The leap target uses the clamped distance without the obstacle clip applied to
-				// the reticle, so the landing point can lie past a wall the reticle stops at.
+				// The leap target uses the clamped distance with the same obstacle clip applied to
+				// the reticle, so the landing point stops at the wall the reticle stops at.
 				targetPos = parent.truePos + (MP - parent.truePos).normalized * sDist;
+
+				RaycastHit2D clickHit = Physics2D.Linecast(parent.truePos, targetPos, abilityPrefabs.inst.obstMask);
+				if (clickHit.collider != null){
+					targetPos = clickHit.point;
+				}
 
 				if (reticle != null){
 					reticle.transform.position = new Vector3(-10000,0,0);

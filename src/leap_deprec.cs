@@ -103,9 +103,14 @@ public class leap_deprec : ability
 
             if (unit.mouseClick && !uiCam.overlapGUI)
             {
-                // Uses the clamped distance but not the obstacle hit, so the jump can target past
-                // a wall the reticle stopped at.
+                // Uses the clamped distance and the obstacle hit, so the jump stops at the wall
+                // the reticle stopped at.
                 targetPos = parent.truePos + (mp - parent.truePos).normalized * d;
+                RaycastHit2D clickHit = Physics2D.Linecast(parent.truePos, targetPos, abilityPrefabs.inst.obstMask);
+                if (clickHit.collider != null)
+                {
+                    targetPos = clickHit.point;
+                }
                 if (reticle != null)
                 {
                     reticle.transform.position = new Vector3(-10000, 0, 0);

@@ -71,8 +71,8 @@ public class pulverize : ability {
 
                 Vector2 myground = parent.truePos;
                 Vector2 target = myground + (targetLoc-parent.truePos).normalized * thisDist;
-              // The reticle stops at the first obstacle on the line, but targetPos set on click
-              // below still uses the unclamped point.
+              // The reticle stops at the first obstacle on the line, and targetPos set on click
+              // below stops there too.
               RaycastHit2D rh = Physics2D.Linecast(parent.truePos, target, abilityPrefabs.inst.obstMask);
               if(rh.collider != null) {
                   target = rh.point;
@@ -83,6 +83,10 @@ public class pulverize : ability {
 
             if(unit.mouseClick && !uiCam.overlapGUI) {
                 targetPos = parent.truePos + (targetLoc - parent.truePos).normalized * thisDist;
+                RaycastHit2D clickHit = Physics2D.Linecast(parent.truePos, targetPos, abilityPrefabs.inst.obstMask);
+                if(clickHit.collider != null) {
+                    targetPos = clickHit.point;
+                }
                 if(reticle != null) {
                     reticle.transform.position = new Vector3(-10000, 0, 0);
                   reticle.GetComponent<radialReticle>().parent = null;
