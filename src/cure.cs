@@ -257,13 +257,13 @@ public class cure : ability{
 	}
 
 	public override void AIEvaluateChild(int queuePoint){
-		unit target = aiTools.FindClosestEnemy(parent, 500, false);
+		unit target = parent.commander != null ? parent.commander.FindHealTarget(parent) : null;
 
 		if (target == null){
 			return;
 		}
 
-		// The AI aims at the closest enemy within range.
+		// The AI aims at the ally chosen for healing, if within range.
 		if (Vector2.Distance(parent.GetCurrentDragPoint(), target.GetHome()) < maxDist * 0.9f){
 			RaycastHit2D obstHit = Physics2D.Linecast(parent.GetCurrentDragPoint() + new Vector2(0,6), target.GetHome(), abilityPrefabs.inst.justObstMask);
 			if (obstHit.collider == null){
