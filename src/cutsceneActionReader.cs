@@ -73,6 +73,7 @@ public class cutsceneActionReader : doRoutine
 		car.onStart = false;
 		car.doOnEnable = false;
 		car.runAfterPreparation = false;
+		car.runOnStart = false;
 		action a = new action ();
 		a.text = s;
 		car.arr = new action[]{a };
@@ -244,10 +245,10 @@ public class cutsceneActionReader : doRoutine
 			if (arr [i].Equals (string.Empty)) {
 				continue;
 			}
-			// A pending "jump" passes over every line until one equals the handle text exactly;
-			// the handle line is then consumed by the checks below, not run.
+			// A pending "jump" passes over every line until one equals the handle text, ignoring
+			// carriage returns; the handle line is then consumed by the checks below, not run.
 			if (SKIP_TO_HANDLE != string.Empty) {
-				if (SKIP_TO_HANDLE.Equals (arr [i])) {
+				if (SKIP_TO_HANDLE.Equals (arr [i].Replace ("\r", string.Empty))) {
 					SKIP_TO_HANDLE = string.Empty;
 				} else {
 					continue;
