@@ -449,5 +449,10 @@ public class cyclone : ability
         parent.FinishActAbility();
         parent.drawer.stopDisplacing = false;
         ResetWeaponSprite();
+        if (spinAnim != null)
+        {
+            GameObject.Destroy(spinAnim.gameObject);
+            spinAnim = null;
+        }
     }
 }
