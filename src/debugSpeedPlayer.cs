@@ -148,7 +148,7 @@ public class debugSpeedPlayer : MonoBehaviour
             // Picks the first location not marked novisit or peaceful, or the one matching the
             // saved overrideObjective.
             if (ml.mapCallString.ToLower() != "novisit" && !ml.mapCallString.Contains("eaceful")) return ml;
-            if (gameSave.GetString("overrideObjective", null).ToLower() == ml.mapCallString.ToLower()) return ml;
+            if ((gameSave.GetString("overrideObjective", null) ?? string.Empty).ToLower() == ml.mapCallString.ToLower()) return ml;
         }
 
         // With no eligible location, speed play turns itself off.
