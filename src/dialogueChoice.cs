@@ -86,9 +86,8 @@ public class dialogueChoice : MonoBehaviour
             p.z = dialogueScreen.inst.transform.position.z + 5f;
             p += new Vector3(4f, -4f, 0f);
 
-            // Loops over choiceStrings, so more strings than buttons would index past the choices
-            // array.
-            for (int i = 0; i < choiceStrings.Length; i++)
+            // Loops over the shown choices only, up to the number of buttons.
+            for (int i = 0; i < choiceStrings.Length && i < choices.Length; i++)
             {
                 if (choices[i].ClickOn())
                 { 

@@ -122,6 +122,31 @@ public class DialogueTests : IDisposable
 		Assert.Empty(StandIn.errors);
 	}
 
+	// A choice of more answers than the panel has buttons offers the first ones.
+	[Fact]
+	public void AChoiceOfMoreAnswersThanButtonsStillTakesAClick()
+	{
+		Scene("/choice:Stay:Leave:Wait",
+			"/jumpif:leave:#leave",
+			"/end",
+			"#leave",
+			"/addfact:left_town");
+
+		StandIn.Run(2f);
+		Assert.True(dialogueChoice.MAKING_CHOICE);
+		Camera cam = screen.GetComponent<Camera>();
+		StandIn.MoveMouse(cam.WorldToScreenPoint(choice.choices[1].transform.position));
+		StandIn.Frame();
+		StandIn.MouseDown(0);
+		StandIn.Frame();
+		StandIn.MouseUp(0);
+		StandIn.Run(2f);
+
+		Assert.False(dialogueChoice.MAKING_CHOICE);
+		Assert.True(fgm.CurrentSave().HasFact("left_town"));
+		Assert.Empty(StandIn.errors);
+	}
+
 	// A scene's dialogueController: its lines set inline, started on its first frame.
 	[Fact]
 	public void APressWhileALineTypesShowsItWholeAndOnlyTheNextPressGoesOn()
