@@ -340,6 +340,11 @@ public class dialogueController : MonoBehaviour
                     dScreen.leftSpeaker.talking = true;
                 }
                 yield return StartCoroutine(dScreen.leftSpeaker.SwitchTo(da.speaker));
+                // This routine is stepped by hand, so the yield above waits one frame only.
+                while (dScreen.leftSpeaker.Transitioning())
+                {
+                    yield return true;
+                }
             }
             else
             {
@@ -348,6 +353,10 @@ public class dialogueController : MonoBehaviour
                     dScreen.rightSpeaker.talking = true;
                 }
                 yield return StartCoroutine(dScreen.rightSpeaker.SwitchTo(da.speaker));
+                while (dScreen.rightSpeaker.Transitioning())
+                {
+                    yield return true;
+                }
             }
         }
 

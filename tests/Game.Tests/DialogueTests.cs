@@ -166,7 +166,7 @@ public class DialogueTests : IDisposable
 		dc.activateOnEnd = after;
 		go.SetActive(true);
 
-		StandIn.Run(1f);
+		StandIn.Run(1.25f);
 		Assert.Equal("Logan", Shown(screen.name));
 		Assert.StartsWith("We sh", Shown(screen.currentText));
 		Assert.NotEqual("We should leave before dark.", Shown(screen.currentText));
