@@ -157,15 +157,18 @@ public class dialogue_speakerOLD : MonoBehaviour
 		sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, 0f);
 		if (newActor == flamChar.None)
 		{
+			currentActor = newActor;
+			talking = temp;
+			fading = false;
 			yield break;
 		}
 
 		yield return true;
-		currentSpriteSet = Resources.LoadAll<Sprite>("dialogue/chars/mouth_" + newActor.ToString().ToLower());
-		eyeSprites = Resources.LoadAll<Sprite>("dialogue/chars/eyes_" + newActor.ToString().ToLower());
+		currentActor = newActor;
+		currentSpriteSet = GetMouths();
+		eyeSprites = GetEyes();
 		sr.sprite = currentSpriteSet[0];
 		eyes.sprite = eyeSprites[0];
-		currentActor = newActor;
 		talking = temp;
 		// Waits two frames before fading in, so Update can apply the new sprites first.
 		yield return true;
