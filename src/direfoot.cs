@@ -131,7 +131,7 @@ public class direfoot : ability
         parent.moveSpeed = multiplier * parent.moveSpeed;
 
         GameObject sSmoke = (GameObject)GameObject.Instantiate(Resources.Load("sneakSmoke"));
-        sSmoke.transform.position = parent.drawer.drawBody.position + new Vector3(0, 4, 0);
+        sSmoke.transform.position = (parent.drawer.drawBody != null ? parent.drawer.drawBody.position : parent.transform.position) + new Vector3(0, 4, 0);
 
         soundPlayer.PlayFromResources("sounds/sneak", 1, 1f);
 
