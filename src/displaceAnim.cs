@@ -44,6 +44,8 @@ public class displaceAnim : MonoBehaviour
         {
             Debug.Log("FRAME LENGTH 0 OR LESS, NEVER DO THIS");
             Destroy(gameObject);
+            animating = false;
+            return;
         }
         truePos = home + frames[0];
         // frameLengthMs is in milliseconds; 15 gives 0.015 seconds.
