@@ -231,9 +231,12 @@ public class enemySpawner : MonoBehaviour {
         spawned = u;
         if (overrideAggroDist > 0) {
             u.overrideAggroRadius = overrideAggroDist;
-            // Needs a gruntAI on the unit, which exists only when the team check above added it.
-            u.gameObject.GetComponent<gruntAI>().aggroDist = overrideAggroDist;
-            u.gameObject.GetComponent<gruntAI>().overrideAggroDist = overrideAggroDist;
+            // Applies to the gruntAI only when the team check above added one.
+            gruntAI grunt = u.gameObject.GetComponent<gruntAI>();
+            if (grunt != null) {
+                grunt.aggroDist = overrideAggroDist;
+                grunt.overrideAggroDist = overrideAggroDist;
+            }
         }
 
         // A new random job takes effect on the next Spawn, not the unit just made.
