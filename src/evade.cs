@@ -129,9 +129,9 @@ public class evade : ability
 		// Reseeding from the current millisecond makes the direction repeat whenever two casts
 		// share a millisecond value.
 		UnityEngine.Random.InitState(System.DateTime.Now.Millisecond);
-		// clickPos is a unit vector near the world origin, not a point next to the unit; StartMove
+		// clickPos is a point one unit away from the unit in a random direction; StartMove
 		// aims from truePos toward it.
-		this.clickPos = UnityEngine.Random.insideUnitCircle.normalized;
+		this.clickPos = base.parent.truePos + UnityEngine.Random.insideUnitCircle.normalized;
 		this.FinishAiming();
 	}
 
