@@ -11,15 +11,23 @@ public class feedback : MonoBehaviour
     public Button submit;
     public Text subText;
 
+    private bool submitPressed;
+
+    private void Start()
+    {
+        submit.onClick.AddListener(() => submitPressed = true);
+    }
+
     private void Update()
     {
-        // Fires every frame that all three fields hold two or more characters; Submit clears them,
+        // Fires when submit was pressed and all three fields hold two or more characters; Submit clears them,
         // which stops repeats.
         if (name.text.Length > 1 && subject.text.Length > 1 &&
-            message.text.Length > 1 && submit.onClick != null)
+            message.text.Length > 1 && submitPressed)
         {
             StartCoroutine(Submit());
         }
+        submitPressed = false;
     }
 
     IEnumerator Submit()

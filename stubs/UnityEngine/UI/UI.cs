@@ -43,7 +43,13 @@ namespace UnityEngine.UI
 
 	public class Button : MonoBehaviour
 	{
-		public class ButtonClickedEvent { }
+		// The calls that a click on the button makes.
+		public class ButtonClickedEvent
+		{
+			readonly List<System.Action> calls = new List<System.Action>();
+
+			public void AddListener(System.Action call) { calls.Add(call); }
+		}
 
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
