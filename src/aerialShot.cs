@@ -65,10 +65,8 @@ public class aerialShot : ability {
         name = "Barrage";
 
         damage = 1;
-        // RoundToInt yields a whole number, so this only equals 0.7 when speed * 0.004333333
-        // rounds to zero, for example speed 100 gives 0.433 which rounds to 0. Speed 150 gives
-        // 0.65, which rounds to 1, so the result is -0.3.
-        fullTimer = 0.7f - Mathf.RoundToInt(GetParentMan().speed * 0.004333333f);
+        // Speed * 0.004333333 comes off 0.7, for example speed 100 gives 0.7 - 0.433 = 0.267.
+        fullTimer = 0.7f - GetParentMan().speed * 0.004333333f;
 
         description = "Felina fires a volley at a unit's rough location. Requires no vision.";
 

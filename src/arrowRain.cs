@@ -68,9 +68,8 @@ public class arrowRain : ability {
         name = "???";
 
         damage = 1;
-        // RoundToInt makes the subtracted part a whole number. A speed near 115 or more drops the
-        // delay from 0.7 to -0.3 or lower.
-        fullTimer = 0.7f - Mathf.RoundToInt(GetParentMan().speed * 0.004333333f);
+        // The delay starts at 0.7 and shortens in proportion to the owner's speed.
+        fullTimer = 0.7f - GetParentMan().speed * 0.004333333f;
 
         description = "???";
 

@@ -66,9 +66,8 @@ public class burningshot : ability {
         name = "Burning Shot";
 
         damage = 1;
-        // Whole-number rounding means any speed that rounds the product to 1 or more makes this
-        // delay zero or negative, so the first shot fires on the next tick.
-        fullTimer = 0.7f - Mathf.RoundToInt(GetParentMan().speed * 0.004333333f);
+        // The delay starts at 0.7 and shortens in proportion to the owner's speed.
+        fullTimer = 0.7f - GetParentMan().speed * 0.004333333f;
 
         description = "Felina fires a flaming arrow at a unit's rough location. Requires no vision.";
 

@@ -30,9 +30,8 @@ public class felinaAnnihilate:ability{
         autoRadius = 16*3;
         name = "Piercer";
         damage = 5;
-        // RoundToInt turns the speed term into a whole number, so the wind-up drops in whole
-        // seconds; a speed below about 116 rounds to 0 and leaves 0.7.
-        fullTimer = 0.7f-Mathf.RoundToInt(GetParentMan().speed * (0.013f/3f));
+        // The wind-up starts at 0.7 and shortens in proportion to the owner's speed.
+        fullTimer = 0.7f-GetParentMan().speed * (0.013f/3f);
         description = "Unit fires an\narrow that\npierces enemies.";
         noMoveAfterCast = false;
         overrideNoMove = true;

@@ -42,9 +42,9 @@ public class felinaBounceShot : ability
         autoRadius = 64;
         numLeft = 4;
         name = "???"; damage = 1;
-        // RoundToInt snaps the speed term to a whole second. Speed 100 gives round(0.43) = 0, so
-        // 0.7 s. Speed 231 gives 1, so -0.3 s, which fires on the next frame.
-        fullTimer = 0.7f-Mathf.RoundToInt(GetParentMan().speed* 0.004333333f);
+        // The wind-up starts at 0.7 and shortens in proportion to the owner's speed: speed 100
+        // gives 0.7 - 0.43 = 0.27 s.
+        fullTimer = 0.7f-GetParentMan().speed* 0.004333333f;
 
         description = "???";
 

@@ -44,9 +44,8 @@ public class felinaDashShot : ability
         overrideNoMove = true;
         name = "????"; damage = 1;
        
-        // Same rounding as the bounce shot: only whole-second steps of speed * 0.00433 change the
-        // delay.
-        fullTimer = 0.7f- Mathf.RoundToInt(GetParentMan().speed * 0.004333333f);
+        // Same as the bounce shot: speed * 0.00433 comes off the delay.
+        fullTimer = 0.7f- GetParentMan().speed * 0.004333333f;
 
         description = "???";
     }

@@ -35,10 +35,8 @@ public class felinaScatterShot : ability
         autoRadius = 512 / 8;
         name = "???   ";
         damage = 5;
-        // Integer rounding of speed*0.26/60 means the wind-up only shrinks in whole seconds; speed
-        // 240 gives round(1.04)=1, so fullTimer becomes -0.3 and the arrow fires on the first
-        // ActUpdate.
-        fullTimer = 0.7f - Mathf.RoundToInt((GetParentMan().speed * 0.26f / 60f));
+        // The wind-up starts at 0.7 and shortens by speed*0.26/60.
+        fullTimer = 0.7f - (GetParentMan().speed * 0.26f / 60f);
         description = "???";
     }
 

@@ -53,9 +53,8 @@ public class fireCannon : ability
         autoRadius = 64;
         name = "Fire Cannon";
         damage = 12;
-        // RoundToInt works on the whole speed term, so under about speed 115 this leaves 0.7, and
-        // each further step lowers it by a whole second.
-        fullTimer = .7f - Mathf.RoundToInt(GetParentMan().speed * .013f / 3);
+        // The wind-up starts at 0.7 and shortens in proportion to the owner's speed.
+        fullTimer = .7f - GetParentMan().speed * .013f / 3;
 
         description = "Unit fires its \ndeployed cannon..";
         canUseAuto = false;

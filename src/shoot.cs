@@ -21,10 +21,9 @@ public class shoot : ability {
         numHits = 1;
         totalCooldown = 2;
         range = 98 + m.range * 20;
-        // The speed term is rounded to a whole number before subtracting, so it only lowers the
-        // 0.7 second wind-up once speed reaches about 116, e.g. speed 300 gives 0.7 - 1 = -0.3 and
-        // the shot fires on the first act frame.
-        fullTimer = 0.7f - (Mathf.RoundToInt(m.speed * (1.3f / 300)));
+        // The 0.7 second wind-up shortens in proportion to speed, e.g. speed 30 gives 0.7 - 0.13 =
+        // 0.57 seconds.
+        fullTimer = 0.7f - (m.speed * (1.3f / 300));
         damage = 1 + (m.strength / 2);
         dmg_formulae = "%STR/2 + 1";
         // This later assignment is the one that holds, so range is 100 + RNG*20, e.g. RNG 3 gives

@@ -30,9 +30,8 @@ public class stunshot : ability
         totalCooldown = 2;
 
         range = 98 + (m.range * 20);
-        // The speed term is rounded to an integer, so it reduces fullTimer only once speed reaches
-        // about 116.
-        fullTimer = 0.7f - Mathf.RoundToInt((float)m.speed * 0.0043333333f);
+        // The wind-up starts at 0.7 and shortens in proportion to the owner's speed.
+        fullTimer = 0.7f - (float)m.speed * 0.0043333333f;
         damage = 1 +  (m.strength / 2);
 
         // This overwrites the range set above, so the shown formula of RNG*20 + 100 is the one in
