@@ -91,6 +91,7 @@ public class felinaBehavior : unitBehavior
 			if (!noMoreRoosts && turnsOnGround <= 0)
 			{
 				GameObject[] array = GameObject.FindGameObjectsWithTag("aiNode");
+				currentNode = null;
 				foreach (GameObject gameObject in array)
 				{
 					if (gameObject.name == "golemnode" && gameObject.activeSelf)
