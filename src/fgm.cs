@@ -536,7 +536,8 @@ public class fgm : MonoBehaviour, NotifyOnSceneLoad
         fgm.inst.currentSave = gs;
         inst.Refresh();
 
-        fgm.AddUnlockableTotems();
+        if (gs != null)
+            fgm.AddUnlockableTotems();
 
         if (PLAY && gs != null)
         {
