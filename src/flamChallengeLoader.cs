@@ -52,7 +52,7 @@ public class flamChallengeLoader
 
 				if (g.challengeName == saveScreen.lastMade)
 				{
-					sortedInfo[iter] = fileInfo[0];
+					sortedInfo[iter] = sortedInfo[0];
 					sortedInfo[0] = fileInfo[i];
 					iter++;
 				}
