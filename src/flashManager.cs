@@ -100,7 +100,7 @@ public class flashManager : MonoBehaviour {
         // A timer of 0 makes the first frame hide the renderer straight away. Each flash is hidden
         // for flashTime and then shown for flashOffTime.
         float timer = 0;
-        bool on = true;
+        bool on = false;
         yield return true;
 
         while (numFlashes > 0)
