@@ -71,7 +71,7 @@ public class forestLevelGenerator : MonoBehaviour {
 
         // The walk starts and ends 1.3 times farther from the origin than the clearings, so the
         // path runs past both of them.
-        Vector2 cursor = startPos * 1.3f;
+        Vector2 cursor = origin + (startPos - origin) * 1.3f;
         int errorFlag = 0;
 
         int spawnedUnits = 0;
@@ -98,7 +98,7 @@ public class forestLevelGenerator : MonoBehaviour {
         }
 
         // errorFlag caps the walk at 500 steps so a walk that never reaches the target still ends.
-        while ((cursor - endPos*1.3f).magnitude > minEraserRadius && errorFlag < 500)
+        while ((cursor - (origin + (endPos - origin) * 1.3f)).magnitude > minEraserRadius && errorFlag < 500)
         {
             errorFlag++;
             float rad = Random.Range(minEraserRadius, maxEraserRadius);
@@ -159,14 +159,14 @@ public class forestLevelGenerator : MonoBehaviour {
                             }
                             break;
                         case 2:
-                            if ((cursor - endPos * 1.3f).magnitude < minEraserRadius)
+                            if ((cursor - (origin + (endPos - origin) * 1.3f)).magnitude < minEraserRadius)
                             {
-                                cursor = endPos * 1.3f;
+                                cursor = origin + (endPos - origin) * 1.3f;
                                 phase = 3;
                             }
                             else
                             {
-                                cursor = Vector3.MoveTowards(cursor, endPos * 1.3f, rad);
+                                cursor = Vector3.MoveTowards(cursor, origin + (endPos - origin) * 1.3f, rad);
                             }
                             break;
                         case 3:
