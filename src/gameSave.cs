@@ -196,14 +196,13 @@ public class gameSave
     }
 
     /// <summary>
-    /// RemoveFact does not lower-case s, so a mixed-case argument passes HasFact and then fails to
-    /// remove the stored lower-case entry.
+    /// RemoveFact removes the lower-cased form of s, matching how AddFact stores it.
     /// </summary>
     public void RemoveFact(string s)
     {
         if (HasFact(s))
         {
-            facts.Remove(s);
+            facts.Remove(s.ToLower());
         }
     }
 
