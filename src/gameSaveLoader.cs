@@ -76,7 +76,7 @@ public class gameSaveLoader  {
 				// move it from there.
 				if(temp.saveName == saveScreen.lastMade)
 				{
-					newFileInfo[adder] = filInf[0];
+					newFileInfo[adder] = newFileInfo[0];
 					newFileInfo[0] = filInf[i];
 					adder++;
 					continue;
