@@ -150,6 +150,10 @@ public class gameState
 				
             for (int j = 0; j < c.entities.Count; j++)
             {
+				if (c.entities [j] == null)
+				{
+					continue;
+				}
 				int cid_c = c.entities [j].cid;
 				if (sender_cid == cid_c ||
 					( ! cidsMentioned.Contains (c.entities [j].cid) && sender_cid == id))
@@ -259,6 +263,10 @@ public class gameState
 	{
 		for (int i = 0; i < entities.Count; i++) 
 		{
+			if (entities [i] == null)
+			{
+				continue;
+			}
 			string entity_id = entities [i].S_ID;
 
 			if (!gameStateIndex.HasID(entity_id)) 
@@ -300,6 +308,10 @@ public class gameState
 	{
 		for (int i = 0; i < entities.Count; i++) 
 		{
+			if (entities [i] == null)
+			{
+				continue;
+			}
 			string entity_id = entities [i].S_ID;
 
 			if (!gameStateIndex.HasID(entity_id)) 
@@ -321,6 +333,10 @@ public class gameState
 			
 		for (int i = 0; i < entities.Count; i++) 
 		{
+			if (entities [i] == null)
+			{
+				continue;
+			}
 			string entity_id = entities [i].S_ID;
 
 			if (!gameStateIndex.HasID(entity_id)) 
@@ -335,8 +351,8 @@ public class gameState
 			SerializedEntity other = entities[i];
 			SerializedBehaviour smb = gameStateIndex.GetBehaviour(entity_id);
 
-		// This check is reached before the null test on smb, so smb must not be null here.
-		if(cid >= 0 && smb.cid() != cid)
+		// This check is reached before the null test on smb, so a null smb is skipped here.
+		if(cid >= 0 && (smb == null || smb.cid() != cid))
 		{
 			continue;
 		}
