@@ -125,6 +125,7 @@ public class goButton : MonoBehaviour {
 			}
 		}
 		else {
+			yield return null;
 			currentConfirmRtn = null;
 			yield break;
 		}
