@@ -128,7 +128,7 @@ public class greyknightthrow : ability
                             damageTimer = 0.7f;
                             AddHit(u);
                             u.AddKnockUpVelocity(knockUp);
-                            u.AddKnockBackVelocity((u.truePos - axePos).normalized * knockBack);
+                            u.AddKnockBackVelocity((u.truePos - parent.truePos).normalized * knockBack);
                         }
                     }
                 }
