@@ -198,7 +198,7 @@ public class gruntAI : baseAI
         base.Commence();
     }
     protected bool alerted;
-    protected List<AINode> investigatedNodes;
+    protected List<AINode> investigatedNodes = new List<AINode>();
 
     /// <summary>
     /// Picks the closest node between 8 and 600 units away that has not been visited yet; once all
@@ -219,7 +219,7 @@ public class gruntAI : baseAI
                 continue;
             if ((node.transform.position - transform.position).magnitude < minAutoInvestigationRange)
                 continue;
-            // Note that investigatedNodes must be created elsewhere before this runs.
+            // Note that investigatedNodes is created with the component, before this runs.
             if (investigatedNodes.Contains(node))
             {
                 if (bestInvestigated == null || (node.transform.position - transform.position).magnitude < bestInvestigatedDist)
