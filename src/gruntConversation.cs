@@ -83,6 +83,7 @@ public class gruntConversation : MonoBehaviour
 
     IEnumerator Do()
     {
+        if (dialogues.Length == 0) yield break;
         while (true)
         {
             // Restarts from the first line after the last, so the conversation repeats until End
