@@ -34,6 +34,7 @@ public class hideout : ability
 			sr.transform.position = parent.transform.position + new Vector3 (0, 8, 0);
 			sr.GetComponent<radialReticle>().radius = 14f;
 		}
+		sr.transform.position = parent.transform.position + new Vector3 (0, 8, 0);
 		sr.GetComponent<Renderer> ().enabled = true;
 		// The overlap test runs once per aim session, because the unit cannot move while aiming;
 		// cancelling or confirming clears the flag.

@@ -20,6 +20,7 @@ public class woolsprout : battleConsumable {
 			sr = GameObject.Instantiate(abilityPrefabs.inst.spinReticle).GetComponent<SpriteRenderer>();
 			sr.transform.position = self.transform.position + new Vector3(0, 8, 0);
 		}
+		sr.transform.position = self.transform.position + new Vector3(0, 8, 0);
 		sr.GetComponent<Renderer>().enabled = true;
 		
 		if (unit.mouseClick) {
