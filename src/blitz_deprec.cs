@@ -228,7 +228,6 @@ public class blitz_deprec:ability{
 	bool RayTest(Vector2 origin){
 		if(noDamageTimer>0){
 			noDamageTimer-=unit.fdt();
-			return false;
 		}
 
 		RaycastHit2D[] allHits = Physics2D.CircleCastAll(parent.truePos+swordOrigin, 4, velocity.normalized, currentSpeed*unit.fdt() + 5, abilityPrefabs.inst.obstHitboxMask);
@@ -236,6 +235,9 @@ public class blitz_deprec:ability{
 			for(int i = 0; i < allHits.Length; i ++){
 				// Unlike blitz, this assumes every hit collider has a parent transform.
 				unit u = allHits[i].collider.transform.parent.GetComponent<unit>();
+				if(u!=null && noDamageTimer>0){
+					continue;
+				}
 				if(u!=null && parent.CanAttack(u)){
 					unit.DamageReturn ret = u.Damage(this, damage, parent);
 					GameObject g = Instantiate(Resources.Load("valkyrieSplode")) as GameObject;
@@ -246,8 +248,8 @@ public class blitz_deprec:ability{
 						abilityPrefabs.SpawnHitEffect(1, u);
 					}
 					
-					// A dodged hit does not end the charge. The 0.5 s pause on hit tests stops the
-					// same target from being hit again on the next frames.
+					// A dodged hit does not end the charge. The 0.5 s pause on unit hit tests stops
+					// the same target from being hit again on the next frames.
 					if(ret != unit.DamageReturn.dodged){
 						hitYet = true;
 						camScript.inst.StartRumble(3f, 0.4f, 30);

@@ -465,6 +465,7 @@ public class charge : ability
 	private float stepTimer;
 	public float hitVelocity;
 	private Vector2 originalDirection = Vector2.zero;
+	private Vector2 moveDir = Vector2.zero;
 	public charge()
 	{
 		name = "Charge";
@@ -665,12 +666,6 @@ public class charge : ability
 					soundPlayer.PlaySound(16);
 					stepTimer = 0.16f;
 				}
-				if(RayTest(parent.truePos + new Vector2(0,6)))
-				{
-					parent.drawer.ResetWeapon();
-					Finish();
-					return;
-				}
 				Vector2 trueVel = velocity;
 				if(tracking != null)
 				{
@@ -683,6 +678,13 @@ public class charge : ability
 						tracking = null;
 						trueVel = velocity;
 					}
+				}
+				moveDir = trueVel;
+				if(RayTest(parent.truePos + new Vector2(0,6)))
+				{
+					parent.drawer.ResetWeapon();
+					Finish();
+					return;
 				}
 				parent.truePos += trueVel.normalized*currentSpeed*unit.fdt();
 				if(timer <= 0)
@@ -702,16 +704,15 @@ public class charge : ability
 	}
 	private bool RayTest(Vector2 origin)
 	{
-		// After a dodge, hit tests pause for 0.25s so the same unit is not tested again every
-		// frame. The unit keeps moving meanwhile.
+		// After a dodge, unit hit tests pause for 0.25s so the same unit is not tested again every
+		// frame. The unit keeps moving meanwhile, and walls still stop it.
 		if(noDamageTimer > 0)
 		{
 			noDamageTimer -= unit.fdt();
-			return false;
 		}
 		// The cast reaches one frame of travel plus 7.5 units, so fast movement cannot step past a
 		// target between frames.
-		RaycastHit2D[] r = Physics2D.CircleCastAll(parent.truePos, 1f, velocity.normalized, currentSpeed*unit.fdt() + 7.5f, (int)abilityPrefabs.inst.obstHitboxMask);
+		RaycastHit2D[] r = Physics2D.CircleCastAll(parent.truePos, 1f, moveDir.normalized, currentSpeed*unit.fdt() + 7.5f, (int)abilityPrefabs.inst.obstHitboxMask);
 		if(r.Length > 0)
 		{
 			for(int i = 0;i < r.Length;i++)
@@ -724,6 +725,10 @@ public class charge : ability
 				if(r[i].collider.transform.parent != null)
 				{
 					u = r[i].collider.transform.parent.GetComponent<unit>();
+				}
+				if(u != null && noDamageTimer > 0)
+				{
+					continue;
 				}
 				if(u != null && parent.CanAttack(u))
 				{

@@ -285,13 +285,11 @@ public class cleave : ability{
 
 	bool RayTest(Vector2 origin){
 
-		// After a dodge, hit tests pause for half a second so the charge passes through instead of
-		// retrying on every frame.
+		// After a dodge, unit hit tests pause for half a second so the charge passes through
+		// instead of retrying on every frame; walls still stop it.
 		if (noDamageTimer > 0){
 
 			noDamageTimer -= unit.fdt();
-
-			return false;
 		}
 
 		// Cast length is this frame's travel plus 5 units, so nothing between this frame and the
@@ -313,6 +311,8 @@ public class cleave : ability{
 					if (parent.onlyAggro != null && parent.onlyAggro != u)
 						continue;
 
+					if (u != null && noDamageTimer > 0)
+						continue;
 
 
 					if (u != null && parent.CanAttack(u)){

@@ -291,12 +291,11 @@ public class disguise : ability
 
 	bool RayTest(Vector2 origin)
 	{
-		// After a dodged hit, hits are ignored for 0.5 s, so the charge goes through the dodging
-		// unit instead of hitting it again each frame.
+		// After a dodged hit, unit hits are ignored for 0.5 s, so the charge goes through the
+		// dodging unit instead of hitting it again each frame; walls still stop it.
 		if (noDamageTimer > 0)
 		{
 			noDamageTimer -= unit.fdt();
-			return false;
 		}
 		// The ray reaches this frame's travel plus 5 units, so fast charges do not skip over thin
 		// hitboxes.
@@ -306,6 +305,10 @@ public class disguise : ability
 			for (int i = 0; i < hits.Length; i++)
 			{
 				unit u = hits[i].collider.transform.parent.GetComponent<unit>();
+				if (u != null && noDamageTimer > 0)
+				{
+					continue;
+				}
 				if (u != null && u != parent)
 				{
 					unit.DamageReturn got = unit.DamageReturn.dodged;

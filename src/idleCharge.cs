@@ -18,6 +18,7 @@ public class idleCharge : ability
 	float acceleration = 550f;
 	float noDamageTimer = 0f;
 	Vector2 originalDirection = Vector2.zero;
+	Vector2 moveDir = Vector2.zero;
 	float fullTimer = 1f;
 
 	float drawBodyBaseVelocity = 90;
@@ -224,11 +225,6 @@ public class idleCharge : ability
 					stepTimer = 0.16f;
 				}
 
-				if (RayTest (parent.truePos + new Vector2(0, 6))) {
-					Finish ();
-					return;
-				}
-
 				Vector2 dir = velocity;
 				// Homing is dropped for good once the target sits more than 45 degrees from the
 				// starting direction.
@@ -238,6 +234,12 @@ public class idleCharge : ability
 						tracking = null;
 						dir = velocity;
 					}
+				}
+
+				moveDir = dir;
+				if (RayTest (parent.truePos + new Vector2(0, 6))) {
+					Finish ();
+					return;
 				}
 
 				parent.truePos += dir.normalized * currentSpeed * unit.fdt ();
@@ -260,11 +262,10 @@ public class idleCharge : ability
 	{
 		if (noDamageTimer > 0) {
 			noDamageTimer -= unit.fdt ();
-			return false;
 		}
 		// The ray reaches this frame's travel plus 5, so a fast charge cannot pass through a thin
 		// hitbox between frames.
-		RaycastHit2D[] rr = Physics2D.RaycastAll (parent.truePos + swordOrigin, velocity.normalized, currentSpeed * unit.fdt () + 5, (int)abilityPrefabs.inst.obstHitboxMask);
+		RaycastHit2D[] rr = Physics2D.RaycastAll (parent.truePos + swordOrigin, moveDir.normalized, currentSpeed * unit.fdt () + 5, (int)abilityPrefabs.inst.obstHitboxMask);
 		if (rr.Length > 0) {
 
 			for (int i = 0; i < rr.Length; i++) {
@@ -273,6 +274,9 @@ public class idleCharge : ability
 					continue;
 				}
 				unit u = rr [i].collider.transform.parent.GetComponent<unit> ();
+				if (u != null && noDamageTimer > 0) {
+					continue;
+				}
 				if (u != null && parent.CanAttack (u)) {
 					// While the unit is restricted to one aggro target, other attackable units in
 					// the path are ignored.
@@ -295,7 +299,7 @@ public class idleCharge : ability
 						parent.AddKnockBackVelocity ((parent.truePos - hit.truePos).normalized * 40);
 						parent.AddKnockUpVelocity (70);
 					} else {
-						// A dodge pauses hit checks for half a second, letting the charge pass the
+						// A dodge pauses unit hit checks for half a second, letting the charge pass the
 						// dodger instead of retrying every frame.
 						noDamageTimer = 0.5f;
 						return false;

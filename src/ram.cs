@@ -206,12 +206,12 @@ public class ram : ability {
     }
 
     bool RayTest(Vector2 origin) {
-        // After a dodge, collisions are ignored for half a second so the same unit is not retested
-        // every frame.
+        // After a dodge, unit collisions are ignored for half a second so the same unit is not
+        // retested every frame; walls still stop the ram.
         if(noDamageTimer > 0) {
             noDamageTimer -= unit.fdt();
-            return false;
-        } else {
+        }
+        {
             // The ray reaches one frame of travel plus 5 units, so nothing is skipped at high
             // speed.
             RaycastHit2D[] hits = Physics2D.RaycastAll(parent.truePos + swordOrigin, velocity.normalized, currentSpeed * unit.fdt() + 5, abilityPrefabs.inst.obstHitboxMask);
@@ -223,6 +223,9 @@ public class ram : ability {
                     unit thisUnit = null;
                     if(hits[i].collider.transform.parent != null) {
                         thisUnit = hits[i].collider.transform.parent.GetComponent<unit>();
+                    }
+                    if(thisUnit != null && noDamageTimer > 0) {
+                        continue;
                     }
                     // An ally unit in the path is neither hit nor treated as an obstacle; the loop
                     // moves on to the next hit.

@@ -204,12 +204,14 @@ public class stab : ability {
 	private bool RayTest (Vector2 origin) {
 		if (noDamageTimer > 0) {
 			noDamageTimer -= unit.fdt();
-			return false;
 		}
 		RaycastHit2D[] cols = Physics2D.RaycastAll (parent.truePos + swordOrigin, velocity.normalized, currentSpeed * unit.fdt () + 5,abilityPrefabs.inst.obstHitboxMask);
 		if (cols.Length > 0) {
 			for (int x = 0; x < cols.Length; x++) {
 				unit u = cols [x].collider.transform.parent.GetComponent<unit>();
+				if (u != null && noDamageTimer > 0) {
+					continue;
+				}
 				if (u != null && parent.CanAttack(u)) {
 					unit.DamageReturn dmgRt;
 					// A backstab does damage*2 and steals items; otherwise 1 + damage/2 with
@@ -223,8 +225,8 @@ public class stab : ability {
 					if (dmgRt == unit.DamageReturn.immune) {
 						abilityPrefabs.SpawnHitEffect(1,u);
 					}
-					// A dodge does not end the dash; hits are paused for 0.5 s so the same unit is
-					// not tested again on the next frames.
+					// A dodge does not end the dash; unit hits are paused for 0.5 s so the same
+					// unit is not tested again on the next frames.
 					if (dmgRt != unit.DamageReturn.dodged) {
 						hitYet = true;
 						hit = u;
