@@ -38,11 +38,10 @@ public class interactable : MonoBehaviour {
 										//more info on this.
 
 	void Awake() {
-		// Every interactable's Awake empties the shared list, so it is rebuilt only from the Start
-		// calls that follow. An object that registered in an earlier Start is dropped when a later
-		// one awakes.
+		// Every interactable's Awake drops destroyed entries from the shared list, so live objects
+		// that registered in an earlier Start are kept when a later one awakes.
 		if(allInteractables!=null) {
-			allInteractables.Clear();
+			allInteractables.RemoveAll(x => x == null);
 		}
 		else allInteractables=new List<interactable>();
 		// Subclass setup runs before the marker block, so DoAwake can turn showMarker off and no
@@ -81,7 +80,7 @@ public class interactable : MonoBehaviour {
 		if(allInteractables == null) {
 			allInteractables = new List<interactable>();
 		}
-		// Registration happens in Start, after every Awake has cleared the list, so each live
+		// Registration happens in Start, after Awake has pruned destroyed entries, so each live
 		// interactable ends up in it once.
 		allInteractables.Add(this);
 		// One shared highlight is created for all interactables. Whichever Start runs first makes
