@@ -54,10 +54,12 @@ public class itemButton : MonoBehaviour
             aiming = (parent.u.aimingPower.name == "UseItem") && (((useitem)parent.u.aimingPower).ToUse()==be);
         }
 
-        // Refreshes when the card's unit changes or is using a power; prevUnit is never assigned,
-        // so any non-null unit refreshes every frame.
-        if ((parent.u != prevUnit) || ((parent.u != null) && (parent.u.usingPower != null)))
+        // Refreshes every frame while the card has a unit, since its items can change while it
+        // uses no power (a steal), and once when the card loses its unit; prevUnit holds the unit
+        // last refreshed.
+        if ((parent.u != prevUnit) || (parent.u != null))
         {
+            prevUnit = parent.u;
             UpdateVisuals();
         }
 
@@ -122,7 +124,11 @@ public class itemButton : MonoBehaviour
     }
     void UpdateVisuals()
     {
-        switch (type)
+        if (parent.u == null)
+        {
+            be = null;
+        }
+        else switch (type)
         {
             case itemType.weapon:
                 be = parent.u.currentWeapon;
