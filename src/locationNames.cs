@@ -49,10 +49,10 @@ public class locationNames : MonoBehaviour {
 		do {
 			string p1 = inst.cPre[Mathf.FloorToInt(Random.value*inst.cPre.Length)];
 			// Drops the last character of each entry, as the Split leaves one trailing character
-			// on every line; an empty entry would throw here.
-			p1 = p1.Substring(0,p1.Length-1);
+			// on every line; an empty entry is kept empty.
+			p1 = p1.Length > 0 ? p1.Substring(0,p1.Length-1) : p1;
 			string p2 = inst.cSuf[Mathf.FloorToInt(Random.value*inst.cSuf.Length)];
-			p2 = p2.Substring(0,p2.Length-1);
+			p2 = p2.Length > 0 ? p2.Substring(0,p2.Length-1) : p2;
 			cn = p1 + p2;
 		} while (cn.Length <= 4);
 		return cn;
@@ -63,9 +63,9 @@ public class locationNames : MonoBehaviour {
 		string cn = "";
 		do {
 			string p1 = inst.tPre[Mathf.FloorToInt(Random.value*inst.tPre.Length)];
-			p1 = p1.Substring(0,p1.Length-1);
+			p1 = p1.Length > 0 ? p1.Substring(0,p1.Length-1) : p1;
 			string p2 = inst.tSuf[Mathf.FloorToInt(Random.value*inst.tSuf.Length)];
-			p2 = p2.Substring(0,p2.Length-1);
+			p2 = p2.Length > 0 ? p2.Substring(0,p2.Length-1) : p2;
 			cn = p1 + p2;
 		} while (cn.Length <= 4);
 		return cn;
