@@ -140,7 +140,7 @@ public class mainMenu_choices : MonoBehaviour {
 		}
 		// When a clip ends, the same currentSong is loaded and played again; nothing advances the
 		// playlist here.
-		if(!selfAudio.isPlaying && loops[0].activeInHierarchy) {
+		if(playing && !selfAudio.isPlaying && loops[0].activeInHierarchy) {
 			if(currentSong >= loops.Length) {
 				currentSong = 0;
 			}
