@@ -721,9 +721,9 @@ public class man : GetMan
 		}
 		else
 		{
-			// Four slots: one per job, one defensive from the first previous job, then the current
-			// job.
-			powers = new ability[4];
+			// At least four slots: one per job, one defensive from the first previous job, then the
+			// current job.
+			powers = new ability[previousJobs == null ? 4 : Mathf.Max(4, previousJobs.Length + 2)];
 		}
 		
 		int j = 0;
@@ -733,7 +733,7 @@ public class man : GetMan
 			previousJobs = new fjob[0];
 		}
 		
-		// More than about two previous jobs overflow the four slots and throw.
+		// Each previous job takes one slot, plus the defensive ability of the first one.
 		for(int i = 0; i < previousJobs.Length; i ++)
 		{
 			powers[j] = abilityPrefabs.GetAbilityFromJob(previousJobs[i]);
@@ -835,10 +835,10 @@ public class man : GetMan
 		
 		// Column 5 of the new job's table is the one-time promotion bonus that Demote subtracts
 		// back.
-		vitality += statals[0,5];
-		strength += statals[1,5];
-		speed += statals[3,5];
-		range += statals[4,5];
+		_vitality += statals[0,5];
+		_strength += statals[1,5];
+		_speed += statals[3,5];
+		_range += statals[4,5];
 		
 		GeneratePowerFromJob();
 	}
@@ -853,10 +853,10 @@ public class man : GetMan
 		// Removes the bonus of the job being left, then restores the most recent previous job.
 		int[,] statals = fgm.GetJobArray(jobType);
 		
-		vitality -= statals[0,5];
-		strength -= statals[1,5];
-		speed -= statals[3,5];
-		range -= statals[4,5];
+		_vitality -= statals[0,5];
+		_strength -= statals[1,5];
+		_speed -= statals[3,5];
+		_range -= statals[4,5];
 		
 		fjob[] demotedPreviousJobs = new fjob[previousJobs.Length-1];
 		
@@ -922,10 +922,10 @@ public class man : GetMan
 		Random.InitState(bseed);
 		
 		int[] gains = jobNames.GetLevelBoon(jobType);
-		vitality += gains[0];
-		strength += gains[1];
-		speed += gains[3];
-		range += gains[4];
+		_vitality += gains[0];
+		_strength += gains[1];
+		_speed += gains[3];
+		_range += gains[4];
 	}
 	
 	public void LevelUp()

@@ -148,6 +148,16 @@ public class DataTests : IDisposable
 		Assert.True(logan.CanUpgrade());
 		Assert.Equal(new[] { fjob.Warrior }, rankUpScreen.UpgradesForMan(logan.ToMan()));
 
+		// A man promoted with a gauntlet in hand (as the team drafter promotes) gains the job's bonus on his own
+		// strength, the gauntlet's 2 staying the gauntlet's.
+		man plain = new man(logan.ToMan()), armed = new man(logan.ToMan());
+		armed.currentWeapon = new gauntlet();
+		plain.Promote(fjob.Warrior);
+		armed.Promote(fjob.Warrior);
+		Assert.Equal(plain.strength + 2, armed.strength);
+		armed.currentWeapon = null;
+		Assert.Equal(plain.strength, armed.strength);
+
 		int vitality = logan.vitality;
 		logan.Promote(fjob.Warrior);
 		Assert.Equal(vitality + 2, logan.vitality);
