@@ -570,7 +570,7 @@ public class manager : MonoBehaviour
 
 	void AllFixedUpdate()
 	{
-		if(!Physics.autoSimulation)
+		if(!Physics.autoSimulation && NetGamesClient.inst != null)
 		{
 			Physics.Simulate(Time.fixedDeltaTime);
 		}
@@ -1029,15 +1029,6 @@ public class manager : MonoBehaviour
 		}
 		inst.CheckForLose();
 		player.UpdateFriendlies();
-
-		for(int i=0; i < inst.notifiers.Length; i++)
-		{
-			if(inst.notifiers[i] == null)
-			{
-				break;
-			}
-			inst.notifiers[i].ReportDead(allUnits[id], allUnits[killerId]);
-		}
 	}
 
 	public void ReportNotifier(notifyMe nm)
@@ -1166,7 +1157,7 @@ public class manager : MonoBehaviour
 		{
 			if(updaters[i] == null)
 			{
-				break;
+				continue;
 			}
 			updaters[i].PlanningPhase();
 		}
