@@ -22,6 +22,7 @@ public class map_elasticPan : MonoBehaviour
 		if(mousePos.magnitude > orthoWidth*2 || float.IsNaN(mousePos.x) || float.IsNaN(mousePos.y))
 		{
 			dist = orthoLimit;
+			if(float.IsNaN(mousePos.x) || float.IsNaN(mousePos.y)) mousePos = truePos;
 		}
 		
 		
