@@ -15,7 +15,7 @@ public class locationNames : MonoBehaviour {
 	public static locationNames inst;
 
 	/// <summary>
-	/// Each line is assumed to end in one extra character, which the name builders strip off.
+	/// A line may end in a carriage return, which the name builders strip off.
 	/// </summary>
 	char[] c = new char[] { '\n' };
 	
@@ -48,11 +48,11 @@ public class locationNames : MonoBehaviour {
 		string cn = "";
 		do {
 			string p1 = inst.cPre[Mathf.FloorToInt(Random.value*inst.cPre.Length)];
-			// Drops the last character of each entry, as the Split leaves one trailing character
-			// on every line; an empty entry is kept empty.
-			p1 = p1.Length > 0 ? p1.Substring(0,p1.Length-1) : p1;
+			// Drops the carriage return that the Split leaves on each line of a file with CRLF
+			// endings; an empty entry is kept empty.
+			p1 = p1.TrimEnd('\r');
 			string p2 = inst.cSuf[Mathf.FloorToInt(Random.value*inst.cSuf.Length)];
-			p2 = p2.Length > 0 ? p2.Substring(0,p2.Length-1) : p2;
+			p2 = p2.TrimEnd('\r');
 			cn = p1 + p2;
 		} while (cn.Length <= 4);
 		return cn;
@@ -63,9 +63,9 @@ public class locationNames : MonoBehaviour {
 		string cn = "";
 		do {
 			string p1 = inst.tPre[Mathf.FloorToInt(Random.value*inst.tPre.Length)];
-			p1 = p1.Length > 0 ? p1.Substring(0,p1.Length-1) : p1;
+			p1 = p1.TrimEnd('\r');
 			string p2 = inst.tSuf[Mathf.FloorToInt(Random.value*inst.tSuf.Length)];
-			p2 = p2.Length > 0 ? p2.Substring(0,p2.Length-1) : p2;
+			p2 = p2.TrimEnd('\r');
 			cn = p1 + p2;
 		} while (cn.Length <= 4);
 		return cn;

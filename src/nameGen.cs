@@ -56,11 +56,11 @@ public class nameGen : MonoBehaviour {
 		while (true) {
 			a = inst.prefixes[Mathf.FloorToInt(Random.value * (float)inst.prefixes.Length)];
 			// chop off \r
-				a = a.Substring(0, a.Length-1);
+				a = a.TrimEnd('\r');
 
 			b = inst.suffixes[Mathf.FloorToInt(Random.value * (float)inst.suffixes.Length)];
 			// chop off \r
-				b = b.Substring(0, b.Length-1);
+				b = b.TrimEnd('\r');
 			
 			ret = a + b;
 			// Redraws until the joined name has more than four characters; the word lists must
