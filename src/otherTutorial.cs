@@ -441,6 +441,10 @@ public class otherTutorial : newTutorial {
             yield return new WaitForSeconds(0.5f);
             StartCoroutine(tools.FadeSprite(window, false, 10, 1, 0));
         }
+        else {
+            manager.cannotExecute = false;
+            StartCoroutine(tools.FadeSprite(window, false, 10, 1, 0));
+        }
     }
 
     public bool FirstSetDead()
