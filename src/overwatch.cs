@@ -190,7 +190,7 @@ public class overwatch : shoot {
 		g.GetComponent<arrow>().OverrideStart();
 		// Aim starts from the shoulder offset, so the direction uses the target minus the arrow's
 		// spawn point.
-		g.GetComponent<arrow>().velocity = (v - parent.truePos + origin).normalized * arrowVelocity;
+		g.GetComponent<arrow>().velocity = (v - (parent.truePos + origin)).normalized * arrowVelocity;
 		g.GetComponent<arrow>().truePos = parent.truePos + origin;
 		g.GetComponent<arrow>().team = parent.team;
 		g.GetComponent<arrow>().damage = damage;
@@ -218,7 +218,7 @@ public class overwatch : shoot {
 							float theyAngle = tools.TrueAngle(u.truePos - parent.truePos);
 							// TrueAngle values are compared as radians against half the cone in
 							// degrees converted, e.g. 25 degrees gives about 0.218.
-							if(Mathf.Abs(usAngle - theyAngle) < angle * Mathf.PI / 180 / 2) {
+							if(Mathf.Abs(Mathf.Repeat(usAngle - theyAngle + Mathf.PI, 2 * Mathf.PI) - Mathf.PI) < angle * Mathf.PI / 180 / 2) {
 								if(Physics2D.Linecast(parent.truePos + origin, u.truePos, abilityPrefabs.inst.obstMask).collider == null) {
 									ret = u;
 									dist = (u.truePos - parent.truePos).magnitude;

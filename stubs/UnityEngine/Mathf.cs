@@ -34,6 +34,9 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
+		// Repeat wraps t into [0, length), as Unity's does for negative t too.
+		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+
 		public static float SmoothStep(float from, float to, float t)
 		{
 			t = Clamp01(t);
