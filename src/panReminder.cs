@@ -16,6 +16,7 @@ public class panReminder : MonoBehaviour {
     void Update () {
         if(firstUpdate) {
             firstUpdate = false;
+            prevPos = (Vector2)Camera.main.transform.position;
             transform.position = (Vector2)uiCam.UICam().ScreenToWorldPoint(new Vector3(0f,0f,0));
         }
 
