@@ -78,12 +78,12 @@ public class parseHelper
         string first = s.Substring(1, comma - 1);
         string second = s.Substring(comma + 1, close - (comma + 1));
 
-        return new Vector2(System.Convert.ToSingle(first), System.Convert.ToSingle(second));
+        return new Vector2(System.Convert.ToSingle(first, System.Globalization.CultureInfo.InvariantCulture), System.Convert.ToSingle(second, System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public static float ParseFloat(string s)
     {
-        return System.Convert.ToSingle(s);
+        return System.Convert.ToSingle(s, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
