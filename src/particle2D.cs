@@ -57,7 +57,7 @@ public class particle2D : MonoBehaviour
 	{
 		// Zeroes velocity once this frame's change would take its speed to zero or below, so
 		// deceleration stops it instead of reversing it.
-		if (velocity.magnitude - acceleration * unit.dt() + accelerationVector.magnitude * unit.dt() <= 0)
+		if (velocity.magnitude + acceleration * unit.dt() + accelerationVector.magnitude * unit.dt() <= 0)
 		{
 			velocity = Vector3.zero;
 		}
