@@ -71,7 +71,7 @@ public class particleSystem2D : MonoBehaviour {
 		delay -= Time.deltaTime;
 
 		// Emission starts once the delay has run out, or right away when delay is exactly zero.
-		if (timer < originalTimer-delay || delay == 0)
+		if (delay <= 0)
 		{
 			ptime -= unit.dt();
 		}
