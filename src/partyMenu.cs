@@ -1334,7 +1334,7 @@ public class partyMenu : MonoBehaviour, NotifyOnSceneLoad {
                 {
                     continue;
                 }
-                items[i].gameObject.SetActive(false);
+                GameObject.Destroy(items[i].gameObject);
             }
         }
 
@@ -1418,8 +1418,7 @@ public class partyMenu : MonoBehaviour, NotifyOnSceneLoad {
             }
 
             // The array is replaced on every refresh, so the null checks below always create fresh
-            // buttons; the old buttons were only deactivated at the top of this method and stay in
-            // the scene.
+            // buttons; the old buttons were destroyed at the top of this method.
             items = new partyMenuItem[npm];
             int ii = 0;
             int current = -1;
@@ -1791,10 +1790,8 @@ public class partyMenu : MonoBehaviour, NotifyOnSceneLoad {
                     if (fgm.GetParty()[j].currentWeapon != null)
                     {
                         current++;
-                        if (current / ITEMS_PER_PAGE != pageInPageOut)
+                        if (current / ITEMS_PER_PAGE == pageInPageOut)
                         {
-                            continue;
-                        }
 
                         if (items[ii] == null || items[ii].gameObject == null)
                         {
@@ -1808,14 +1805,13 @@ public class partyMenu : MonoBehaviour, NotifyOnSceneLoad {
                         items[ii].transform.localPosition = initialItemPosition + new Vector3(0, -24 * (ii), 0);
                         items[ii].SetItem(fgm.GetParty()[j].currentWeapon, fgm.GetParty()[j], -1, 1);
                         ii++;
+                        }
                     }
                     if (fgm.GetParty()[j].currentAccessory != null)
                     {
                         current++;
-                        if (current / ITEMS_PER_PAGE != pageInPageOut)
+                        if (current / ITEMS_PER_PAGE == pageInPageOut)
                         {
-                            continue;
-                        }
 
                         if (items[ii] == null || items[ii].gameObject == null)
                         {
@@ -1829,6 +1825,7 @@ public class partyMenu : MonoBehaviour, NotifyOnSceneLoad {
                         items[ii].transform.localPosition = initialItemPosition + new Vector3(0, -24 * (ii), 0);
                         items[ii].SetItem(fgm.GetParty()[j].currentAccessory, fgm.GetParty()[j], -1, 1);
                         ii++;
+                        }
                     }
                     if (fgm.GetParty()[j].currentConsumable != null)
                     {
