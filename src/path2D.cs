@@ -19,7 +19,7 @@ public class path2D {
 	public bool isNull = false;
 
 	public bool HasNextPoint(){
-		if(currentPoint >= points.Length){
+		if(currentPoint >= numPoints){
 			return false;
 		}
 		return true;
@@ -31,6 +31,7 @@ public class path2D {
 	/// </summary>
 	public Vector2 NextPoint(){
 		if(currentPoint+1 >= numPoints){
+			currentPoint = numPoints;
 			return end;
 		}
 		currentPoint++;
@@ -70,17 +71,20 @@ public class path2D {
 
 		obstmask = abilityPrefabs.inst.fullObstMask;
 
-		Vector2 currentPoint = points[0];
 		// Paths of two points or fewer have nothing between their ends to remove.
 		if(numPoints <= 2){return;}
+		Vector2 currentPoint = points[0];
+		Vector2 previousPoint = points[0];
 		int newPointCounter = 1;
 		for(int i = 1; i < numPoints; i++){
-			RaycastHit2D hit = Physics2D.CircleCast(currentPoint, radius, points[i]-currentPoint, (points[i]-currentPoint).magnitude, (int)obstmask);
+			Vector2 nextPoint = points[i];
+			RaycastHit2D hit = Physics2D.CircleCast(currentPoint, radius, nextPoint-currentPoint, (nextPoint-currentPoint).magnitude, (int)obstmask);
 			if(hit.collider != null || Physics2D.OverlapCircle(currentPoint, 5, (int)obstmask) != null){
-				points[newPointCounter] = points[i-1];
+				points[newPointCounter] = previousPoint;
 				newPointCounter++;
-				currentPoint = points[i-1];
+				currentPoint = previousPoint;
 			}
+			previousPoint = nextPoint;
 		}
 		// The extra slot is for the end point, which is written last.
 		newPointCounter++;
