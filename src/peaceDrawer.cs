@@ -16,6 +16,7 @@ public class peaceDrawer : CharDrawer
 	//is this a preset?
 	public bool preset;
 	public bool stealthed;
+	bool prevStealthed;
 
 	//the team for the drawer
 	public int team;
@@ -298,8 +299,8 @@ public class peaceDrawer : CharDrawer
 			//other solutions make the rendering order matter where we don't want it to, 
 			//i.e. key shining above the character
 
-			if (stealthed != stealthed) {
-				stealthed = stealthed;
+			if (prevStealthed != stealthed) {
+				prevStealthed = stealthed;
 
 				if (stealthed)
 					SetOpacity (0.25f);
@@ -319,6 +320,13 @@ public class peaceDrawer : CharDrawer
 		}
 
 
+
+		if (fireFrame != -1) {
+			fireTimer -= unit.dt ();
+			FireFrameUpdate (fireFrame);
+			if (fireTimer < 0)
+				fireFrame = -1;
+		}
 
 		FlashUpdate ();
 	}

@@ -346,8 +346,8 @@ public class unitDrawer : MonoBehaviour
 
 
 
-		// fireFrame starts at -1; Fire sets it to 0 and nothing shown resets it, so after a Fire
-		// call this whole block is skipped.
+		// fireFrame starts at -1; Fire sets it to 0, and this whole block is skipped while the
+		// fire frame shows, until fireTimer runs out.
 		if (fireFrame == -1) {
 			if (!generated && self != null) {
 				Generate ();
@@ -489,6 +489,13 @@ public class unitDrawer : MonoBehaviour
 					self.hTag.gameObject.SetActive (false);
 				}
 			}
+		}
+
+		if (fireFrame != -1) {
+			fireTimer -= unit.dt ();
+			FireFrameUpdate (fireFrame);
+			if (fireTimer < 0)
+				fireFrame = -1;
 		}
 
 		FlashUpdate ();
