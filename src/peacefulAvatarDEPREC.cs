@@ -244,6 +244,10 @@ public class peacefulAvatarDEPREC : manRef {
                 if ( repathTimer <= 0f ) {
                     repathTimer = 0.02f;
                     currentPath = Pathfinder.GetStaticPath2D( pd.truePos, (Vector2) ( doorToGo.transform.position + doorToGo.displace ) );
+                    if ( currentPath == null ) {
+                        Debug.Log( "problem pathing" );
+                        return;
+                    }
                     currentPath.Optimize( 6f );
                     currentTarg = currentPath.NextPoint(); // skip first point which is always the current pos
                     currentTarg = currentPath.NextPoint();
@@ -274,6 +278,10 @@ public class peacefulAvatarDEPREC : manRef {
                 if ( repathTimer <= 0f ) {
                     repathTimer = 0.02f;
                     currentPath = Pathfinder.GetStaticPath2D( pd.truePos, civToTalkTo.transform.position );
+                    if ( currentPath == null ) {
+                        Debug.Log( "problem pathing" );
+                        return;
+                    }
                     currentPath.Optimize( 6f );
                     currentTarg = currentPath.NextPoint(); // skip first point which is always the current pos
                     currentTarg = currentPath.NextPoint();
@@ -305,6 +313,10 @@ public class peacefulAvatarDEPREC : manRef {
                 if ( repathTimer <= 0f ) {
                     repathTimer = 0.02f;
                     currentPath = Pathfinder.GetStaticPath2D( pd.truePos, toInteract.transform.position );
+                    if ( currentPath == null ) {
+                        Debug.Log( "problem pathing" );
+                        return;
+                    }
                     currentPath.Optimize( 6f );
                     currentTarg = currentPath.NextPoint(); // skip first point which is always the current pos
                     currentTarg = currentPath.NextPoint();
@@ -373,7 +385,9 @@ public class peacefulAvatarDEPREC : manRef {
                         // for when we consider thicker obstacles
                         // order breaks when we hit the end of the path
                         currentTarg = currentPath.NextPoint(); // call this now to take the next node. only if the current path is
-                        currentTarg = currentPath.NextPoint();
+                        if ( Physics2D.CircleCast( TruePos(), 7f, currentPath.SeeNextPoint() - TruePos(), (currentPath.SeeNextPoint() - TruePos()).magnitude, abilityPrefabs.inst.fullObstMask ).collider == null ) {
+                            currentTarg = currentPath.NextPoint();
+                        }
 
                         {
                             Vector2 v2 = TruePos();

@@ -68,8 +68,10 @@ public class peacefulFollower : MonoBehaviour
         if (repathTimer <= 0) {
             repathTimer = 0.05f;
             currentPath = Pathfinder.GetStaticPath2D(truePos, truePlayerPos);
-            currentPath.Optimize(6);
-            currentTarg = currentPath.NextPoint();
+            if (currentPath != null) {
+                currentPath.Optimize(6);
+                currentTarg = currentPath.NextPoint();
+            }
         }
 
         // if close to the path's end
