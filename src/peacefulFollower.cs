@@ -32,9 +32,9 @@ public class peacefulFollower : MonoBehaviour
         float movespeed = peacefulAvatar.inst.Speed();
         float dist = (peacefulAvatar.inst.TruePos() - truePos).magnitude;
         dist = 48f - dist;
-        // Mathf.Clamp with min 48 and max 0 yields 48 for any input here, so moveSpeed ends up as
-        // avatar speed plus 0.
-        dist = Mathf.Clamp(dist, 48f, 0);
+        // Mathf.Clamp keeps this between 0 and 48, so moveSpeed ends up as avatar speed plus a
+        // bonus that grows with distance.
+        dist = Mathf.Clamp(dist, 0, 48f);
         moveSpeed = movespeed + 48f - dist;
         if (moveSpeed > 60) {
             smokeTimer -= Time.deltaTime;
