@@ -265,13 +265,14 @@ public class postBattleScreen : MonoBehaviour {
 
         // The list is copied, so changes to spawnAllies.followers after this point do not reach
         // the screen.
-        this.followers = spawnAllies.followers.ToArray();
+        this.followers = spawnAllies.followers == null ? null : spawnAllies.followers.ToArray();
         
         Vector3 s = mainCover.transform.localScale;
 
         if (followers == null) {
             if (nextLevelOverride.inst != null) {
                 loadingScreen.LoadLevel(-1, nextLevelOverride.inst.nextLevelString, 0, true, false);
+                this.active = false;
                 Destroy(gameObject);
                 return;
             }

@@ -180,6 +180,20 @@ public class BattleRulesTests
 		Assert.Empty(StandIn.errors);
 	}
 
+	// A won battle on a level that listed no followers (none were deployed) goes straight on to the level its override
+	// names.
+	[Fact]
+	public void AWonBattleWithNoFollowersGoesOnToTheLevelItsOverrideNames()
+	{
+		Battle();
+		new GameObject("Next Level").AddComponent<nextLevelOverride>().nextLevelString = "forestEdge";
+		ToPlanning();
+		PostBattleScreen().StartUp();
+		Frames(600);
+		Assert.Equal("forestEdge", SceneManager.GetActiveScene().name);
+		Assert.Empty(StandIn.errors);
+	}
+
 	[Fact]
 	public void ABurningUnitRunsAboutInTheActingPhaseWithNothingPlanned()
 	{
