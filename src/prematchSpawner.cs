@@ -264,6 +264,9 @@ public class prematchSpawner : MonoBehaviour {
         Destroy(sel);
         Destroy(hl);
         Destroy(beginButton);
+        Destroy(csel);
+        Destroy(chl);
+        Destroy(holderFlash);
         // A half-second delay after spawning before execution resumes.
         float wait = .5f;
         while (wait > 0) {
