@@ -104,9 +104,9 @@ public class pulverize : ability {
         firstHop = true;
         parent.status.knockUpGravity = 300;
         Debug.Log(targetPos);
-        // Only one landing per use; hitsLeft is decremented on each landing and the ability ends
+        // Two landings per use; hitsLeft is decremented on each landing and the ability ends
         // once it reaches zero.
-        hitsLeft = 1;
+        hitsLeft = 2;
 
         float gravity = parent.status.knockUpGravity;
         // Time in the air for a jump launched straight up at jumpVelocity under this gravity:
