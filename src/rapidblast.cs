@@ -135,6 +135,7 @@ public class rapidBlast : ability {
 
     public override void StartAbility() {
         alreadyFired = false;
+        numFired = 0;
         if(useAutoTrack && tracking != null) {
             unit tempTrack = tracking;
             tracking = tempTrack;
@@ -190,7 +191,7 @@ public class rapidBlast : ability {
         thisArrow.GetComponent<arrow>().radiusForCollision = 3;
 
         GameObject flash = GameObject.Instantiate(Resources.Load("blastFire")) as GameObject;
-        flash.transform.position = parent.drawer.drawBody.position + (Vector3)direction.normalized * 3;
+        flash.transform.position = (parent.drawer.drawBody != null ? parent.drawer.drawBody.position : parent.transform.position) + (Vector3)direction.normalized * 3;
         flash.transform.forward = direction;
         thisArrow.GetComponent<arrow>().OverrideStart();
         // Slugs expire at the ability range, which _SetStats sets to 64 plus 64 per point of
