@@ -195,6 +195,7 @@ public class piercer : ability {
 			if(Physics2D.Linecast(parent.GetCurrentDragPoint(), u.GetHome(), abilityPrefabs.inst.justObstMask).collider == null) {
 				parent.aimingPower = this;
 				direction = (u.GetHome() - parent.GetCurrentDragPoint()).normalized;
+				clickPos = u.GetHome();
 				parent.spendingLeft = 0;
 				FinishAiming();
 			}

@@ -224,6 +224,7 @@ public class rapidShot : ability
 			{
 				parent.aimingPower = this;
 				direction = (targ.GetHome() - parent.GetCurrentDragPoint()).normalized;
+				clickPos = targ.GetHome();
 				parent.spendingLeft = 0f;
 				FinishAiming();
 			}

@@ -206,10 +206,11 @@ public class rapidBlast : ability {
             return;
         }
         // Aim at the nearest target
-        if(target != null && Vector2.Distance(parent.GetCurrentDragPoint(), target.GetHome()) < arrowVelocity * arrowTimer) {
+        if(target != null && Vector2.Distance(parent.GetCurrentDragPoint(), target.GetHome()) < range) {
           if(Physics2D.Linecast(parent.GetCurrentDragPoint() + origin, target.GetHome(), abilityPrefabs.inst.justObstMask).collider == null) {
             parent.aimingPower = this;
             direction = (target.GetHome() - parent.GetCurrentDragPoint()).normalized;
+            clickPos = target.GetHome();
             parent.spendingLeft = 0;
             FinishAiming();
           }

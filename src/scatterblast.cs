@@ -125,7 +125,7 @@ public class scatterblast : ability
 				soundPlayer.PlayFromResources("sounds/gunshot");
 				GameObject g = Instantiate(Resources.Load("blastFire")) as GameObject;
 
-				g.transform.position = parent.drawer.drawBody.position + (Vector3)direction.normalized*3;
+				g.transform.position = (parent.drawer.drawBody != null ? parent.drawer.drawBody.position : parent.transform.position) + (Vector3)direction.normalized*3;
 				g.transform.forward = direction;
 
 
@@ -228,7 +228,7 @@ public class scatterblast : ability
 		{
 			return;
 		}
-		if (targ != null && Vector2.Distance(parent.GetCurrentDragPoint(), targ.GetHome()) < (arrowVelocity * arrowTimer))
+		if (targ != null && Vector2.Distance(parent.GetCurrentDragPoint(), targ.GetHome()) < range)
 		{
 			// The line-of-sight check starts 6 units up, at the muzzle, but the direction is taken
 			// from the drag point.
@@ -236,6 +236,7 @@ public class scatterblast : ability
 			{
 				parent.aimingPower = this;
 				direction = (targ.GetHome() - parent.GetCurrentDragPoint()).normalized;
+				clickPos = targ.GetHome();
 				parent.spendingLeft = 0f;
 				FinishAiming();
 			}

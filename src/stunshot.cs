@@ -248,6 +248,7 @@ public class stunshot : ability
                 {
                     parent.aimingPower = this;
                     direction = (target.GetHome() - parent.GetCurrentDragPoint()).normalized;
+                    clickPos = target.GetHome();
                     parent.spendingLeft = 0;
                     FinishAiming();
                 }

@@ -146,6 +146,24 @@ public class AITests : IDisposable
 		Assert.Empty(StandIn.errors);
 	}
 
+	// With its stab cooling, a grunt weighs its scatterblast at each point and fires the cone at the knight once he is
+	// within its short range.
+	[Fact]
+	public void WithItsStabCoolingTheGruntFiresItsScatterblastAtTheKnight()
+	{
+		StandIn.Prefab("Enemies/Thug", go => Enemy(go, EnemyType.Thug, "stab", "scatterblast").overrideAggroDist = 250);
+		unit thug = Spawn(EnemyType.Thug, new Vector2(240, 48));
+		Plan();
+		ability stab = thug.powers[0], scatter = thug.powers[1];
+		Assert.Equal(new[] { stab }, thug.AbilitiesPlanned());
+		ActStruck(thug, stab);
+
+		Plan();
+		Assert.Equal(new[] { scatter }, thug.AbilitiesPlanned());
+		Assert.True(ActStruck(thug, scatter));
+		Assert.Empty(StandIn.errors);
+	}
+
 	[Fact]
 	public void WithItsStabCoolingTheGruntWeighsItsLungeAtEachPointAndStopsWhereTheKnightIsInReach()
 	{
