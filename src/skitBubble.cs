@@ -17,13 +17,13 @@ public class skitBubble : MonoBehaviour
     void LateUpdate()
     {
         // It is positioned and parented to the camera only once, on the first LateUpdate. After
-        // that it follows the camera, and the hover colour below is set only on that first frame.
-        if (b)
-            return;
-
-        transform.position = tools.RoundVector(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0)), Camera.main.transform.position.z + 2);
-        transform.parent = Camera.main.transform;
-        b = true;
+        // that it follows the camera, and the hover colour below is set every frame.
+        if (!b)
+        {
+            transform.position = tools.RoundVector(Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0)), Camera.main.transform.position.z + 2);
+            transform.parent = Camera.main.transform;
+            b = true;
+        }
 
         if (GetComponent<Collider2D>().OverlapPoint(Camera.main.ScreenToWorldPoint(FInput.mousePosition)))
             tex.color = new Color(0.3f, 0.4f, 1f);
