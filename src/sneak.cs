@@ -56,7 +56,7 @@ public class sneak : ability {
 
 	public static void SneakSmoke (unit u) {
 		GameObject obj = Instantiate (Resources.Load ("sneakSmoke")) as GameObject;
-		obj.transform.position = u.drawer.drawBody.position + new Vector3 (0, 4, 0);
+		obj.transform.position = (u.drawer.drawBody != null ? u.drawer.drawBody.position : u.transform.position) + new Vector3 (0, 4, 0);
 		soundPlayer.PlayFromResources ("sounds/sneak", 1, 1);
 	}
 
