@@ -227,12 +227,14 @@ float autoKillRange = 128f;
 		}
 					last = nodes[Random.Range(0,nodes.Length)];
 		}
-		currentNode = last;
+		Transform drawn = last;
+		last = currentNode;
+		currentNode = drawn;
 		int infLoop = 0;
 		float Dist = 200f;
 		// Distance threshold falls by 1 each redraw, so with several nodes the loop eventually
 		// accepts a node; it still needs one differing from last.
-		while((last.position - currentNode.position).magnitude < Dist || last==currentNode){
+		while(nodes.Length > 1 && ((last.position - currentNode.position).magnitude < Dist || last==currentNode)){
 					currentNode = nodes[Random.Range(0,nodes.Length)];
 					Dist--;
 		}

@@ -300,6 +300,25 @@ public class LevelTests : IDisposable
 		Assert.Empty(StandIn.errors);
 	}
 
+	// On a level with a single sniper node, Felina wounded in her first turn plans her dash to that node, the only
+	// one there is to go to.
+	[Fact]
+	public void FelinaWoundedOnALevelWithOneSniperNodeDashesToIt()
+	{
+		var node = new GameObject("Node");
+		node.transform.position = new Vector3(40, 150, 0);
+		node.transform.SetParent(new GameObject("SniperAI Nodes").transform);
+		BuildLevel(EnemyType.Felina);
+		Assert.True(Plan());
+		unit felina = Units(1).Single();
+		Execute();
+		felina.health -= 3;
+		Assert.True(Plan());
+		Assert.IsType<felinaDashShot>(Assert.Single(felina.AbilitiesPlanned()));
+		Assert.InRange(felina.GetCurrentDragPoint().y, 140, 160);
+		Assert.Empty(StandIn.errors);
+	}
+
 	// Gregor from his prefab fights with his behaviour: he throws his axe at the party first, and his behaviour is told
 	// where it lies, so he fights on unarmed until he picks it up.
 	[Fact]
