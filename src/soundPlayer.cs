@@ -41,6 +41,7 @@ public class soundPlayer : MonoBehaviour, NotifyOnSceneLoad {
 	}
 	public void PlayAtPitchLocal(AudioClip ac, float pitch, float volume=1f){
 		// The same clip restarted within 0.09s is dropped to avoid stacking.
+		Aud();
 		if(last==ac && aud.isPlaying && aud.time<0.09f){
 			return;
 		}
