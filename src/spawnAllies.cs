@@ -125,8 +125,8 @@ public class spawnAllies : MonoBehaviour
 		// stands for party member i.
 		points = new Transform[fgm.GetParty().Length];
 		spawns = new preparations_spawnPoint[fgm.GetParty().Length];
-		// Offsets on a 16-unit lattice around the centre, nearest first; a party over 13 would
-		// index past the end.
+		// Offsets on a 16-unit lattice around the centre, nearest first; a party over 13 reuses
+		// them from the start.
 		Vector2[] array = new Vector2[13]
 		{
 			V(0f, 0f),
@@ -151,7 +151,7 @@ public class spawnAllies : MonoBehaviour
 			}
 			spawns[i] = (UnityEngine.Object.Instantiate(Resources.Load("allySpawnPoint")) as GameObject).GetComponent<preparations_spawnPoint>();
 			spawns[i].transform.position = base.transform.position;
-			Vector3 vector3 = base.transform.position + (Vector3)array[i];
+			Vector3 vector3 = base.transform.position + (Vector3)array[i % array.Length];
 			// If a wall lies between centre and offset, the marker is pulled back to 4 units short
 			// of the hit, on the centre's side, so it never spawns inside an obstacle.
 			RaycastHit2D raycastHit2D = Physics2D.Linecast(base.transform.position, vector3, fgm.GetResourcesAbilityPrefabs().fullObstMask);
