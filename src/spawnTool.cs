@@ -32,6 +32,10 @@ public class spawnTool
 			{
 				unit = SpawnUnit(spawner.transform.position, spawner.job, spawner.level, spawner.team, spawner.healthOverride, -1f, -1f, unit, spawner.prevJobs, spawner.mobStats, spawner.maxAbilities, spawner.character);
 			}
+			if (unit == null)
+			{
+				return null;
+			}
 			unit.facingUp = spawner.facingUp;
 			unit.facingLeft = spawner.facingLeft;
 		}
@@ -70,7 +74,7 @@ public class spawnTool
 			man.vitality = overrideHealth;
 		}
 		man.maxAbilities = maxAbilities;
-		unit unit = SpawnUnit(place, man, team, existing);
+		unit unit = SpawnUnit(place, man, team, existing, mobStats);
 		if (height > 0f)
 		{
 			unit.initialHeight = height;
