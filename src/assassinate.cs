@@ -335,9 +335,9 @@ public class assassinate : ability {
         unit firstTarget;
         Vector2 pos = aiTools.TargetForAbility(parent, queuePoint, out firstTarget, 5f, false);
         if (firstTarget == null) return;
-        // The second lookup projects the target further along the queue, scaled by its move speed
-        // relative to distance.
-        pos = aiTools.TargetForAbility(parent, 1 + queuePoint +  Mathf.RoundToInt(chargeSpeed * firstTarget.moveSpeed/ (5f * (pos - parent.GetCurrentDragPoint()).magnitude)), out firstTarget, 5f, false);
+        // The second lookup projects the target further along the queue, by how far it moves while
+        // the dash covers the distance.
+        pos = aiTools.TargetForAbility(parent, 1 + queuePoint +  Mathf.RoundToInt((pos - parent.GetCurrentDragPoint()).magnitude * firstTarget.moveSpeed/ (5f * chargeSpeed)), out firstTarget, 5f, false);
         
         if (pos != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(),pos ) < (chargeSpeed * fullTimer * 0.8f)) {
             if (Physics2D.Linecast(parent.GetCurrentDragPoint() + new Vector2(0, 6), pos, abilityPrefabs.inst.obstMask).collider == null) {

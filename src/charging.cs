@@ -412,9 +412,9 @@ public class chainblade : ability
 		{
 			return;
 		}
-		// Looks further ahead in the target's queue the faster the target moves relative to
-		// distance. The divisor is zero if the first target point equals the drag point.
-		targetPoint = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed*target.moveSpeed/(5f*(targetPoint - parent.GetCurrentDragPoint()).magnitude)), out target, 5f, false);
+		// Looks further ahead in the target's queue the faster the target moves and the farther it
+		// is.
+		targetPoint = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((targetPoint - parent.GetCurrentDragPoint()).magnitude*target.moveSpeed/(5f*chargeSpeed)), out target, 5f, false);
 		// Only commits when the target is within 80% of the nominal 75-unit reach (about 60 units)
 		// and no obstacle blocks the line.
 		if(targetPoint != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(), targetPoint) < chargeSpeed*(fullTimer)*(0.8f))
@@ -788,7 +788,7 @@ public class charge : ability
 		{
 			return;
 		}
-		targetPoint = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed*target.moveSpeed/(5f*(targetPoint - parent.GetCurrentDragPoint()).magnitude)), out target, 5f, false);
+		targetPoint = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((targetPoint - parent.GetCurrentDragPoint()).magnitude*target.moveSpeed/(5f*chargeSpeed)), out target, 5f, false);
 		// The AI commits only within chargeSpeed * fullTimer, which equals range after _SetStats.
 		// A ClearShot of width 6 must also pass.
 		if(targetPoint != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(), targetPoint) < chargeSpeed*(fullTimer))

@@ -374,7 +374,7 @@ public class disguise : ability
 
 		// Looks further ahead in the queue, based on the target's speed and how far away it is, to
 		// aim at its later position.
-		v = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed * u.moveSpeed / (5*(v - parent.GetCurrentDragPoint()).magnitude)), out u, 5);
+		v = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((v - parent.GetCurrentDragPoint()).magnitude * u.moveSpeed / (5*chargeSpeed)), out u, 5);
 
 		// The AI only charges at targets within 80 percent of the full reach, with no obstacle in
 		// the way.

@@ -192,7 +192,7 @@ public class flamethrower:ability{
 		}
 		// Retargets with a queue point pushed later for faster targets, estimating where the
 		// target will be once the charge reaches it.
-		tgt = aiTools.TargetForAbility(parent,  1 + queuePoint + Mathf.RoundToInt(chargeSpeed*u.moveSpeed/(5f*(tgt - parent.GetCurrentDragPoint()).magnitude)), out u, 5f,ignoreAlreadyTargeted);
+		tgt = aiTools.TargetForAbility(parent,  1 + queuePoint + Mathf.RoundToInt((tgt - parent.GetCurrentDragPoint()).magnitude*u.moveSpeed/(5f*chargeSpeed)), out u, 5f,ignoreAlreadyTargeted);
 		// A zero target means none was found; 0.8 of range leaves room for the target to shift.
 		if(tgt != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(),tgt) < range*0.8f) {
 			if(Physics2D.Linecast(parent.GetCurrentDragPoint() + new Vector2(0,originY),tgt,abilityPrefabs.inst.obstMask).collider == null) {

@@ -285,8 +285,8 @@ public class ram : ability {
         }
 
         // Re-aims at the target's predicted queue point further ahead, the lookahead growing with
-        // charge speed and target speed and shrinking with distance.
-        targetPos = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(chargeSpeed * target.moveSpeed/(5 * (targetPos - parent.GetCurrentDragPoint()).magnitude)), out target, 5);
+        // distance and target speed and shrinking with charge speed.
+        targetPos = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((targetPos - parent.GetCurrentDragPoint()).magnitude * target.moveSpeed/(5 * chargeSpeed)), out target, 5);
 
         // A zero vector is treated as no target found.
         if(targetPos != Vector2.zero && Vector2.Distance(parent.GetCurrentDragPoint(), targetPos) < chargeSpeed*fullTimer) {

@@ -256,9 +256,9 @@ public class stab : ability {
 		if (tr == null) {
 			return;
 		}
-		// Aims again at a later queue point, further ahead for faster targets and closer ranges,
-		// to lead the target.
-		target = aiTools.TargetForAbility(parent,1+queuePoint+Mathf.RoundToInt((chargeSpeed*tr.moveSpeed)/(5*(target- parent.GetCurrentDragPoint()).magnitude)),out tr,5,false);
+		// Aims again at a later queue point, further ahead for faster and farther targets, to lead
+		// the target.
+		target = aiTools.TargetForAbility(parent,1+queuePoint+Mathf.RoundToInt(((target- parent.GetCurrentDragPoint()).magnitude*tr.moveSpeed)/(5*chargeSpeed)),out tr,5,false);
 		if (target !=Vector2.zero  && Vector2.Distance (parent.GetCurrentDragPoint (), target) < chargeSpeed * fullTimer * 0.8f) {
 			if (Physics2D.Linecast (parent.GetCurrentDragPoint () + new Vector2 (0, 6), target, abilityPrefabs.inst.obstMask).collider == null) {
 				parent.aimingPower = this;

@@ -380,7 +380,7 @@ public class stampede : ability
         //estimate where they'll be when we get there
         
 
-        target = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt((chargeSpeed * u.moveSpeed)/(5 * (target - parent.GetCurrentDragPoint()).magnitude)), out u);
+        target = aiTools.TargetForAbility(parent, 1 + queuePoint + Mathf.RoundToInt(((target - parent.GetCurrentDragPoint()).magnitude * u.moveSpeed)/(5 * chargeSpeed)), out u);
 
         // The AI commits only if the predicted point is within charge distance and no obstacle
         // lies on the line.
