@@ -17,7 +17,7 @@ public class stonependant : battleAccessory
     public override int ReceivingDamage(int dmg, unit owner, unit attacker)
     {
         // While on cooldown the hit passes through; a successful block sets a 6 cooldown.
-        if (Cooldown() > 0)
+        if (Cooldown() > 0 || attacker == null)
             return dmg;
 
         float hForce = 10;
