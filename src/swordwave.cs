@@ -209,8 +209,9 @@ public class swordwave : ability
             if (r.collider == null)
             {
                 parent.aimingPower = this;
-                // Only the aim is checked here; the shot itself always fires toward clickPos.
+                // The shot fires toward clickPos, so it is aimed at the target here.
                 Vector2 direction = (target.GetHome() - parent.GetCurrentDragPoint()).normalized;
+                clickPos = target.GetHome();
                 parent.spendingLeft = 0;
                 FinishAiming();
             }
