@@ -554,7 +554,7 @@ public class teamAI : MonoBehaviour
 
         if (lightCollider.InLight(target.truePos))
         {
-            if ((from.truePos - target.truePos).magnitude > visionRange)
+            if ((from.truePos - target.truePos).magnitude <= visionRange)
             {
                 return true;
             }
@@ -622,7 +622,7 @@ public class teamAI : MonoBehaviour
             bfrr = true;
         }
         unit tEnemy = null;
-        for (int i = 0; tEnemy == null && i < 100; i++)
+        for (int i = 0; tEnemy == null && enemyNum > 0 && i < 100; i++)
         {
             tEnemy = enemies[UnityEngine.Random.Range(0, enemyNum)];
         }
@@ -902,12 +902,12 @@ public class teamAI : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads manager.allUnits directly, but the array is sized by friendlyNum from the last
-    /// UpdateBelligerents; it overflows if the manager holds more same-team units than that.
+    /// Reads manager.allUnits directly; the array is trimmed to the number of same-team units
+    /// found there.
     /// </summary>
     public unit[] AllAllies()
     {
-        unit[] allies = new unit[friendlyNum];
+        unit[] allies = new unit[manager.numUnits];
         int alliesCount = 0;
         for (int i = 0; i < manager.numUnits; i++)
         {
@@ -917,6 +917,7 @@ public class teamAI : MonoBehaviour
                 alliesCount++;
             }
         }
+        Array.Resize(ref allies, alliesCount);
 
         return allies;
     }
