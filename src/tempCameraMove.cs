@@ -20,12 +20,17 @@ public class tempCameraMove : triggerable
     {
         playing = true;
         accelerating = true;
+        truePos = Camera.main.transform.localPosition;
+        if (Camera.main.transform.parent != null) {
+            prevParentPos = Camera.main.transform.parent.position;
+        }
+        z = Camera.main.transform.localPosition.z;
         Debug.Log("going");
     }
 
     /// <summary>
-    /// truePos, z and prevParentPos are only set here when playOnStart is true, so a glide started
-    /// by Trigger begins from the zero vector.
+    /// truePos, z and prevParentPos are set here when playOnStart is true; a glide started by
+    /// Trigger sets them in Trigger.
     /// </summary>
     private void Start() {
         if (playOnStart) {
@@ -51,9 +56,11 @@ public class tempCameraMove : triggerable
                 if (currentSpeed > speed) currentSpeed = speed;
             } else {
                 currentSpeed -= Time.deltaTime * a;
-                // Below 10 the glide stops outright, since the speed would otherwise only approach
-                // zero slowly; triggerOnEnd fires only on this path.
-                if (currentSpeed < 10f) {
+                // Below 10 the speed is held at 10, since it would otherwise only approach zero
+                // slowly; the glide stops once at the target, and triggerOnEnd fires only on this path.
+                if (currentSpeed < 10f) currentSpeed = 10f;
+                Vector2 pos = Camera.main.GetComponent<camScript>() == null ? truePos : Camera.main.GetComponent<camScript>().truePos;
+                if (pos == target) {
                     currentSpeed = 0f;
                     playing = false;
                     if (triggerOnEnd != null) {
@@ -65,7 +72,7 @@ public class tempCameraMove : triggerable
             // moved and camScript places the camera.
             if (Camera.main.GetComponent<camScript>() == null) {
                 truePos = Vector2.MoveTowards(truePos, target, currentSpeed * Time.deltaTime);
-                if (truePos == target) playing = false;
+                if (truePos == target && accelerating) playing = false;
                 // If the parent moved, local coordinates no longer match, so the camera snaps to
                 // the target and stops.
                 if (Camera.main.transform.parent != null && prevParentPos != (Vector2)Camera.main.transform.parent.position) {
@@ -86,7 +93,7 @@ public class tempCameraMove : triggerable
                 Camera.main.transform.localPosition = tools.RoundVector(truePos, z);
             } else {
                 Camera.main.GetComponent<camScript>().truePos = Vector2.MoveTowards(Camera.main.GetComponent<camScript>().truePos, target, currentSpeed * Time.deltaTime);
-                if (Camera.main.GetComponent<camScript>().truePos == target) playing = false;
+                if (Camera.main.GetComponent<camScript>().truePos == target && accelerating) playing = false;
                 // The glide gives up when camScript starts its own pan.
                 if (Camera.main.GetComponent<camScript>().panning) playing = false;
                 if (accelerating) {
