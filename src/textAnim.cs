@@ -30,7 +30,9 @@ public class textAnim : MonoBehaviour
         // A length of zero or less would make the while loop in Update never end.
         if (frameLengthMs <= 0f) {
             Debug.Log("FRAME LENGTH 0 OR LESS, NEVER DO THIS");
+            animating = false;
             Destroy(gameObject);
+            return;
         }
         truePos = transform.localPosition;
         GetComponent<TextMesh>().text = frames.Length > 0 ? frames[0] : string.Empty;
