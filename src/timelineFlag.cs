@@ -120,7 +120,7 @@ public class timelineFlag : MonoBehaviour {
             redo = false;
             for (int i = 0; i < parent.flags.Count; i++) {
 
-                if ((following == null) != (parent.flags[i] == null)) {
+                if (parent.flags[i] == null || (following == null) != (parent.flags[i].following == null)) {
                     continue;
                 }
                 if (parent.flags[i] != null && parent.flags[i] != this &&
