@@ -24,6 +24,7 @@ public class uiCam : MonoBehaviour
     private Vector2 lid_loop_vec;
 
     private Vector2 rumbleVec;
+    private Coroutine rumbleRoutine;
 
     private static Vector3 mousePosition;
 
@@ -155,7 +156,8 @@ public class uiCam : MonoBehaviour
 
     void LateUpdate()
     {
-        transform.position = new Vector3(-.1f, -.1f, -450);
+        if (rumbleVec == Vector2.zero)
+            transform.position = new Vector3(-.1f, -.1f, -450);
     }
 
     void SizeUpdate()
@@ -177,14 +179,17 @@ public class uiCam : MonoBehaviour
     /// </summary>
     public void StartRumble(float maxMagnitude, float duration, float frequency)
     {
-        StopCoroutine("Rumble");
+        if (rumbleRoutine != null)
+            StopCoroutine(rumbleRoutine);
         rumbleVec = Vector2.zero;
-        StartCoroutine(Rumble(maxMagnitude, duration, frequency));
+        rumbleRoutine = StartCoroutine(Rumble(maxMagnitude, duration, frequency));
     }
 
     public void StopRumble()
     {
-        StopCoroutine("Rumble");
+        if (rumbleRoutine != null)
+            StopCoroutine(rumbleRoutine);
+        rumbleRoutine = null;
         rumbleVec = Vector2.zero;
     }
 
