@@ -82,6 +82,7 @@ public class unitDrawer : MonoBehaviour
 	public HumanAnimation currentAnimation;
 	public float currentAnimationTimer;
 	HumanAnimation prevAnimation;
+	man prevMan;
 	public bool stayOnCurrentAnimation;
 
 	public string shadowString = "shadow";
@@ -125,13 +126,16 @@ public class unitDrawer : MonoBehaviour
 	{
 		flashes = -2;
 		self = GetComponent<unit> ();
+		if (self == null && transform.parent != null) {
+			self = transform.parent.GetComponent<unit> ();
+		}
 		stopDisplacing = false;
 		animScale = 1f;
 		prevPos = transform.position;
 		if (self != null) {
 			team = self.team;
 		}
-		mob = GetComponent<unit> ().mob;
+		mob = self.mob;
 		idleMaxTimer = 0.5f;
 		arrowHitTimer = 0f;
 		flickerTimer = 0;
@@ -338,10 +342,13 @@ public class unitDrawer : MonoBehaviour
 		GetState ();
 
 		// If the unit's visual man has changed, the parts are rebuilt for the new one.
-		if (selfMan != self.VisualMan ()) {
+		man currentMan = self.VisualMan ();
+		if (prevMan != null && prevMan != currentMan) {
 			generated = false;
+			torsos = null;
 			Generate ();
 		}
+		prevMan = currentMan;
 
 
 
