@@ -41,7 +41,10 @@ public class useitem : ability
     {
         // toUse must be read or written before delegating, so ToUse() resolves to the right item.
         toUse = qse.Int(9, write, toUse);
-        ToUse().UseItemExtraSerialization(this, qse, write);
+        if (ToUse() != null)
+        {
+            ToUse().UseItemExtraSerialization(this, qse, write);
+        }
     }
 
     protected override void _CancelAim()
