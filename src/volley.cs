@@ -245,6 +245,7 @@ public class volley : ability
                 {
                     parent.aimingPower = this;
                     this.direction = (closest.GetHome() - parent.GetCurrentDragPoint()).normalized;
+                    directions = new List<Vector2>();
                     for (int i = 0; i < numShots; i++)
                     {
                         // Every shot goes in the same direction at the target.
