@@ -180,10 +180,10 @@ public class vertex
     ///</summary>
     public float TotalG()
     {
-        // Adds only this step and the parent's step, not the whole route.
+        // Adds this step to the parent's total, all the way back to the start.
         if(parent == null)
             return 0;
-        return localG + parent.localG;
+        return localG + parent.TotalG();
     }
 
     ///<summary>
