@@ -29,69 +29,65 @@ public class KnowledgeViewportText : MonoBehaviour
             GetComponent<TextMeshPro>().SetText(string.Empty);
             return;
         }
-        char[] array = text.ToCharArray();
-        bool flag = false;
-        string text2 = string.Empty;
-        for (int i = 0; i < array.Length; i++)
+        char[] chars = text.ToCharArray();
+        string result = string.Empty;
+        for (int i = 0; i < chars.Length; i++)
         {
-            if (array[i] == '{')
+            if (chars[i] == '{')
             {
-                int num = i;
-                string text3 = string.Empty;
-                string text4 = string.Empty;
+                string linkId = string.Empty;
+                string label = string.Empty;
                 // Once a slash is seen, later characters stop going to the link id, and the
                 // visible label restarts from empty.
-                bool flag2 = false;
+                bool pastSlash = false;
                 i++;
-                while (i < array.Length)
+                while (i < chars.Length)
                 {
-                    if (array[i] == '/')
+                    if (chars[i] == '/')
                     {
-                        flag2 = true;
-                        text4 = string.Empty;
+                        pastSlash = true;
+                        label = string.Empty;
                     }
                     else
                     {
                         // An unclosed brace swallows the rest of the string without emitting
                         // anything.
-                        if (array[i] == '}')
+                        if (chars[i] == '}')
                         {
-                            int num2 = i;
-                            string text5 = ColorUtility.ToHtmlStringRGBA(linkColor);
-                            string text6 = text2;
+                            string colorHex = ColorUtility.ToHtmlStringRGBA(linkColor);
                             // For "{Logan/the boy}" this gives a link with target "Logan" and
                             // visible text "the boy" in the link color; with no slash both are
                             // "Logan".
-                            text2 = 
-                                text6 + "<link=\"" + 
-                                text3 + 
+                            result = 
+                                result + "<link=\"" + 
+                                linkId + 
                                 "\"><#" + 
-                                text5 + ">" + 
-                                text4 + "</color></link>";
+                                colorHex + ">" + 
+                                label + "</color></link>";
                             break;
                         }
-                        if (!flag2)
+                        if (!pastSlash)
                         {
-                            text3 += array[i];
+                            linkId += chars[i];
                         }
-                        text4 += array[i];
+                        label += chars[i];
                     }
                     i++;
                 }
             }
             else
             {
-                if (array[i] == '#' && array.Length > i + 2 && array[i + 1] == '#')
+                if (chars[i] == '#' && chars.Length > i + 2 && chars[i + 1] == '#')
                 {
                     // A closing tag is dropped from output by skipping to its final '#'; the loop
                     // increment then steps past it.
-                    if (array[i + 2] == '/') //Closing tag
+                    if (chars[i + 2] == '/') //Closing tag
                     {
                         //Look for the enclosing tag
                         i += 2;
-                        while (i < array.Length)
+                        while (i < chars.Length)
                         {
-                            if (array[i] == '#')
+                            if (chars[i] == '#')
                             {
                                 break;
                             }
@@ -100,16 +96,16 @@ public class KnowledgeViewportText : MonoBehaviour
                     } else
                     {
                         i += 2;
-                        string text3 = string.Empty;
-                        while (i < array.Length)
+                        string term = string.Empty;
+                        while (i < chars.Length)
                         {
-                            if (array[i] == '#') //End of this current tag block, which you keep past compiling only if you know the term in question
+                            if (chars[i] == '#') //End of this current tag block, which you keep past compiling only if you know the term in question
                             {
                                 // LastIndexOf finds the last matching closing tag, so nested or
                                 // repeated blocks of the same term all end at that last one.
-                                int nextPos = text.LastIndexOf("##/" + text3 + "#");
-                                Debug.Log("Do I know:" + text3);
-                                if (Knowledge.KnowCurrent(text3))
+                                int nextPos = text.LastIndexOf("##/" + term + "#");
+                                Debug.Log("Do I know:" + term);
+                                if (Knowledge.KnowCurrent(term))
                                 {
                                     //ok carry on
                                     break;
@@ -117,22 +113,22 @@ public class KnowledgeViewportText : MonoBehaviour
                                 else
                                 {
                                     //Get out of this termblock, cause we don't know it.
-                                    i = nextPos + 3 + text3.Length; //Skips the term we're looking for, and the end tag
+                                    i = nextPos + 3 + term.Length; //Skips the term we're looking for, and the end tag
                                     break;
                                 }
                             }
-                            text3 += array[i];
+                            term += chars[i];
                             i++;
                         }
                     }
                 } else
                 {
-                    text2 += array[i];
+                    result += chars[i];
                 }
             }
         }
         // Stat tokens are replaced after link parsing, so they also work inside link labels.
-        text2 = tools.InsertStatIcons(text2);
-        GetComponent<TextMeshPro>().SetText(text2);
+        result = tools.InsertStatIcons(result);
+        GetComponent<TextMeshPro>().SetText(result);
     }
 }
