@@ -108,39 +108,39 @@ public class NetChat : MonoBehaviour {
 		string result = string.Empty;
 		if (this.typing)
 		{
-			string text = string.Empty;
+			string cursor = string.Empty;
 			// Cursor blinks with the clock: shown for the latter half of each second.
 			if (DateTime.UtcNow.Millisecond > 500)
 			{
-				text = "_";
+				cursor = "_";
 			}
-			result = NetGamesClient.GET_PLAYER_NAME() + ": " + this.typed + text;
+			result = NetGamesClient.GET_PLAYER_NAME() + ": " + this.typed + cursor;
 		}
-		Color color = new Color(0.8f, 0.8f, 0.8f, 0.35f);
-		string arg = ColorUtility.ToHtmlStringRGBA(color);
+		Color tagColor = new Color(0.8f, 0.8f, 0.8f, 0.35f);
+		string tagColorHex = ColorUtility.ToHtmlStringRGBA(tagColor);
 		// Walks newest to oldest and prepends each line, so the oldest ends up on top.
 		for (int i = log.Count - 1; i >= 0; i--)
 		{
-			string str = log[i].name + ": " + log[i].text;
-			Color color2 = tm.color;
-			float num = log[i].TimePassed();
+			string line = log[i].name + ": " + log[i].text;
+			Color lineColor = tm.color;
+			float age = log[i].TimePassed();
 			if (!show_all)
 			{
-				if (num > time_to_vanish)
+				if (age > time_to_vanish)
 				{
 					continue;
 				}
-				if (num > time_to_fade)
+				if (age > time_to_fade)
 				{
-					float num2 = num - time_to_fade;
+					float alpha = age - time_to_fade;
 					// Fade span is divided by the ratio 8/5, not the 3-second gap: at 6.6 s alpha
 					// is 1 - 1.6/1.6 = 0, so lines vanish near 6.6 s.
-					num2 /= time_to_vanish / time_to_fade;
-					num2 = 1f - num2;
-					num2 = Mathf.Clamp(num2, 0f, 1f);
-					color2.a = num2;
-					string str2 = ColorUtility.ToHtmlStringRGBA(color2);
-					str = "<color=#" + str2 + ">" + str + "</color>";
+					alpha /= time_to_vanish / time_to_fade;
+					alpha = 1f - alpha;
+					alpha = Mathf.Clamp(alpha, 0f, 1f);
+					lineColor.a = alpha;
+					string fadeHex = ColorUtility.ToHtmlStringRGBA(lineColor);
+					line = "<color=#" + fadeHex + ">" + line + "</color>";
 				}
 			}
 			if (!result.Equals(string.Empty))
@@ -150,10 +150,9 @@ public class NetChat : MonoBehaviour {
 			// While typing every line shows, with no fade and a grey age tag.
 			if (show_all)
 			{
-				string str3 = str;
-				str = str3 + " <color=#" + arg + ">" + this.TimeSinceString(log[i]) + "</color>";
+				line = line + " <color=#" + tagColorHex + ">" + this.TimeSinceString(log[i]) + "</color>";
 			}
-			result = str + result;
+			result = line + result;
 		}
 		this.tm.text = result;
 		if (this.typing)
