@@ -151,9 +151,9 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 
 	public bool NoChallengeByThisName(string name)
 	{
-		foreach (flamChallenge flamChallenge in this.availableChallenges)
+		foreach (flamChallenge challenge in this.availableChallenges)
 		{
-			if (flamChallenge.challengeName == name)
+			if (challenge.challengeName == name)
 			{
 				return false;
 			}
@@ -229,18 +229,18 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 			this.createTextField.gameObject.SetActive(true);
 			// A name needs at least 3 characters and must not already exist on disk. The button is
 			// kept visible while it is flickering, even when it is disabled.
-			bool flag = this.createTextField.Text().Length > 2;
+			bool canCreate = this.createTextField.Text().Length > 2;
 			if (flamChallengeLoader.Exists(this.createTextField.Text() + ".flch"))
 			{
-				flag = false;
+				canCreate = false;
 			}
-			this.createBtn.gameObject.SetActive(flag || this.createBtn.flickering);
-			this.createBtn.active = flag;
+			this.createBtn.gameObject.SetActive(canCreate || this.createBtn.flickering);
+			this.createBtn.active = canCreate;
 			if (!this.createBtn.gameObject.activeSelf)
 			{
 				this.createBtn.ResetState();
 			}
-			if (this.createBtn.ClickOff() && flag)
+			if (this.createBtn.ClickOff() && canCreate)
 			{
 				flamChallenge challenge = new flamChallenge(this.createTextField.Text());
 				flamChallengeLoader.Save(challenge, challenge.challengeName);
@@ -256,11 +256,11 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 
 	private void Refresh()
 	{
-		flamChallenge[] array = flamChallengeLoader.AllChallenges(false);
+		flamChallenge[] challenges = flamChallengeLoader.AllChallenges(false);
 		this.availableChallenges.Clear();
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < challenges.Length; i++)
 		{
-			this.InsertChallenge(array[i]);
+			this.InsertChallenge(challenges[i]);
 		}
 	}
 
@@ -274,10 +274,10 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 		int i = 0;
 		while (i < this.availableChallenges.Count)
 		{
-			flamChallenge flamChallenge = this.availableChallenges[i];
-			bool flag = DateTime.Compare(ms.dateSaved, flamChallenge.dateSaved) > 0;
-			bool flag2 = string.Compare(ms.challengeName, flamChallenge.mapName) < 0;
-			if (flag || flag2)
+			flamChallenge existing = this.availableChallenges[i];
+			bool newer = DateTime.Compare(ms.dateSaved, existing.dateSaved) > 0;
+			bool sortsBefore = string.Compare(ms.challengeName, existing.mapName) < 0;
+			if (newer || sortsBefore)
 			{
 				this.availableChallenges.Insert(i, ms);
 				return;
@@ -293,17 +293,17 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 	/// </summary>
 	private void DisplayPage()
 	{
-		int num = this.currentPage * this.regs.Length;
-		while (this.currentPage > 0 && this.availableChallenges.Count <= num)
+		int firstIndex = this.currentPage * this.regs.Length;
+		while (this.currentPage > 0 && this.availableChallenges.Count <= firstIndex)
 		{
 			this.currentPage--;
 			this.DisplayPage();
 		}
 		for (int i = 0; i < this.regs.Length; i++)
 		{
-			if (this.availableChallenges.Count > num + i)
+			if (this.availableChallenges.Count > firstIndex + i)
 			{
-				this.Display(this.availableChallenges[num + i], i);
+				this.Display(this.availableChallenges[firstIndex + i], i);
 			}
 			else
 			{
@@ -315,52 +315,52 @@ public class TitleMenu_ChallengeMenu : MonoBehaviour
 		// This is the index of the last page. For 7 challenges with 3 slots it is 7/3 = 2. For 6
 		// it is 6/3 = 2, minus 1 = 1. When there are no challenges, it is clamped to 0 and the
 		// display shows "1/1".
-		int num2 = this.availableChallenges.Count / this.regs.Length;
+		int lastPage = this.availableChallenges.Count / this.regs.Length;
 		if (this.availableChallenges.Count % this.regs.Length == 0)
 		{
-			num2--;
+			lastPage--;
 		}
-		if (num2 < 0)
+		if (lastPage < 0)
 		{
-			num2 = 0;
+			lastPage = 0;
 		}
-		this.downBtn.gameObject.SetActive(this.currentPage < num2);
-		this.pageDisplay.text = string.Empty + (this.currentPage + 1).ToString() + "/" + (num2 + 1).ToString();
+		this.downBtn.gameObject.SetActive(this.currentPage < lastPage);
+		this.pageDisplay.text = string.Empty + (this.currentPage + 1).ToString() + "/" + (lastPage + 1).ToString();
 	}
 
 	private void Display(flamChallenge fc, int i)
 	{
 		this.regs[i].mb.gameObject.SetActive(true);
-		TitleMenu_ChallengeMenu.CButton cbutton = this.regs[i];
-		cbutton.current = fc;
-		cbutton.saveName.text = fc.challengeName;
-		cbutton.lastLoc.text = fc.mapName;
-		menuMouseOver component = this.regs[i].mb.GetComponent<menuMouseOver>();
+		TitleMenu_ChallengeMenu.CButton slot = this.regs[i];
+		slot.current = fc;
+		slot.saveName.text = fc.challengeName;
+		slot.lastLoc.text = fc.mapName;
+		menuMouseOver mouseOver = this.regs[i].mb.GetComponent<menuMouseOver>();
 		if (fc.unplayable)
 		{
-			cbutton.lastLoc.text = "Unplayable";
-			component.defaultText = "This challenge is unfinished!\nClick the edit button to edit it.";
-			component.enabled = true;
-			cbutton.mb.active = false;
+			slot.lastLoc.text = "Unplayable";
+			mouseOver.defaultText = "This challenge is unfinished!\nClick the edit button to edit it.";
+			mouseOver.enabled = true;
+			slot.mb.active = false;
 		}
 		else
 		{
-			component.defaultText = "Play this challenge.";
-			cbutton.mb.active = true;
+			mouseOver.defaultText = "Play this challenge.";
+			slot.mb.active = true;
 		}
 		// Slots shown during delete mode stay clickable even when they are unplayable, so
 		// unfinished challenges can still be deleted.
 		if (this.deleting)
 		{
-			cbutton.mb.active = true;
-			cbutton.lastLoc.text = "Delete?";
+			slot.mb.active = true;
+			slot.lastLoc.text = "Delete?";
 			this.regs[i].editButton.gameObject.SetActive(false);
 		}
 		else
 		{
 			this.regs[i].editButton.gameObject.SetActive(true);
 		}
-		cbutton.time.text = string.Empty;
+		slot.time.text = string.Empty;
 	}
 
 	/// <summary>
