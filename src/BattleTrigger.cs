@@ -52,13 +52,13 @@ public class BattleTrigger : MonoBehaviour
 		{
 			return false;
 		}
-		foreach (BattleTrigger battleTrigger in BattleTrigger.allTriggers)
+		foreach (BattleTrigger trigger in BattleTrigger.allTriggers)
 		{
-			if (battleTrigger == null)
+			if (trigger == null)
 			{
 				continue;
 			}
-			if (battleTrigger.preventVictoryUntilTriggered && !battleTrigger.HasBeenTriggered())
+			if (trigger.preventVictoryUntilTriggered && !trigger.HasBeenTriggered())
 			{
 				return true;
 			}
@@ -87,23 +87,23 @@ public class BattleTrigger : MonoBehaviour
 	/// </summary>
 	private IEnumerator Do()
 	{
-		foreach (GameObject gameObject in this.toActivate)
+		foreach (GameObject target in this.toActivate)
 		{
-			gameObject.SetActive(true);
+			target.SetActive(true);
 		}
-		foreach (GameObject gameObject2 in this.toDeactivate)
+		foreach (GameObject target in this.toDeactivate)
 		{
-			gameObject2.SetActive(false);
+			target.SetActive(false);
 		}
-		foreach (doRoutine doRoutine in this.routines)
+		foreach (doRoutine routine in this.routines)
 		{
 			if (this.runRoutinesConsecutively)
 			{
-				yield return base.StartCoroutine(doRoutine.Do());
+				yield return base.StartCoroutine(routine.Do());
 			}
 			else
 			{
-				fgm.inst.StartCoroutine(doRoutine.Do());
+				fgm.inst.StartCoroutine(routine.Do());
 			}
 		}
 		this.triggered = true;
