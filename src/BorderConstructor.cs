@@ -78,11 +78,11 @@ public class BorderConstructor : MonoBehaviour
 		// the far bound; a 600-wide map gets three, overrunning the edge by 168.
 		for (;;)
 		{
-			GameObject gameObject = this.MkObj();
-			gameObject.transform.position = new Vector3(x + this.LENGTH / 2f, topBound.y, z);
-			gameObject.transform.position = tools.RoundVector((Vector2)gameObject.transform.position, z);
+			GameObject segment = this.MkObj();
+			segment.transform.position = new Vector3(x + this.LENGTH / 2f, topBound.y, z);
+			segment.transform.position = tools.RoundVector((Vector2)segment.transform.position, z);
 			x += this.LENGTH;
-			this.top.Add(gameObject);
+			this.top.Add(segment);
 			if (x > topBound.x)
 			{
 				break;
@@ -92,14 +92,14 @@ public class BorderConstructor : MonoBehaviour
 		this.bottom = new List<GameObject>();
 		for (;;)
 		{
-			GameObject gameObject2 = this.MkObj();
+			GameObject segment = this.MkObj();
 			// Bottom, left and right copies are rotated 180, 90 and -90 degrees so each faces
 			// inward like the top.
-			gameObject2.transform.Rotate(0f, 0f, 180f);
-			gameObject2.transform.position = new Vector3(x + this.LENGTH / 2f, lowBound.y, z);
-			gameObject2.transform.position = tools.RoundVector((Vector2)gameObject2.transform.position, z);
+			segment.transform.Rotate(0f, 0f, 180f);
+			segment.transform.position = new Vector3(x + this.LENGTH / 2f, lowBound.y, z);
+			segment.transform.position = tools.RoundVector((Vector2)segment.transform.position, z);
 			x += this.LENGTH;
-			this.bottom.Add(gameObject2);
+			this.bottom.Add(segment);
 			if (x > topBound.x)
 			{
 				break;
@@ -109,12 +109,12 @@ public class BorderConstructor : MonoBehaviour
 		this.left = new List<GameObject>();
 		for (;;)
 		{
-			GameObject gameObject3 = this.MkObj();
-			gameObject3.transform.Rotate(0f, 0f, 90f);
-			gameObject3.transform.position = new Vector3(lowBound.x, y + this.LENGTH / 2f, z);
-			gameObject3.transform.position = tools.RoundVector((Vector2)gameObject3.transform.position, z);
+			GameObject segment = this.MkObj();
+			segment.transform.Rotate(0f, 0f, 90f);
+			segment.transform.position = new Vector3(lowBound.x, y + this.LENGTH / 2f, z);
+			segment.transform.position = tools.RoundVector((Vector2)segment.transform.position, z);
 			y += this.LENGTH;
-			this.left.Add(gameObject3);
+			this.left.Add(segment);
 			if (y > topBound.y)
 			{
 				break;
@@ -124,12 +124,12 @@ public class BorderConstructor : MonoBehaviour
 		this.right = new List<GameObject>();
 		for (;;)
 		{
-			GameObject gameObject4 = this.MkObj();
-			gameObject4.transform.Rotate(0f, 0f, -90f);
-			gameObject4.transform.position = new Vector3(topBound.x, y + this.LENGTH / 2f, z);
-			gameObject4.transform.position = tools.RoundVector((Vector2)gameObject4.transform.position, z);
+			GameObject segment = this.MkObj();
+			segment.transform.Rotate(0f, 0f, -90f);
+			segment.transform.position = new Vector3(topBound.x, y + this.LENGTH / 2f, z);
+			segment.transform.position = tools.RoundVector((Vector2)segment.transform.position, z);
 			y += this.LENGTH;
-			this.right.Add(gameObject4);
+			this.right.Add(segment);
 			if (y > topBound.y)
 			{
 				break;
@@ -143,9 +143,9 @@ public class BorderConstructor : MonoBehaviour
 
 	private GameObject MkObj()
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.borderObject);
-		gameObject.gameObject.SetActive(true);
-		gameObject.transform.parent = base.transform;
-		return gameObject;
+		GameObject copy = UnityEngine.Object.Instantiate<GameObject>(this.borderObject);
+		copy.gameObject.SetActive(true);
+		copy.transform.parent = base.transform;
+		return copy;
 	}
 }
