@@ -104,20 +104,20 @@ public class dialogueScreen : MonoBehaviour
 
 		// Only the active side's mouth moves while the text is typing, and both stop once it is
 		// done.
-		bool flag = !currentText.GetComponent<readOut>().done;
+		bool typing = !currentText.GetComponent<readOut>().done;
 		if (currentText.GetComponent<readOut>().done)
 		{
 			leftSpeaker.talking = false;
 			rightSpeaker.talking = false;
 		}
 
-		if (flag && left)
+		if (typing && left)
 		{
 			leftSpeaker.talking = !currentlySilent;
 			rightSpeaker.talking = false;
 		}
 
-		if (flag && !left)
+		if (typing && !left)
 		{
 			rightSpeaker.talking = !currentlySilent;
 			leftSpeaker.talking = false;
@@ -193,10 +193,10 @@ public class dialogueScreen : MonoBehaviour
 	/// </summary>
 	private bool SilentString(string s)
 	{
-		char[] array = s.ToCharArray();
-		for (int i = 0; i < array.Length; i++)
+		char[] chars = s.ToCharArray();
+		for (int i = 0; i < chars.Length; i++)
 		{
-			switch (array[i])
+			switch (chars[i])
 			{
 			case ' ':
 			case '.':
@@ -232,9 +232,9 @@ public class dialogueScreen : MonoBehaviour
 			currentPointerPos = 0;
 			currentSpeaker = speakerType.Left;
 			left = true;
-			string text = leftSpeaker.Name();
+			string speakerName = leftSpeaker.Name();
 			character = leftSpeaker.Character();
-			name.GetComponent<readOut>().SetText(text, 1f, false);
+			name.GetComponent<readOut>().SetText(speakerName, 1f, false);
 		}
 		else
 		{
@@ -242,8 +242,8 @@ public class dialogueScreen : MonoBehaviour
 			currentSpeaker = speakerType.Right;
 			character = rightSpeaker.Character();
 			left = false;
-			string text = rightSpeaker.Name();
-			name.GetComponent<readOut>().SetText(text, 1f, false);
+			string speakerName = rightSpeaker.Name();
+			name.GetComponent<readOut>().SetText(speakerName, 1f, false);
 		}
 
 		if (currentText.GetComponent<misc_dancer>() != null)
