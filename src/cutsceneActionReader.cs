@@ -616,8 +616,7 @@ public class cutsceneActionReader : doRoutine
 	}
 	
 	public IEnumerator addfact(string args) {
-		string arg2 = args;
-		fgm.CurrentSave ().AddFact(arg2);
+		fgm.CurrentSave ().AddFact(args);
 		yield break;
 	}
 	/// <summary>
