@@ -84,13 +84,13 @@ public class buck : ability
 	private Vector2 Aim1(Vector2 mp)
 	{
 		SetReticle(1, radius);
-		float num = (mp - parent.Position()).magnitude;
+		float distance = (mp - parent.Position()).magnitude;
 		// Mouse distance is clamped to 6..tossRange. A cursor 100 units away puts the spot at 64,
 		// and one at 2 units puts it at 6.
-		num = Mathf.Clamp(num, 6f, tossRange);
-		Vector2 vector = parent.truePos + (mp - parent.truePos).normalized * num;
-		reticle.transform.position = vector;
-		return vector;
+		distance = Mathf.Clamp(distance, 6f, tossRange);
+		Vector2 tossSpot = parent.truePos + (mp - parent.truePos).normalized * distance;
+		reticle.transform.position = tossSpot;
+		return tossSpot;
 	}
 
 	public override IEnumerator AimRtn()
@@ -116,12 +116,12 @@ public class buck : ability
 		while (true)
 		{
 			yield return 1;
-			Vector2 vector = Aim1(camScript.GetMousePos());
+			Vector2 tossSpot = Aim1(camScript.GetMousePos());
 			if (unit.mouseClick && !uiCam.overlapGUI)
 			{
 				// The spot is stored as an offset from the unit, so Hit resolves it against
 				// wherever the unit stands at that time.
-				relativeTossPosition = vector - parent.Position();
+				relativeTossPosition = tossSpot - parent.Position();
 				FinishAiming();
 				break;
 			}
@@ -159,8 +159,8 @@ public class buck : ability
 		{
 			return unit.DamageReturn.damaged;
 		}
-		Vector2 vector = attacker.Position() - parent.Position();
-		if (Vector2.Angle(vector, grabDirection.normalized) > 57.5f)
+		Vector2 toAttacker = attacker.Position() - parent.Position();
+		if (Vector2.Angle(toAttacker, grabDirection.normalized) > 57.5f)
 		{
 			return unit.DamageReturn.damaged;
 		}
@@ -170,44 +170,43 @@ public class buck : ability
 
 	private void Hit(unit u)
 	{
-		unit unit2 = u;
-		Vector2 vector = unit2.Position() - parent.Position();
-		GameObject obj = Object.Instantiate(Resources.Load("blockadeParticles")) as GameObject;
-		obj.transform.parent = unit2.drawer.drawBody;
-		obj.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+		Vector2 toTarget = u.Position() - parent.Position();
+		GameObject particles = Object.Instantiate(Resources.Load("blockadeParticles")) as GameObject;
+		particles.transform.parent = u.drawer.drawBody;
+		particles.transform.localPosition = new Vector3(0f, 0f, 0.1f);
 		soundPlayer.PlaySound(20);
-		float num = 200f;
+		float upSpeed = 200f;
 		// Flight time is t = 2v/g for the upward speed v = 200. Horizontal speed is displacement /
 		// t so the unit lands on the toss spot. With g = 400, t = 1, and a 40-unit offset needs 40
 		// per second.
-		float num2 = 2f * num / unit2.status.knockUpGravity;
-		unit2.SetKnockUpVelocity(num);
-		Vector2 vector2 = parent.Position() + relativeTossPosition;
-		unit2.SetKnockBackVelocity((vector2 - unit2.Position()) / num2);
+		float flightTime = 2f * upSpeed / u.status.knockUpGravity;
+		u.SetKnockUpVelocity(upSpeed);
+		Vector2 tossSpot = parent.Position() + relativeTossPosition;
+		u.SetKnockBackVelocity((tossSpot - u.Position()) / flightTime);
 		// The stun is applied with 0 damage. The ability's damage is carried by launch_hit
 		// instead.
-		unit2.Damage(this, 0, HitActions.MakeStun(1), parent);
-		unit2.AddStatus(new launch_hit
+		u.Damage(this, 0, HitActions.MakeStun(1), parent);
+		u.AddStatus(new launch_hit
 		{
 			attacker = parent,
 			damage = damage,
 			radius = radius
 		});
-		Vector2 normalized = (unit2.truePos - parent.truePos).normalized;
-		float num3 = 10f;
-		Vector2 vector3 = (unit2.truePos + parent.Pos()) / 2f;
-		Vector2 vector4 = vector3 - relativeTossPosition.normalized * 5f;
-		Vector2 vector5 = vector3 + relativeTossPosition.normalized * 5f;
+		Vector2 toTargetDir = (u.truePos - parent.truePos).normalized;
+		float steps = 10f;
+		Vector2 midpoint = (u.truePos + parent.Pos()) / 2f;
+		Vector2 lineStart = midpoint - relativeTossPosition.normalized * 5f;
+		Vector2 lineEnd = midpoint + relativeTossPosition.normalized * 5f;
 		// The bounds are inclusive, so 11 effects are spawned along a 10-unit line, each delayed
 		// 0.03 seconds more than the last.
-		for (float num4 = 0f; num4 <= num3; num4 += 1f)
+		for (float step = 0f; step <= steps; step += 1f)
 		{
-			GameObject obj2 = Object.Instantiate(abilityPrefabs.inst.parryEx);
-			obj2.transform.position = vector4 * (num4 / num3) + vector5 * ((num3 - num4) / num3);
-			obj2.transform.localScale = new Vector3(2f, 2f, 2f);
-			obj2.GetComponent<anim2D>().delaySeconds = 0.03f * num4;
+			GameObject spark = Object.Instantiate(abilityPrefabs.inst.parryEx);
+			spark.transform.position = lineStart * (step / steps) + lineEnd * ((steps - step) / steps);
+			spark.transform.localScale = new Vector3(2f, 2f, 2f);
+			spark.GetComponent<anim2D>().delaySeconds = 0.03f * step;
 		}
-		GameObject obj3 = Object.Instantiate(abilityPrefabs.inst.parryHit);
-		obj3.transform.position = tools.RoundVector((unit2.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
+		GameObject hitEffect = Object.Instantiate(abilityPrefabs.inst.parryHit);
+		hitEffect.transform.position = tools.RoundVector((u.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
 	}
 }
