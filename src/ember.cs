@@ -96,11 +96,11 @@ public class ember : ability
         {
             this.reticle.gameObject.SetActive(true);
         }
-        Vector2 a = Camera.main.ScreenToWorldPoint(FInput.mousePosition);
+        Vector2 mousePos = Camera.main.ScreenToWorldPoint(FInput.mousePosition);
         this.SetReticle(1, this.radius, 0);
         // Distance 0 gives no direction to normalize, so the reticle is hidden and aiming waits
         // for another frame.
-        if (Vector2.Distance(a, this.parent.truePos) <= 0f)
+        if (Vector2.Distance(mousePos, this.parent.truePos) <= 0f)
         {
             if (this.reticle != null)
             {
@@ -108,32 +108,31 @@ public class ember : ability
             }
             return;
         }
-        float num = Vector2.Distance(a, this.parent.truePos);
+        float distance = Vector2.Distance(mousePos, this.parent.truePos);
         // Target distance is clamped to [minDist, maxDist] = [0, 128] along the mouse direction.
-        if (num > this.maxDist)
+        if (distance > this.maxDist)
         {
-            num = this.maxDist;
+            distance = this.maxDist;
         }
-        if (num < this.minDist)
+        if (distance < this.minDist)
         {
-            num = this.minDist;
+            distance = this.minDist;
         }
         if (this.reticle != null)
         {
-            this.reticle.transform.position = tools.RoundVector(this.parent.truePos + (a - this.parent.truePos).normalized * num, -80f);
+            this.reticle.transform.position = tools.RoundVector(this.parent.truePos + (mousePos - this.parent.truePos).normalized * distance, -80f);
             this.reticle.GetComponent<radialReticle>().parent = this.parent;
             this.reticle.GetComponent<radialReticle>().radius = this.radius;
         }
         if (this.reticle != null)
         {
-            Vector2 truePos = this.parent.truePos;
-            Vector2 a2 = a - this.parent.truePos;
-            Vector2 targetPoint = truePos + a2.normalized * num;
+            Vector2 toMouse = mousePos - this.parent.truePos;
+            Vector2 targetPoint = this.parent.truePos + toMouse.normalized * distance;
             // Stop the target at the first obstacle, checked against justObstMask only.
-            RaycastHit2D raycastHit2D = Physics2D.Linecast(this.parent.truePos, targetPoint, (int)abilityPrefabs.inst.justObstMask);
-            if (raycastHit2D.collider != null)
+            RaycastHit2D obstacleHit = Physics2D.Linecast(this.parent.truePos, targetPoint, (int)abilityPrefabs.inst.justObstMask);
+            if (obstacleHit.collider != null)
             {
-                targetPoint = raycastHit2D.point;
+                targetPoint = obstacleHit.point;
             }
             this.reticle.transform.position = tools.RoundVector(targetPoint, -80f);
             this.reticle.GetComponent<radialReticle>().parent = this.parent;
@@ -168,15 +167,15 @@ public class ember : ability
             }
         }
         tools.CreateFromResources("leapExplosion").transform.position = this.clickPos;
-        float num = this.parent.status.knockUpGravity;
+        float gravity = this.parent.status.knockUpGravity;
         // Flight time = 2 * jumpVelocity / gravity; horizontal speed is then distance divided by
         // that time, so the flask lands on clickPos when its height comes back down.
-        float num2 = this.jumpVelocity * 2f / num;
-        float num3 = Vector2.Distance(this.clickPos, this.parent.truePos) / num2;
+        float flightTime = this.jumpVelocity * 2f / gravity;
+        float speed = Vector2.Distance(this.clickPos, this.parent.truePos) / flightTime;
         this.vial = ((UnityEngine.Object.Instantiate(Resources.Load("vialObj")) as GameObject).GetComponent<SpriteRenderer>());
         this.vial.transform.parent = manager.inst.transform;
         this.vialShadow = (this.vial.transform.Find("vialShadow")).GetComponent<SpriteRenderer>();
-        this.vialVelocity = (this.clickPos - this.parent.truePos).normalized * num3;
+        this.vialVelocity = (this.clickPos - this.parent.truePos).normalized * speed;
         this.vialYVelocity = this.jumpVelocity;
         this.vialPos = this.parent.truePos;
         // Starts 7 units up to match the hand height; the vial counts as landed at height 1 or
@@ -194,9 +193,9 @@ public class ember : ability
         this.vialShadow.transform.position = tools.RoundVector(this.vialPos, 0.01f * this.vialPos.y);
         if (vialY <= 1f)
         {
-            GameObject gameObject1 = tools.CreateFromResources("chemistEmber");
-            gameObject1.transform.position = this.vialPos;
-            gameObject1.GetComponent<DamageField>().parent = this.parent;
+            GameObject fireField = tools.CreateFromResources("chemistEmber");
+            fireField.transform.position = this.vialPos;
+            fireField.GetComponent<DamageField>().parent = this.parent;
             this.vial.GetComponent<anim2D>().Die();
             this.parent.FinishActAbility(false);
         }
@@ -204,18 +203,18 @@ public class ember : ability
 
     public override void AIEvaluateChild(int queuePoint)
     {
-        unit unit = aiTools.FindClosestEnemy(this.parent, 500, false, false, false);
+        unit enemy = aiTools.FindClosestEnemy(this.parent, 500, false, false, false);
         // AI throws only when the enemy's home is within 115 of the drag point and no obstacle
         // blocks the line from 6 units above the drag point.
-        if (unit != null && Vector2.Distance(this.parent.GetCurrentDragPoint(), unit.GetHome()) < this.maxDist * 0.9f && Physics2D.Linecast(this.parent.GetCurrentDragPoint() + new Vector2(0f, 6f), unit.GetHome(), (int)abilityPrefabs.inst.justObstMask).collider == null)
+        if (enemy != null && Vector2.Distance(this.parent.GetCurrentDragPoint(), enemy.GetHome()) < this.maxDist * 0.9f && Physics2D.Linecast(this.parent.GetCurrentDragPoint() + new Vector2(0f, 6f), enemy.GetHome(), (int)abilityPrefabs.inst.justObstMask).collider == null)
         {
-            Vector2 a = new Vector2(8f, 8f);
+            Vector2 halfSize = new Vector2(8f, 8f);
             // Also requires clear ground within 8 units of the caster, which keeps it from
             // throwing while pressed against a wall.
-            if (Physics2D.OverlapArea(this.parent.GetCurrentDragPoint() - a, this.parent.GetCurrentDragPoint() + a, (int)abilityPrefabs.inst.justObstMask) == null)
+            if (Physics2D.OverlapArea(this.parent.GetCurrentDragPoint() - halfSize, this.parent.GetCurrentDragPoint() + halfSize, (int)abilityPrefabs.inst.justObstMask) == null)
             {
                 this.parent.aimingPower = this;
-                this.clickPos = unit.GetHome();
+                this.clickPos = enemy.GetHome();
                 // Spending all remaining movement makes the throw end this unit's move.
                 this.parent.spendingLeft = 0f;
                 this.FinishAiming();
