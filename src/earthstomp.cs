@@ -95,22 +95,22 @@ public class earthstomp : ability
         }
         tools.CreateFromResources("earthstomp_effect").transform.position = base.parent.Position();
         soundPlayer.PlaySound(39);
-        Collider2D[] array = Physics2D.OverlapCircleAll(base.parent.Position(), this.radius, (int)abilityPrefabs.inst.justHitBoxMask);
+        Collider2D[] hitBoxes = Physics2D.OverlapCircleAll(base.parent.Position(), this.radius, (int)abilityPrefabs.inst.justHitBoxMask);
         bool flag = false;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < hitBoxes.Length; i++)
         {
             // Hitboxes are child objects, so the unit component is looked up on the parent
             // transform.
-            unit component = array[i].transform.parent.GetComponent<unit>();
-            if (!(component == null) && base.parent.CanAttack(component))
+            unit target = hitBoxes[i].transform.parent.GetComponent<unit>();
+            if (!(target == null) && base.parent.CanAttack(target))
             {
-                float num = this.knockup;
-                // Closer targets fly higher: at the centre num2 = 0 gives 200, and at the edge
-                // num2 = 1 gives 100.
-                float num2 = (component.Position() - base.parent.Position()).magnitude / this.radius;
-                num *= 1f + (1f - num2);
-                component.Damage(this, 0, HitActions.MakeStun(stun_power), base.parent, default(Vector2), false, false);
-                component.AddKnockUpVelocity(num);
+                float launchSpeed = this.knockup;
+                // Closer targets fly higher: at the centre relativeDistance = 0 gives 200, and at
+                // the edge relativeDistance = 1 gives 100.
+                float relativeDistance = (target.Position() - base.parent.Position()).magnitude / this.radius;
+                launchSpeed *= 1f + (1f - relativeDistance);
+                target.Damage(this, 0, HitActions.MakeStun(stun_power), base.parent, default(Vector2), false, false);
+                target.AddKnockUpVelocity(launchSpeed);
             }
         }
         camScript.inst.StartRumble(3f, 0.5f, 20f);
@@ -120,10 +120,10 @@ public class earthstomp : ability
 
     public override void AIEvaluateChild(int queuePoint)
     {
-        unit unit = aiTools.FindClosestEnemy(base.parent, 500, false, false, false);
+        unit enemy = aiTools.FindClosestEnemy(base.parent, 500, false, false, false);
         // AI uses it only when the closest enemy's home is within 90% of radius (18) of the drag
         // point, leaving a margin for movement.
-        if (!(unit != null) || !(Vector2.Distance(base.parent.GetCurrentDragPoint(), unit.GetHome()) < this.radius * 0.9f))
+        if (!(enemy != null) || !(Vector2.Distance(base.parent.GetCurrentDragPoint(), enemy.GetHome()) < this.radius * 0.9f))
         {
             return;
         }
