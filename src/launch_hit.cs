@@ -25,21 +25,21 @@ public class launch_hit : statusCondition
         }
         tools.CreateFromResources("earthstomp_effect").transform.position = self.Position();
         soundPlayer.PlaySound(39);
-        Collider2D[] array = Physics2D.OverlapCircleAll(self.Position(), radius, (int)abilityPrefabs.inst.justHitBoxMask);
+        Collider2D[] hitBoxes = Physics2D.OverlapCircleAll(self.Position(), radius, (int)abilityPrefabs.inst.justHitBoxMask);
         bool flag = false;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < hitBoxes.Length; i++)
         {
-            unit component = array[i].transform.parent.GetComponent<unit>();
-            if (component != null && component.team != attacker.team)
+            unit target = hitBoxes[i].transform.parent.GetComponent<unit>();
+            if (target != null && target.team != attacker.team)
             {
-                float num = 50f;
-                float num2;
+                float launchSpeed = 50f;
+                float relativeDistance;
                 // Relative distance from the center: 0 at the center and 1 at the radius edge.
                 // Launch speed runs from 100 at the center down to 50 at the edge.
-                num2 = (component.Position() - self.Position()).magnitude / radius;
-                num *= 1f + (1f - num2);
-                component.AddKnockUpVelocity(num);
-                component.Damage(this, damage, self);
+                relativeDistance = (target.Position() - self.Position()).magnitude / radius;
+                launchSpeed *= 1f + (1f - relativeDistance);
+                target.AddKnockUpVelocity(launchSpeed);
+                target.Damage(this, damage, self);
             }
         }
         camScript.inst.StartRumble(3f, 0.5f, 20f);
