@@ -18,51 +18,51 @@ public class enemyGen : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.unitPrefab);
-		gameObject.transform.position = base.transform.position;
-		gameObject.GetComponent<unit>().repMan = this.MakeMan(this.seed);
-		gameObject.GetComponent<unit>().PlanningPhase();
-		gameObject.GetComponent<unit>().facingUp = this.facingUp;
-		gameObject.GetComponent<unit>().team = this.team;
-		gameObject.transform.parent = base.transform;
-		float num = 0f;
-		int num2 = 1;
+		GameObject firstUnit = UnityEngine.Object.Instantiate<GameObject>(this.unitPrefab);
+		firstUnit.transform.position = base.transform.position;
+		firstUnit.GetComponent<unit>().repMan = this.MakeMan(this.seed);
+		firstUnit.GetComponent<unit>().PlanningPhase();
+		firstUnit.GetComponent<unit>().facingUp = this.facingUp;
+		firstUnit.GetComponent<unit>().team = this.team;
+		firstUnit.transform.parent = base.transform;
+		float offset = 0f;
+		int side = 1;
 		for (int i = 1; i < this.numEnemies; i++)
 		{
 			// Offsets run +16, -16, +32, -32 and so on, so unit i sits 16·ceil(i/2) units from the
 			// centre.
 			if (i % 2 == 1)
 			{
-				num2 = 1;
-				num += 16f;
+				side = 1;
+				offset += 16f;
 			}
 			else
 			{
-				num2 = -1;
+				side = -1;
 			}
-			GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.unitPrefab);
-			gameObject2.transform.position = base.transform.position + new Vector3(num * (float)num2, 0f, 0f);
+			GameObject extraUnit = UnityEngine.Object.Instantiate<GameObject>(this.unitPrefab);
+			extraUnit.transform.position = base.transform.position + new Vector3(offset * (float)side, 0f, 0f);
 			// Each extra unit gets seed i*1000 plus the base, so units differ yet repeat for a
 			// fixed seed.
-			gameObject2.GetComponent<unit>().repMan = this.MakeMan(i * 1000 + this.seed);
-			gameObject2.GetComponent<unit>().PlanningPhase();
-			gameObject2.GetComponent<unit>().facingUp = this.facingUp;
-			gameObject2.GetComponent<unit>().team = this.team;
-			gameObject2.transform.parent = base.transform;
+			extraUnit.GetComponent<unit>().repMan = this.MakeMan(i * 1000 + this.seed);
+			extraUnit.GetComponent<unit>().PlanningPhase();
+			extraUnit.GetComponent<unit>().facingUp = this.facingUp;
+			extraUnit.GetComponent<unit>().team = this.team;
+			extraUnit.transform.parent = base.transform;
 		}
 	}
 
 	public man MakeMan(int mseed)
 	{
-		man man = new man();
-		man.jobType = this.classes[UnityEngine.Random.Range(0, this.classes.Length)];
+		man newMan = new man();
+		newMan.jobType = this.classes[UnityEngine.Random.Range(0, this.classes.Length)];
 		// The int Range excludes levelMax.
-		man.level = UnityEngine.Random.Range(this.levelMin, this.levelMax);
-		man.GenerateRandom = true;
-		man.seed = mseed;
-		man.KickStart();
-		man.GenerateRandom = false;
-		return man;
+		newMan.level = UnityEngine.Random.Range(this.levelMin, this.levelMax);
+		newMan.GenerateRandom = true;
+		newMan.seed = mseed;
+		newMan.KickStart();
+		newMan.GenerateRandom = false;
+		return newMan;
 	}
 
 	public int numEnemies;
