@@ -137,46 +137,46 @@ public class brawl : ability
 		timer -= unit.fdt();
 		sweetTimer = -1f;
 		parent.SetKnockBackVelocity(Vector2.zero);
-		Collider2D[] array = new Collider2D[0];
-		for (int i = 0; i < array.Length; i++)
+		Collider2D[] hitBoxes = new Collider2D[0];
+		for (int i = 0; i < hitBoxes.Length; i++)
 		{
-			unit component = ((Component)array[i].transform.parent).GetComponent<unit>();
-			if (!parent.CanAttack(component) || AlreadyHitUnit(component))
+			unit target = hitBoxes[i].transform.parent.GetComponent<unit>();
+			if (!parent.CanAttack(target) || AlreadyHitUnit(target))
 			{
 				continue;
 			}
-			alreadyHit[numHit] = component;
+			alreadyHit[numHit] = target;
 			numHit++;
-			GameObject obj = Object.Instantiate(Resources.Load("blockadeParticles")) as GameObject;
-			obj.transform.parent = component.drawer.drawBody;
-			obj.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+			GameObject particles = Object.Instantiate(Resources.Load("blockadeParticles")) as GameObject;
+			particles.transform.parent = target.drawer.drawBody;
+			particles.transform.localPosition = new Vector3(0f, 0f, 0.1f);
 			soundPlayer.PlaySound(20);
 			Object.Instantiate(Resources.Load("blockadeFlash"), parent.transform.position + new Vector3(0f, 7f, 0f), Quaternion.identity);
 			if (i == 2)
 			{
 				soundPlayer.PlaySound(21);
-				GameObject obj2 = Object.Instantiate(abilityPrefabs.inst.smokeTrail);
-				obj2.transform.parent = component.drawer.drawBody;
-				obj2.transform.localPosition = new Vector3(0f, 3f, 0.01f);
+				GameObject smoke = Object.Instantiate(abilityPrefabs.inst.smokeTrail);
+				smoke.transform.parent = target.drawer.drawBody;
+				smoke.transform.localPosition = new Vector3(0f, 3f, 0.01f);
 			}
 			manager.Pause(0.03f);
-			component.SetKnockBackVelocity((component.truePos - parent.truePos).normalized * knockBackVelocity);
-			component.SetKnockUpVelocity(knockUpVelocity);
-			Vector2 normalized = (component.truePos - parent.truePos).normalized;
-			int num = 10 * i;
-			for (int j = 0; j < num; j++)
+			target.SetKnockBackVelocity((target.truePos - parent.truePos).normalized * knockBackVelocity);
+			target.SetKnockUpVelocity(knockUpVelocity);
+			Vector2 direction = (target.truePos - parent.truePos).normalized;
+			int sparkCount = 10 * i;
+			for (int j = 0; j < sparkCount; j++)
 			{
-				GameObject obj3 = Object.Instantiate(abilityPrefabs.inst.parryEx);
-				obj3.transform.position = tools.RoundVector(component.truePos + new Vector2(0f, 7f) + normalized * 2f * (float)(i - 5), -50f);
-				obj3.transform.localScale = new Vector3(2 * i, 2 * i, 2 * i);
-				obj3.GetComponent<anim2D>().currentFrame = (num - j) / (num / 5);
+				GameObject spark = Object.Instantiate(abilityPrefabs.inst.parryEx);
+				spark.transform.position = tools.RoundVector(target.truePos + new Vector2(0f, 7f) + direction * 2f * (float)(i - 5), -50f);
+				spark.transform.localScale = new Vector3(2 * i, 2 * i, 2 * i);
+				spark.GetComponent<anim2D>().currentFrame = (sparkCount - j) / (sparkCount / 5);
 			}
-			GameObject obj4 = Object.Instantiate(abilityPrefabs.inst.parryHit);
-			obj4.transform.position = tools.RoundVector((component.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
+			GameObject hitEffect = Object.Instantiate(abilityPrefabs.inst.parryHit);
+			hitEffect.transform.position = tools.RoundVector((target.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
 			if (i == 2)
 			{
-				obj4 = Object.Instantiate(abilityPrefabs.inst.parrySweet);
-				obj4.transform.position = tools.RoundVector((component.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
+				hitEffect = Object.Instantiate(abilityPrefabs.inst.parrySweet);
+				hitEffect.transform.position = tools.RoundVector((target.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
 			}
 		}
 		// Acting ends once fullTimer's worth of unit.fdt() has elapsed. The aura is hidden at the
@@ -217,21 +217,21 @@ public class brawl : ability
 		u.Damage(this, damage, parent, default(Vector2));
 		u.SetKnockBackVelocity((u.truePos - parent.truePos).normalized * knockBackVelocity * (float)damage / 2f);
 		u.SetKnockUpVelocity(knockUpVelocity * (float)damage / 2f);
-		Vector2 normalized = (u.truePos - parent.truePos).normalized;
-		int num = 10;
-		for (int i = 0; i < num; i++)
+		Vector2 direction = (u.truePos - parent.truePos).normalized;
+		int sparkCount = 10;
+		for (int i = 0; i < sparkCount; i++)
 		{
-			GameObject obj = Object.Instantiate(abilityPrefabs.inst.parryEx);
-			obj.transform.position = tools.RoundVector(u.truePos + new Vector2(0f, 7f) + normalized * 2f * (float)(i - 5), -50f);
-			obj.transform.localScale = new Vector3(2f, 2f, 2f);
-			obj.GetComponent<anim2D>().currentFrame = (num - i) / (num / 5);
+			GameObject spark = Object.Instantiate(abilityPrefabs.inst.parryEx);
+			spark.transform.position = tools.RoundVector(u.truePos + new Vector2(0f, 7f) + direction * 2f * (float)(i - 5), -50f);
+			spark.transform.localScale = new Vector3(2f, 2f, 2f);
+			spark.GetComponent<anim2D>().currentFrame = (sparkCount - i) / (sparkCount / 5);
 		}
 		Object.Instantiate(Resources.Load("blockadeFlash"), parent.transform.position + new Vector3(0f, 7f, 0f), Quaternion.identity);
-		GameObject obj2 = Object.Instantiate(Resources.Load("blockadeParticles")) as GameObject;
-		obj2.transform.parent = u.drawer.drawBody;
-		obj2.transform.localPosition = new Vector3(0f, 0f, 0.1f);
-		GameObject obj3 = Object.Instantiate(abilityPrefabs.inst.parryHit);
-		obj3.transform.position = tools.RoundVector((u.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
+		GameObject particles = Object.Instantiate(Resources.Load("blockadeParticles")) as GameObject;
+		particles.transform.parent = u.drawer.drawBody;
+		particles.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+		GameObject hitEffect = Object.Instantiate(abilityPrefabs.inst.parryHit);
+		hitEffect.transform.position = tools.RoundVector((u.truePos + parent.truePos) / 2f + new Vector2(0f, 7f), -50f);
 	}
 
 	/// <summary>
