@@ -221,8 +221,8 @@ public class evade : ability
 		this.smokeTimer -= unit.fdt();
 		if (this.smokeTimer < 0f)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(abilityPrefabs.inst.kickSmoke);
-			gameObject.transform.position = tools.RoundVector(UnityEngine.Random.insideUnitCircle * 5f + base.parent.truePos, base.parent.truePos.y * 0.01f);
+			GameObject smoke = UnityEngine.Object.Instantiate<GameObject>(abilityPrefabs.inst.kickSmoke);
+			smoke.transform.position = tools.RoundVector(UnityEngine.Random.insideUnitCircle * 5f + base.parent.truePos, base.parent.truePos.y * 0.01f);
 			this.smokeTimer = 0.05f;
 		}
 		this.stepTimer -= unit.fdt();
@@ -252,10 +252,10 @@ public class evade : ability
 
 	private bool RayTest(Vector2 origin)
 	{
-		RaycastHit2D[] array = Physics2D.RaycastAll(base.parent.truePos, this.velocity.normalized, this.currentSpeed * unit.fdt() + 5f, (int)abilityPrefabs.inst.obstMask);
-		if (array.Length > 0)
+		RaycastHit2D[] obstacleHits = Physics2D.RaycastAll(base.parent.truePos, this.velocity.normalized, this.currentSpeed * unit.fdt() + 5f, (int)abilityPrefabs.inst.obstMask);
+		if (obstacleHits.Length > 0)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < obstacleHits.Length; i++)
 			{
 				this.hitYet = true;
 				base.parent.AddKnockBackVelocity((-this.velocity).normalized * 50f);
