@@ -110,12 +110,11 @@ public class spawnAllies : MonoBehaviour
 		rr.AssignDotHolder();
 		rr.dotHolder.SetActive(value: false);
 		// Hides authored child markers; the generated spawn markers replace them.
-		foreach (Transform item in base.transform)
+		foreach (Transform child in base.transform)
 		{
-			Transform transform = item;
-			if (transform != base.transform)
+			if (child != base.transform)
 			{
-				transform.gameObject.SetActive(value: false);
+				child.gameObject.SetActive(value: false);
 			}
 		}
 		MakeGrid();
@@ -127,7 +126,7 @@ public class spawnAllies : MonoBehaviour
 		spawns = new preparations_spawnPoint[fgm.GetParty().Length];
 		// Offsets on a 16-unit lattice around the centre, nearest first; a party over 13 reuses
 		// them from the start.
-		Vector2[] array = new Vector2[13]
+		Vector2[] offsets = new Vector2[13]
 		{
 			V(0f, 0f),
 			V(16f, 0f),
@@ -151,16 +150,16 @@ public class spawnAllies : MonoBehaviour
 			}
 			spawns[i] = (UnityEngine.Object.Instantiate(Resources.Load("allySpawnPoint")) as GameObject).GetComponent<preparations_spawnPoint>();
 			spawns[i].transform.position = base.transform.position;
-			Vector3 vector3 = base.transform.position + (Vector3)array[i % array.Length];
+			Vector3 spot = base.transform.position + (Vector3)offsets[i % offsets.Length];
 			// If a wall lies between centre and offset, the marker is pulled back to 4 units short
 			// of the hit, on the centre's side, so it never spawns inside an obstacle.
-			RaycastHit2D raycastHit2D = Physics2D.Linecast(base.transform.position, vector3, fgm.GetResourcesAbilityPrefabs().fullObstMask);
-			if (raycastHit2D.collider != null)
+			RaycastHit2D wallHit = Physics2D.Linecast(base.transform.position, spot, fgm.GetResourcesAbilityPrefabs().fullObstMask);
+			if (wallHit.collider != null)
 			{
-				vector3 = raycastHit2D.point + ((Vector2)base.transform.position - raycastHit2D.point).normalized * 4f;
+				spot = wallHit.point + ((Vector2)base.transform.position - wallHit.point).normalized * 4f;
 			}
-			spawns[i].transform.position = vector3;
-			spawns[i].initialSpot = vector3;
+			spawns[i].transform.position = spot;
+			spawns[i].initialSpot = spot;
 			points[i] = spawns[i].transform;
 			points[i].transform.parent = base.transform;
 		}
@@ -180,24 +179,24 @@ public class spawnAllies : MonoBehaviour
 		gridBlips = new SpriteRenderer[1024];
 		numBlips = 0;
 		Sprite sprite = Resources.Load<Sprite>("2blip");
-		for (float num = 0f; num <= 128f; num += 4f)
+		for (float x = 0f; x <= 128f; x += 4f)
 		{
-			for (float num2 = 0f; num2 <= 128f; num2 += 4f)
+			for (float y = 0f; y <= 128f; y += 4f)
 			{
-				Vector3 vector = gridObject.transform.position + new Vector3(num - 64f, num2 - 64f, 0f);
-				float num3 = Vector2.Distance(vector, base.transform.position);
-				if (!(num3 > 64.2f))
+				Vector3 blipPos = gridObject.transform.position + new Vector3(x - 64f, y - 64f, 0f);
+				float distance = Vector2.Distance(blipPos, base.transform.position);
+				if (!(distance > 64.2f))
 				{
-					Collider2D collider2D = Physics2D.OverlapCircle(vector, 2f, abilityPrefabs.inst.obstMask);
-					if (!(collider2D != null))
+					Collider2D obstacle = Physics2D.OverlapCircle(blipPos, 2f, abilityPrefabs.inst.obstMask);
+					if (!(obstacle != null))
 					{
-						SpriteRenderer spriteRenderer = new GameObject("blip").AddComponent<SpriteRenderer>();
-						gridBlips[numBlips] = spriteRenderer;
+						SpriteRenderer blip = new GameObject("blip").AddComponent<SpriteRenderer>();
+						gridBlips[numBlips] = blip;
 						numBlips++;
-						tools.SetAlpha(spriteRenderer, 0f);
-						spriteRenderer.sprite = sprite;
-						spriteRenderer.transform.parent = gridObject.transform;
-						spriteRenderer.transform.position = vector;
+						tools.SetAlpha(blip, 0f);
+						blip.sprite = sprite;
+						blip.transform.parent = gridObject.transform;
+						blip.transform.position = blipPos;
 					}
 				}
 			}
@@ -234,14 +233,13 @@ public class spawnAllies : MonoBehaviour
 	{
 		facingUp = false;
 		facingLeft = false;
-		Scene activeScene = SceneManager.GetActiveScene();
-		string name = activeScene.name;
+		string sceneName = SceneManager.GetActiveScene().name;
 		// The "Peaceful" variant of a scene is recorded under its base name.
-		name = name.Replace("Peaceful", string.Empty);
-		fgm.currentlyVisiting = name;
-		if (gameSave.GetLevelCallString(name) == null)
+		sceneName = sceneName.Replace("Peaceful", string.Empty);
+		fgm.currentlyVisiting = sceneName;
+		if (gameSave.GetLevelCallString(sceneName) == null)
 		{
-			gameSave.SetLevelCallString(name, SceneManager.GetActiveScene().name);
+			gameSave.SetLevelCallString(sceneName, SceneManager.GetActiveScene().name);
 		}
 		// With a smaller party, extra markers are hidden and the limit drops to the party size.
 		if (fgm.GetParty().Length < numAlliesAllowed)
@@ -268,13 +266,13 @@ public class spawnAllies : MonoBehaviour
 		{
 			if (!fgm.GetCaravan().HasPartyMember(defaultChars[i]))
 			{
-				man man = new man();
-				man.level = defaultLevel;
-				man.noName = true;
-				man.GenerateRandom = true;
-				man.currentCharacter = defaultChars[i];
-				man.KickStart();
-				fgm.GetCaravan().AddPartyMember(man);
+				man missing = new man();
+				missing.level = defaultLevel;
+				missing.noName = true;
+				missing.GenerateRandom = true;
+				missing.currentCharacter = defaultChars[i];
+				missing.KickStart();
+				fgm.GetCaravan().AddPartyMember(missing);
 			}
 		}
 	}
@@ -316,7 +314,7 @@ public class spawnAllies : MonoBehaviour
 				}
 				Vector2 mp = camScript.GetMousePos();
 				hl = null;
-				float num = 10000f;
+				float nearest = 10000f;
 				// Stops at the first null marker; inactive (undrafted) markers are skipped.
 				for (int i = 0; i < spawns.Length && i < spawns.Length && !(spawns[i] == null); i++)
 				{
@@ -325,19 +323,19 @@ public class spawnAllies : MonoBehaviour
 						spawns[i].MoveTo(tools.RoundVector(spawns[i].transform.position));
 						spawns[i].hl.enabled = false;
 						spawns[i].sel.enabled = false;
-						Vector3 vector = spawns[i].transform.position - base.transform.position;
-						if (vector.magnitude > zoneRadius)
+						Vector3 fromCentre = spawns[i].transform.position - base.transform.position;
+						if (fromCentre.magnitude > zoneRadius)
 						{
 							// Markers pushed outside the zone are pulled back to 1 unit inside the
 							// radius.
 							spawns[i].MoveTo(base.transform.position + (spawns[i].transform.position - base.transform.position).normalized * (zoneRadius - 1f));
 						}
-						float magnitude = (mp - (Vector2)spawns[i].transform.position).magnitude;
+						float distance = (mp - (Vector2)spawns[i].transform.position).magnitude;
 						// Only markers within 8 units of the cursor can be picked; the nearest
 						// wins.
-						if (magnitude < 8f && magnitude < num)
+						if (distance < 8f && distance < nearest)
 						{
-							num = magnitude;
+							nearest = distance;
 							hl = spawns[i];
 							levelToHighlightI = i;
 						}
@@ -463,8 +461,8 @@ public class spawnAllies : MonoBehaviour
 			{
 				break;
 			}
-			partyMenuChar partyMenuChar = partyMenu.inst.Chars()[i];
-			if (partyMenuChar.drafted)
+			partyMenuChar menuChar = partyMenu.inst.Chars()[i];
+			if (menuChar.drafted)
 			{
 				spawns[i].gameObject.SetActive(value: true);
 				spawns[i].CheckMan(fgm.GetParty()[i].ToMan());
@@ -497,9 +495,9 @@ public class spawnAllies : MonoBehaviour
 		{
 			// Assumes points holds at least as many entries as defaultChars.
 			points[i].transform.position = tools.RoundVector(points[i].transform.position, points[i].transform.position.z);
-			unit item = alliesPresent.SpawnAlly(defaultChars[i], points[i].position, defaultLevel, facingUp, facingLeft);
-			followersUnits.Add(item);
-			followers.Add(item.repMan);
+			unit ally = alliesPresent.SpawnAlly(defaultChars[i], points[i].position, defaultLevel, facingUp, facingLeft);
+			followersUnits.Add(ally);
+			followers.Add(ally.repMan);
 		}
 	}
 
@@ -550,17 +548,17 @@ public class spawnAllies : MonoBehaviour
 
 	private void SpawnFromSave()
 	{
-		partyMember[] array = fgm.inst.currentSave.saveCaravan.party;
+		partyMember[] party = fgm.inst.currentSave.saveCaravan.party;
 		followers = new List<man>();
 		followersUnits = new List<unit>();
-		for (int k = 0; k < array.Length; k++)
+		for (int k = 0; k < party.Length; k++)
 		{
 			// Spawns saved party members in order until markers or the ally limit run out.
 			if (k >= points.Length || points[k] == null || k >= numAlliesAllowed)
 			{
 				break;
 			}
-			unit u = alliesPresent.SpawnPartyMember(array[k], points[k].transform.position, facingUp, facingLeft);
+			unit u = alliesPresent.SpawnPartyMember(party[k], points[k].transform.position, facingUp, facingLeft);
 			followers.Add(u.repMan);
 			followersUnits.Add(u);
 		}
@@ -620,8 +618,8 @@ public class spawnAllies : MonoBehaviour
 
 	public static unit SpawnAlly(flamChar fc, Vector2 point, int level = 15, bool facingUp = true, bool facingLeft = false, bool addToList = true)
 	{
-		unit unit = alliesPresent.SpawnAlly(fc, point, level, facingUp, facingLeft, addToList);
-		inst.AddToFollowers(unit);
-		return unit;
+		unit ally = alliesPresent.SpawnAlly(fc, point, level, facingUp, facingLeft, addToList);
+		inst.AddToFollowers(ally);
+		return ally;
 	}
 }
