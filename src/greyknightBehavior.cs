@@ -108,8 +108,8 @@ public class greyknightBehavior : unitBehavior
 					// Unarmed steps spawn smoke every 0.2 s with 2-unit jitter and sound every 0.3
 					// s. Armed steps use 8-unit jitter and 0.4 s.
 					st = 0.2f;
-					GameObject gameObject = UnityEngine.Object.Instantiate(abilityPrefabs.inst.kickSmoke);
-					gameObject.transform.position = tools.RoundVector(parent.truePos + UnityEngine.Random.insideUnitCircle * 2f, 0.01f * parent.truePos.y);
+					GameObject smoke = UnityEngine.Object.Instantiate(abilityPrefabs.inst.kickSmoke);
+					smoke.transform.position = tools.RoundVector(parent.truePos + UnityEngine.Random.insideUnitCircle * 2f, 0.01f * parent.truePos.y);
 				}
 				if (at < 0f)
 				{
@@ -125,8 +125,8 @@ public class greyknightBehavior : unitBehavior
 			if (st < 0f)
 			{
 				st = 0.2f;
-				GameObject gameObject2 = UnityEngine.Object.Instantiate(abilityPrefabs.inst.kickSmoke);
-				gameObject2.transform.position = tools.RoundVector(parent.truePos + UnityEngine.Random.insideUnitCircle * 8f, 0.01f * parent.truePos.y);
+				GameObject smoke = UnityEngine.Object.Instantiate(abilityPrefabs.inst.kickSmoke);
+				smoke.transform.position = tools.RoundVector(parent.truePos + UnityEngine.Random.insideUnitCircle * 8f, 0.01f * parent.truePos.y);
 			}
 			if (at < 0f)
 			{
