@@ -50,8 +50,8 @@ public class felinaBehavior : unitBehavior
 	{
 		parent.CancelAbility();
 		soundPlayer.PlayFromResources("sounds/felinaWoosh", 1f, 1f);
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("felinaPort")) as GameObject;
-		gameObject.transform.position = parent.truePos;
+		GameObject port = UnityEngine.Object.Instantiate(Resources.Load("felinaPort")) as GameObject;
+		port.transform.position = parent.truePos;
 		parent.status.AddKnockUpVelocity(15f);
 		parent.status.AddKnockBackVelocity(UnityEngine.Random.insideUnitCircle * 150f);
 	}
@@ -85,23 +85,23 @@ public class felinaBehavior : unitBehavior
 			parent.powers[1].totalCooldown = 2;
 			// The start distance is far larger than any node distance, so the first active roost
 			// always replaces it.
-			float num = 1000000f;
-			Vector2 vector = Vector2.zero;
+			float nearest = 1000000f;
+			Vector2 target = Vector2.zero;
 			parent.moveSpeed = regMoveSpeed;
 			if (!noMoreRoosts && turnsOnGround <= 0)
 			{
-				GameObject[] array = GameObject.FindGameObjectsWithTag("aiNode");
+				GameObject[] nodes = GameObject.FindGameObjectsWithTag("aiNode");
 				currentNode = null;
-				foreach (GameObject gameObject in array)
+				foreach (GameObject node in nodes)
 				{
-					if (gameObject.name == "golemnode" && gameObject.activeSelf)
+					if (node.name == "golemnode" && node.activeSelf)
 					{
-						Vector2 vector2 = gameObject.transform.position;
-						if ((parent.truePos - vector2).magnitude < num)
+						Vector2 nodePos = node.transform.position;
+						if ((parent.truePos - nodePos).magnitude < nearest)
 						{
-							vector = vector2;
-							num = (parent.truePos - vector2).magnitude;
-							currentNode = gameObject;
+							target = nodePos;
+							nearest = (parent.truePos - nodePos).magnitude;
+							currentNode = node;
 						}
 					}
 				}
@@ -118,8 +118,8 @@ public class felinaBehavior : unitBehavior
 				// within 100 units.
 				parent.powers[1].totalCooldown = 3;
 				currentNode = null;
-				vector = aiTools.FindMostRemoteNode("escapeNode").transform.position;
-				if ((vector - parent.truePos).magnitude > 100f)
+				target = aiTools.FindMostRemoteNode("escapeNode").transform.position;
+				if ((target - parent.truePos).magnitude > 100f)
 				{
 					parent.powers[0].enabled = false;
 				}
@@ -130,10 +130,10 @@ public class felinaBehavior : unitBehavior
 			}
 			// A zero target means no active roost was found. noMoreRoosts is then set and false is
 			// returned, so later turns only flee. A target exactly at the origin counts as none.
-			if (vector != Vector2.zero)
+			if (target != Vector2.zero)
 			{
-				smallCannon smallCannon = FindCannonToDestroy();
-				if (smallCannon != null)
+				smallCannon cannon = FindCannonToDestroy();
+				if (cannon != null)
 				{
 					// Cooldown 2 is zeroed so the auto-ability can fire at the cannon this turn.
 					parent.cooldowns[2] = 0;
@@ -142,7 +142,7 @@ public class felinaBehavior : unitBehavior
 				// This reseeds Unity's global random state from wall-clock milliseconds, which
 				// also affects every other caller of UnityEngine.Random.
 				UnityEngine.Random.InitState(DateTime.Now.Millisecond);
-				parent.PathfindBlipsAllAtOnce(vector + UnityEngine.Random.insideUnitCircle * 48f, true, true, null);
+				parent.PathfindBlipsAllAtOnce(target + UnityEngine.Random.insideUnitCircle * 48f, true, true, null);
 				return true;
 			}
 			noMoreRoosts = true;
@@ -201,8 +201,8 @@ public class felinaBehavior : unitBehavior
 					parent.FinishActAbility(false);
 				}
 				soundPlayer.PlayFromResources("sounds/felinaWoosh", 1f, 1f);
-				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("felinaPort")) as GameObject;
-				gameObject.transform.position = currentNode.transform.Find("roost").transform.position;
+				GameObject port = UnityEngine.Object.Instantiate(Resources.Load("felinaPort")) as GameObject;
+				port.transform.position = currentNode.transform.Find("roost").transform.position;
 			}
 		}
 		if (!onGround)
@@ -224,9 +224,9 @@ public class felinaBehavior : unitBehavior
 				parent.status.flyingOverObstacles = true;
 				parent.status.SetKnockBackVelocity((Vector2.zero - parent.truePos).normalized * 100f);
 				parent.status.SetKnockUpVelocity(200f);
-				GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("felinaKnockParticles")) as GameObject;
-				gameObject.transform.parent = parent.drawer.drawBody;
-				gameObject.transform.localPosition = new Vector3(0f, 0f, 0.1f);
+				GameObject knockParticles = UnityEngine.Object.Instantiate(Resources.Load("felinaKnockParticles")) as GameObject;
+				knockParticles.transform.parent = parent.drawer.drawBody;
+				knockParticles.transform.localPosition = new Vector3(0f, 0f, 0.1f);
 				turnsOnGround = 3;
 			}
 		}
