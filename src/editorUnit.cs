@@ -27,16 +27,16 @@ public class challengeUnit
 
 	public man ToMan()
 	{
-		man man = new man();
-		man.jobType = this.currentJob;
-		man.previousJobs = this.prevJobs;
-		man.level = this.level;
-		man.mobName = this.mobName;
-		man.GenerateRandom = true;
-		man.KickStart();
+		man result = new man();
+		result.jobType = this.currentJob;
+		result.previousJobs = this.prevJobs;
+		result.level = this.level;
+		result.mobName = this.mobName;
+		result.GenerateRandom = true;
+		result.KickStart();
 		// Health is set after KickStart; a value of -1 is passed through as it stands.
-		man.vitality = this.health;
-		return man;
+		result.vitality = this.health;
+		return result;
 	}
 
 	public int team;
@@ -115,9 +115,9 @@ public class editorUnit : MonoBehaviour
 		this.currentUnit.position = base.transform.position;
 		if (editorUnit.dragging == this)
 		{
-			Vector2 vector = editorUnit.mp - editorUnit.dragDisplace;
+			Vector2 dragPos = editorUnit.mp - editorUnit.dragDisplace;
 			// z grows with y so units further up draw behind lower ones.
-			base.transform.position = new Vector3(vector.x, vector.y, 0.01f * vector.y);
+			base.transform.position = new Vector3(dragPos.x, dragPos.y, 0.01f * dragPos.y);
 			if (FInput.GetMouseButtonUp(0))
 			{
 				editorUnit.dragging = null;
@@ -159,19 +159,19 @@ public class editorUnit : MonoBehaviour
 			this.lr.endColor = this.faded;
 		}
 		editorUnit.mpSet = false;
-		bool flag = false;
+		bool blocked = false;
 		// An 8 by 6 box hitting any obstacle collider other than this unit's own marks the
 		// placement invalid.
-		foreach (Collider2D collider2D in Physics2D.OverlapBoxAll(base.transform.position, new Vector2(8f, 6f), 0f, (int)abilityPrefabs.inst.obstHitboxMask))
+		foreach (Collider2D overlap in Physics2D.OverlapBoxAll(base.transform.position, new Vector2(8f, 6f), 0f, (int)abilityPrefabs.inst.obstHitboxMask))
 		{
-			if (!(collider2D == this.col))
+			if (!(overlap == this.col))
 			{
-				flag = true;
+				blocked = true;
 				break;
 			}
 		}
-		this.noGo.SetActive(flag);
-		this.currentUnit.invalid = flag;
+		this.noGo.SetActive(blocked);
+		this.currentUnit.invalid = blocked;
 	}
 
 	private void Refresh()
@@ -180,23 +180,23 @@ public class editorUnit : MonoBehaviour
 		// with mobName cleared.
 		if (this.currentUnit.mobName != string.Empty)
 		{
-			Sprite[] array = Resources.LoadAll<Sprite>("mobs/" + this.GetMainMobName());
-			if (array == null || array.Length == 0)
+			Sprite[] mobSprites = Resources.LoadAll<Sprite>("mobs/" + this.GetMainMobName());
+			if (mobSprites == null || mobSprites.Length == 0)
 			{
 				soundPlayer.PlayFromResources("sounds/deny", 1f, 1f);
 				this.currentUnit.mobName = string.Empty;
-				man man = this.currentUnit.ToMan();
-				this.drawer1.SetMan(man);
-				this.drawer2.SetMan(man);
+				man jobMan = this.currentUnit.ToMan();
+				this.drawer1.SetMan(jobMan);
+				this.drawer2.SetMan(jobMan);
 				this.mobDraw1.sprite = null;
 				this.mobDraw2.sprite = null;
 			}
 			else
 			{
 				this.drawer1.SetMan(null);
-				this.mobDraw1.sprite = array[0];
+				this.mobDraw1.sprite = mobSprites[0];
 				this.drawer2.SetMan(null);
-				this.mobDraw2.sprite = array[0];
+				this.mobDraw2.sprite = mobSprites[0];
 			}
 		}
 		else
@@ -215,9 +215,9 @@ public class editorUnit : MonoBehaviour
 	/// </summary>
 	private string GetMainMobName()
 	{
-		GameObject gameObject = Resources.Load<GameObject>("challenges/specials/" + this.currentUnit.mobName);
-		newSpawner component = gameObject.GetComponent<newSpawner>();
-		return component.mobStats.name;
+		GameObject specialPrefab = Resources.Load<GameObject>("challenges/specials/" + this.currentUnit.mobName);
+		newSpawner spawner = specialPrefab.GetComponent<newSpawner>();
+		return spawner.mobStats.name;
 	}
 
 	public challengeUnit currentUnit;
