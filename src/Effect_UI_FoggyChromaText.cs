@@ -49,10 +49,10 @@ public class Effect_UI_FoggyChromaText : MonoBehaviour
 		{
 			return;
 		}
-		foreach (TextMesh textMesh in this.allTexts)
+		foreach (TextMesh copy in this.allTexts)
 		{
 			// Copies keep the source's text each frame, so a text change shows on all of them.
-			textMesh.text = base.GetComponent<TextMesh>().text;
+			copy.text = base.GetComponent<TextMesh>().text;
 		}
 	}
 
@@ -78,8 +78,7 @@ public class Effect_UI_FoggyChromaText : MonoBehaviour
 				UnityEngine.Object.Destroy(t.GetComponent<parallax>());
 			}
 			this.allTexts.Add(t);
-			Effect_UI_FoggyChromaText component = t.GetComponent<Effect_UI_FoggyChromaText>();
-			component.Delete();
+			t.GetComponent<Effect_UI_FoggyChromaText>().Delete();
 		}
 		t.transform.SetParent(base.transform.parent);
 		t.transform.localScale = Vector3.one;
@@ -102,16 +101,15 @@ public class Effect_UI_FoggyChromaText : MonoBehaviour
 		while (timer < life)
 		{
 			timer += Time.deltaTime;
-			Vector3 localPosition = Vector3.Lerp(start, end, timer / life);
-			t.transform.localPosition = localPosition;
+			t.transform.localPosition = Vector3.Lerp(start, end, timer / life);
 			// Triangle fade: 0 at start and end and 1 at mid-life, e.g. at 0.25 of life the factor
 			// is 0.5.
-			float num = timer / life;
-			num -= 0.5f;
-			num = Mathf.Abs(num);
-			num *= 2f;
-			num = 1f - num;
-			tools.SetAlpha(t, num * alph * max_alph);
+			float fade = timer / life;
+			fade -= 0.5f;
+			fade = Mathf.Abs(fade);
+			fade *= 2f;
+			fade = 1f - fade;
+			tools.SetAlpha(t, fade * alph * max_alph);
 			yield return 1;
 		}
 		// A finished copy goes back to the pool for reuse; it is never destroyed.
