@@ -16,8 +16,8 @@ public class DreamMenu : MonoBehaviour
 			DreamMenu.Vision vision = this.visions[i];
 			// A vision button is shown only when the save holds the fact "VisionUnlocked_" plus
 			// the vision name.
-			bool flag = fgm.CurrentSave().HasFact("VisionUnlocked_" + vision.name);
-			if (flag)
+			bool unlocked = fgm.CurrentSave().HasFact("VisionUnlocked_" + vision.name);
+			if (unlocked)
 			{
 				vision.button.gameObject.SetActive(true);
 			}
@@ -26,9 +26,9 @@ public class DreamMenu : MonoBehaviour
 				vision.button.gameObject.SetActive(false);
 				// Each locked vision gets its own copy of the placeholder at the button's
 				// position.
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.unavailableVisionObj);
-				gameObject.transform.position = vision.button.gameObject.transform.position;
-				gameObject.SetActive(true);
+				GameObject placeholder = UnityEngine.Object.Instantiate<GameObject>(this.unavailableVisionObj);
+				placeholder.transform.position = vision.button.gameObject.transform.position;
+				placeholder.SetActive(true);
 			}
 		}
 		// The template is hidden after the loop, so only the clones stay visible.
@@ -62,7 +62,7 @@ public class DreamMenu : MonoBehaviour
 			this.mask.alphaCutoff = Mathf.Lerp(this.mask.alphaCutoff, 1f, Time.deltaTime * 5f);
 			this.aud.volume = Mathf.Lerp(this.aud.volume, 0f, Time.deltaTime);
 		}
-		bool flag = false;
+		bool hovering = false;
 		if (DreamMenu.active)
 		{
 			for (int i = 0; i < this.visions.Count; i++)
@@ -70,7 +70,7 @@ public class DreamMenu : MonoBehaviour
 				if (this.visions[i].button.MouseOver())
 				{
 					this.SetVision(this.visions[i]);
-					flag = true;
+					hovering = true;
 					if (this.visions[i].button.ClickOn())
 					{
 						soundPlayer.PlayFromResources("sounds/goToBattle", 1f, 1f);
@@ -81,7 +81,7 @@ public class DreamMenu : MonoBehaviour
 			}
 		}
 		// When no button is under the mouse, the text is cleared and the selector hidden.
-		if (!flag)
+		if (!hovering)
 		{
 			this.selectorText.SetInstantText(string.Empty);
 			this.selectorTextAbb.SetInstantText(string.Empty);
@@ -91,18 +91,18 @@ public class DreamMenu : MonoBehaviour
 
 	private void SetVision(DreamMenu.Vision v)
 	{
-		Vector3 localPosition = this.selector.transform.localPosition;
-		Vector3 localPosition2 = v.button.transform.localPosition;
+		Vector3 selectorPos = this.selector.transform.localPosition;
+		Vector3 buttonPos = v.button.transform.localPosition;
 		// The selector sits 90 units to the right of the button, and its first point reaches back
 		// to the button.
-		localPosition.x = localPosition2.x + 90f;
-		this.selector.transform.localPosition = localPosition;
+		selectorPos.x = buttonPos.x + 90f;
+		this.selector.transform.localPosition = selectorPos;
 		// Text is retyped only when a different vision is hovered or the selector was hidden, so
 		// holding the hover does not restart the animation.
-		bool flag = this.selector.gameObject.activeSelf && v == this.lastSet;
+		bool alreadyShown = this.selector.gameObject.activeSelf && v == this.lastSet;
 		this.selector.gameObject.SetActive(true);
-		this.selector.SetPosition(0, v.button.transform.localPosition - localPosition);
-		if (!flag)
+		this.selector.SetPosition(0, v.button.transform.localPosition - selectorPos);
+		if (!alreadyShown)
 		{
 			this.selectorText.SetText(v.name, 1f, false);
 			this.selectorTextAbb.SetText(v.abName, 1f, false);
