@@ -17,35 +17,35 @@ public class elevationDropper : updateMe
 	{
 		for (int i = 0; i < manager.numUnits; i++)
 		{
-			unit unit = manager.allUnits[i];
-			if (unit.elevation > this.elevation && ((manager.GetCurrentState() == 1 && base.GetComponent<Collider2D>().OverlapPoint(unit.truePos)) || (manager.GetCurrentState() == 0 && base.GetComponent<Collider2D>().OverlapPoint(unit.GetCurrentDragPoint()))))
+			unit u = manager.allUnits[i];
+			if (u.elevation > this.elevation && ((manager.GetCurrentState() == 1 && base.GetComponent<Collider2D>().OverlapPoint(u.truePos)) || (manager.GetCurrentState() == 0 && base.GetComponent<Collider2D>().OverlapPoint(u.GetCurrentDragPoint()))))
 			{
-				float num = 0f;
+				float drop = 0f;
 				// The drop distance is the sum of the step heights between the two levels, e.g.
 				// heights {4,6} from 2 to 0 gives 10.
-				for (int j = this.elevation; j < unit.elevation; j++)
+				for (int j = this.elevation; j < u.elevation; j++)
 				{
-					num += elevationManager.inst.heights[j];
+					drop += elevationManager.inst.heights[j];
 				}
 				if (manager.GetCurrentState() == 0)
 				{
-					unit.SetPointToQueue();
+					u.SetPointToQueue();
 					// During placement the drag offset is shifted so the unit stays under the
 					// cursor after moving down.
-					unit.dragDisplace += new Vector2(0f, num);
+					u.dragDisplace += new Vector2(0f, drop);
 				}
 				soundPlayer.PlaySound(19);
-				unit.elevation = this.elevation;
+				u.elevation = this.elevation;
 				if (manager.GetCurrentState() == 1)
 				{
 					// Keeps the unit's current motion as knockback; fdt must not be zero.
-					unit.SetKnockBackVelocity((unit.truePos - unit.prevPos) / unit.fdt());
+					u.SetKnockBackVelocity((u.truePos - u.prevPos) / unit.fdt());
 				}
-				unit.truePos += new Vector2(0f, -num);
+				u.truePos += new Vector2(0f, -drop);
 				// The body is drawn raised by the drop distance plus 7 so it visibly falls.
-				unit.SetDrawBodyY(7f + num);
-				unit.SetKnockUpVelocity(this.upV);
-				unit.transform.position = tools.RoundVector(unit.truePos, unit.truePos.y * 0.01f - (float)unit.elevation);
+				u.SetDrawBodyY(7f + drop);
+				u.SetKnockUpVelocity(this.upV);
+				u.transform.position = tools.RoundVector(u.truePos, u.truePos.y * 0.01f - (float)u.elevation);
 			}
 		}
 	}
