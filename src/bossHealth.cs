@@ -96,12 +96,12 @@ public class bossHealth : MonoBehaviour
 		}
 		if (this.b)
 		{
-			float num = 0f;
+			float timelineOffset = 0f;
 			if (uiTimeline.inst.enabled)
 			{
-				num += 20f;
+				timelineOffset += 20f;
 			}
-			base.transform.position = Vector3.Lerp(base.transform.position, new Vector3(Mathf.Round(this.mainPos.x), Mathf.Round(this.mainPos.y + num), base.transform.position.z), Time.deltaTime * 10f);
+			base.transform.position = Vector3.Lerp(base.transform.position, new Vector3(Mathf.Round(this.mainPos.x), Mathf.Round(this.mainPos.y + timelineOffset), base.transform.position.z), Time.deltaTime * 10f);
 		}
 		// On the first run the bar starts 400 below its spot and lerps up, and the tracked unit is
 		// resolved from whichever spawner is set.
@@ -110,11 +110,11 @@ public class bossHealth : MonoBehaviour
 			this.mainPos = uiCam.UICam().ScreenToWorldPoint(new Vector3(0f, 0f, 0f)) + new Vector3(10f, 10f, 0f);
 			base.transform.position = new Vector3(Mathf.Round(this.mainPos.x), Mathf.Round(this.mainPos.y - 400f), base.transform.position.z);
 			this.b = true;
-			Vector2 vector = new Vector2(0f, 0f);
+			Vector2 activatePos = new Vector2(0f, 0f);
 			this.pivot = new Vector2(10f, 8f);
 			this.b = true;
 			this.activateOnceAwake.SetActive(true);
-			this.activateOnceAwake.transform.localPosition = tools.RoundVector(vector, 2f);
+			this.activateOnceAwake.transform.localPosition = tools.RoundVector(activatePos, 2f);
 			if (this.toTrackUnit == null && this.toTrack != null)
 			{
 				this.u = this.toTrack.spawned;
