@@ -11,11 +11,11 @@ public class BlackMarkDarkAI : gruntAI
 		// node before doing any movement.
 		if (this.self.investigationTarget != Vector2.zero && this.self.aggroTarget == null && this.self.cooldowns[3] <= 0)
 		{
-			GameObject gameObject = this.FindGoodFlareNode();
-			if (gameObject != null)
+			GameObject flareNode = this.FindGoodFlareNode();
+			if (flareNode != null)
 			{
-				this.self.UseAbilityPlan(3, gameObject.transform.position, ability.FiringMode.Manual, true);
-				((bflare)this.self.powers[3]).targetPos = gameObject.transform.position;
+				this.self.UseAbilityPlan(3, flareNode.transform.position, ability.FiringMode.Manual, true);
+				((bflare)this.self.powers[3]).targetPos = flareNode.transform.position;
 				this.planned = true;
 				yield break;
 			}
@@ -42,16 +42,16 @@ public class BlackMarkDarkAI : gruntAI
 		{
 			return null;
 		}
-		foreach (AINode ainode in nodes)
+		foreach (AINode node in nodes)
 		{
 			// Only nodes 10 units inside the flare range count; among them it picks the node
 			// closest to the nearest enemy within 1500.
-			if (Vector2.Distance(ainode.transform.position, this.self.truePos) < ((bflare)this.self.powers[3]).Range() - 10f)
+			if (Vector2.Distance(node.transform.position, this.self.truePos) < ((bflare)this.self.powers[3]).Range() - 10f)
 			{
-				float distance = Vector2.Distance(enemy.GetHome(), ainode.transform.position);
+				float distance = Vector2.Distance(enemy.GetHome(), node.transform.position);
 				if (distance < bestDistance || result == null)
 				{
-					result = ainode.gameObject;
+					result = node.gameObject;
 					bestDistance = distance;
 				}
 			}
