@@ -261,10 +261,6 @@ public class aggroPointer : MonoBehaviour
             t -= speedOfDots;
         }
 
-        int index = 0;
-
-        float alpha = 1f;
-
         if (parent.aggroTarget != null || parent.MovingNextTurn())
         {
             if (parentHasAttack)
@@ -325,28 +321,7 @@ public class aggroPointer : MonoBehaviour
             // because MovingNextTurn stops them at the target.
             Vector2 target = parent.GetHome() + parentDisp + dir * range;
 
-            // Vector2.MoveTowards never passes the target, so dots bunch up at the target when it
-            // is close.
-            Vector2 initial = Vector2.MoveTowards(parent.GetHome(), target, t);
-
-
-            while (index < dots.Length)
-            {
-                dots[index].transform.position = tools.RoundVector(initial);
-
-                // The renderer is enabled every frame because the dots start disabled or may have
-                // been turned off.
-                dots[index].GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = true;
-
-                dots[index].GetComponent<SpriteRenderer>().color = new Color(dotColor.r, dotColor.g, dotColor.b, alpha);
-
-                index++;
-
-                alpha = 1f - (float)index / (float)numDots;
-
-                initial = Vector2.MoveTowards(initial, target, speedOfDots);
-
-            }
+            PlaceDots(target, speedOfDots);
         }
 
         else if (parentHasAttack)
@@ -355,24 +330,39 @@ public class aggroPointer : MonoBehaviour
             // ability's click position.
             Vector2 target = ParentHasAbility().clickPos;
 
-            Vector2 initial = Vector2.MoveTowards(parent.GetHome(), target, t);
+            PlaceDots(target, speedOfDots);
+        }
+    }
 
+    /// <summary>
+    /// Places the dots from the unit's home toward target, speedOfDots apart and scrolled by t, each
+    /// fading by 1/numDots.
+    /// </summary>
+    void PlaceDots(Vector2 target, float speedOfDots)
+    {
+        // Vector2.MoveTowards never passes the target, so dots bunch up at the target when it
+        // is close.
+        Vector2 initial = Vector2.MoveTowards(parent.GetHome(), target, t);
 
-            while (index < dots.Length)
-            {
-                dots[index].transform.position = tools.RoundVector(initial);
+        int index = 0;
 
-                dots[index].GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = true;
+        float alpha = 1f;
 
-                dots[index].GetComponent<SpriteRenderer>().color = new Color(dotColor.r, dotColor.g, dotColor.b, alpha);
+        while (index < dots.Length)
+        {
+            dots[index].transform.position = tools.RoundVector(initial);
 
-                index++;
+            // The renderer is enabled every frame because the dots start disabled or may have
+            // been turned off.
+            dots[index].GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = true;
 
-                alpha = 1f - (float)index / (float)numDots;
+            dots[index].GetComponent<SpriteRenderer>().color = new Color(dotColor.r, dotColor.g, dotColor.b, alpha);
 
-                initial = Vector2.MoveTowards(initial, target, speedOfDots);
+            index++;
 
-            }
+            alpha = 1f - (float)index / (float)numDots;
+
+            initial = Vector2.MoveTowards(initial, target, speedOfDots);
         }
     }
 
@@ -505,10 +495,6 @@ public class aggroPointer : MonoBehaviour
             t -= speedOfDots;
         }
 
-        int index = 0;
-
-        float alpha = 1f;
-
         if (parent.aggroTarget != null || parent.MovingNextTurn())
         {
             if (parentHasAttack)
@@ -562,46 +548,14 @@ public class aggroPointer : MonoBehaviour
 
             Vector2 target = parent.GetHome() + parentDisp + dir * range;
 
-            Vector2 initial = Vector2.MoveTowards(parent.GetHome(), target, t);
-
-
-            while (index < dots.Length)
-            {
-                dots[index].transform.position = tools.RoundVector(initial);
-
-                dots[index].GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = true;
-
-                dots[index].GetComponent<SpriteRenderer>().color = new Color(dotColor.r, dotColor.g, dotColor.b, alpha);
-
-                index++;
-
-                alpha = 1f - (float)index / (float)numDots;
-
-                initial = Vector2.MoveTowards(initial, target, speedOfDots);
-
-            }
+            PlaceDots(target, speedOfDots);
         }
 
         else if (parentHasAttack)
         {
             Vector2 target = currentAbility1.clickPos;
 
-            Vector2 initial = Vector2.MoveTowards(parent.GetHome(), target, t);
-
-            while (index < dots.Length)
-            {
-                dots[index].transform.position = tools.RoundVector(initial);
-
-                dots[index].GetComponent<SpriteRenderer>().GetComponent<Renderer>().enabled = true;
-
-                dots[index].GetComponent<SpriteRenderer>().color = new Color(dotColor.r, dotColor.g, dotColor.b, alpha);
-
-                index++;
-
-                alpha = 1f - (float)index / (float)numDots;
-
-                initial = Vector2.MoveTowards(initial, target, speedOfDots);
-            }
+            PlaceDots(target, speedOfDots);
         }
     }
 }
