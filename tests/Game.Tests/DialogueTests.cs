@@ -61,6 +61,17 @@ public class DialogueTests : IDisposable
 		StandIn.Frame();
 	}
 
+	// A click on the choice panel's answer i, and the time the scene takes to go on.
+	void Choose(int i)
+	{
+		StandIn.MoveMouse(screen.GetComponent<Camera>().WorldToScreenPoint(choice.choices[i].transform.position));
+		StandIn.Frame();
+		StandIn.MouseDown(0);
+		StandIn.Frame();
+		StandIn.MouseUp(0);
+		StandIn.Run(2f);
+	}
+
 	// A conversation as a scene object holds it: its script on a cutsceneActionReader that runs on Start.
 	static void Scene(params string[] lines)
 	{
@@ -106,13 +117,7 @@ public class DialogueTests : IDisposable
 		StandIn.Run(1.5f);
 		Assert.True(dialogueChoice.MAKING_CHOICE);
 		Assert.Equal(new[] { "Stay", "Leave" }, Array.ConvertAll(choice.choices, b => b.texts[0].text));
-		Camera cam = screen.GetComponent<Camera>();
-		StandIn.MoveMouse(cam.WorldToScreenPoint(choice.choices[1].transform.position));
-		StandIn.Frame();
-		StandIn.MouseDown(0);
-		StandIn.Frame();
-		StandIn.MouseUp(0);
-		StandIn.Run(2f);
+		Choose(1);
 
 		Assert.False(dialogueChoice.MAKING_CHOICE);
 		Assert.True(fgm.CurrentSave().HasFact("left_town"));
@@ -134,13 +139,7 @@ public class DialogueTests : IDisposable
 
 		StandIn.Run(2f);
 		Assert.True(dialogueChoice.MAKING_CHOICE);
-		Camera cam = screen.GetComponent<Camera>();
-		StandIn.MoveMouse(cam.WorldToScreenPoint(choice.choices[1].transform.position));
-		StandIn.Frame();
-		StandIn.MouseDown(0);
-		StandIn.Frame();
-		StandIn.MouseUp(0);
-		StandIn.Run(2f);
+		Choose(1);
 
 		Assert.False(dialogueChoice.MAKING_CHOICE);
 		Assert.True(fgm.CurrentSave().HasFact("left_town"));
