@@ -161,18 +161,10 @@ public class ServerTests
 		GameServer.Server server = local.server;
 		fgm.SetPref("Hide_Tutorial_For_Checkmate", true);
 		SocketIOComponent socket = NetTests.Socket();
-		// Ann's account with her party of one, and Bob's, as their clients posted them.
-		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Archer", jobType = fjob.Archer, _strength = 4, _range = 2 } } });
+		// Ann logs in and creates a match; Bob's account, as his client posted it, joins it from his client, and the
+		// socket tells Ann who is in it.
+		NetGamesClient c = AnnLoggedIn();
 		string bob = Account("Bob", "bob@example.com", null);
-		TipBox();
-		NetGamesClient c = NetTests.Client(out menuButton login);
-		Lobby(c);
-		InMatch(c);
-
-		// Ann logs in and creates a match; Bob joins it from his client, and the socket tells Ann who is in it.
-		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
-		Press(login);
-		Listed(c, "NO MATCHES AVAILABLE");
 		CreateMatch(c);
 		string mid = NetGamesClient.GET_CURRENT_MATCH_ID();
 		socket.Deliver("receive_player_infos", new JSONObject(Post("joingame", new JsonObject { ["pid"] = bob, ["mid"] = mid }).ToJsonString()));
@@ -251,14 +243,7 @@ public class ServerTests
 	{
 		using var local = Multiplayer();
 		NetTests.Socket();
-		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Archer", jobType = fjob.Archer, _strength = 4, _range = 2 } } });
-		TipBox();
-		NetGamesClient c = NetTests.Client(out menuButton login);
-		Lobby(c);
-		InMatch(c);
-		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
-		Press(login);
-		Listed(c, "NO MATCHES AVAILABLE");
+		NetGamesClient c = AnnLoggedIn();
 		Press(c.p00_draft_team_btn);
 		Assert.True(NetTests.RunUntil(() => c.p02_holder.activeInHierarchy));
 		Press(c.p02_test_btn);
@@ -276,6 +261,21 @@ public class ServerTests
 		Assert.True(NetTests.RunUntil(() => b.texts[4] == label && b.Button().active, 15000), label);
 		orders?.Invoke();
 		FeedbackTests.Click(b.Button().overrideCam.WorldToScreenPoint(b.transform.position));
+	}
+
+	// Ann's account with her party of one, as her client posted it, and her client in the match lobby, logged in to the
+	// empty list of matches.
+	static NetGamesClient AnnLoggedIn()
+	{
+		Account("Ann", "ann@example.com", new Net_Team_Config { units = new[] { new man { name = "Archer", jobType = fjob.Archer, _strength = 4, _range = 2 } } });
+		TipBox();
+		NetGamesClient c = NetTests.Client(out menuButton login);
+		Lobby(c);
+		InMatch(c);
+		Assert.True(NetTests.RunUntil(() => c.n01a_login_holder.activeInHierarchy));
+		Press(login);
+		Listed(c, "NO MATCHES AVAILABLE");
+		return c;
 	}
 
 	// An account as its client registered it, logged in and saved its parties; its player id.
