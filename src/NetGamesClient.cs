@@ -1146,7 +1146,7 @@ public class NetGamesClient : MonoBehaviour
                                     {
                                         PlayerPrefs.SetInt("Net_Remember", 1);
                                         PlayerPrefs.SetString("Net_Email", em);
-                                        PlayerPrefs.SetString("Net_Pass", pw);
+                                        PlayerPrefs.SetString("Net_Pass", NetIO.Encrypt(pw));
 
                                         PlayerPrefs.Save();
 
@@ -1212,7 +1212,11 @@ public class NetGamesClient : MonoBehaviour
                 {
                     JSONObject jso = new JSONObject();
                     jso.AddField("email", n01a_login_email_field.Text());
-                    jso.AddField("pass", NetIO.Encrypt(n01a_login_pass_field.Text()));
+                    // A remembered password is kept hashed, as it is sent; a typed one is hashed here.
+                    string pass = n01a_login_pass_field.Text();
+                    if(_pw.Equals(string.Empty) || !pass.Equals(_pw))
+                        pass = NetIO.Encrypt(pass);
+                    jso.AddField("pass", pass);
 
                     IEnumerator ie = NetIO.Post(NetIO.prirorixURL + "login", jso.ToString());
 
@@ -1236,7 +1240,7 @@ public class NetGamesClient : MonoBehaviour
                         if(PlayerPrefs.GetInt("Net_Remember") == 1)
                         {
                             PlayerPrefs.SetString("Net_Email", n01a_login_email_field.Text());
-                            PlayerPrefs.SetString("Net_Pass", n01a_login_pass_field.Text());
+                            PlayerPrefs.SetString("Net_Pass", pass);
                         }
 
 

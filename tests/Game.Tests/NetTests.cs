@@ -103,12 +103,13 @@ public class NetTests
 	}
 
 	// The multiplayer menu as the scene holds it, started at its identity step, with the remembered login
-	// in PlayerPrefs, a main camera and FInput so the login button can be clicked.
+	// in PlayerPrefs (the password hashed, as the game keeps it), a main camera and FInput so the login
+	// button can be clicked.
 	internal static NetGamesClient Client(out menuButton loginButton)
 	{
 		PlayerPrefs.SetInt("Net_Remember", 1);
 		PlayerPrefs.SetString("Net_Email", "ann@example.com");
-		PlayerPrefs.SetString("Net_Pass", "pw");
+		PlayerPrefs.SetString("Net_Pass", NetIO.Encrypt("pw"));
 
 		var camGo = new GameObject("cam script");
 		camGo.SetActive(false);
@@ -158,13 +159,18 @@ public class NetTests
 		StandIn.Frame();
 	}
 
-	[Fact]
-	public void ClickingLoginPostsEmailAndEncryptedPasswordAndSendsTheReturnedIdToTheSocket()
+	// With the remembered password or one the player types, the password is sent and remembered hashed only.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ClickingLoginPostsEmailAndEncryptedPasswordAndSendsTheReturnedIdToTheSocket(bool typed)
 	{
 		Fresh();
 		using var server = new Server(200, "{\"status\":\"login approved\",\"id\":\"p42\",\"name\":\"Ann\"}");
 		SocketIOComponent socket = Socket();
-		Client(out menuButton login);
+		NetGamesClient c = Client(out menuButton login);
+		Assert.True(RunUntil(() => login.isActiveAndEnabled), "the login button never showed");
+		if (typed) c.n01a_login_pass_field.SetText("pw");
 
 		Click(login);
 
@@ -176,6 +182,7 @@ public class NetTests
 		Assert.Equal("ann@example.com", sent.GetField("email").str);
 		Assert.Equal(NetIO.Encrypt("pw"), sent.GetField("pass").str);
 		Assert.NotEqual("pw", sent.GetField("pass").str);
+		Assert.Equal(NetIO.Encrypt("pw"), PlayerPrefs.GetString("Net_Pass"));
 		Assert.Equal("Ann", NetGamesClient.GET_PLAYER_NAME());
 		SocketIOEvent pid = Assert.Single(socket.sent, e => e.name == "set_pid");
 		Assert.Equal("p42", pid.data.GetField("pid").str);
