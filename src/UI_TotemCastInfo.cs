@@ -183,15 +183,15 @@ public class UI_TotemCastInfo : MonoBehaviour
     /// </summary>
     private TotemPower GetTotemPowerFromButton(menuButton mb)
     {
+        abbolAbilityButton = null;
+        timedBattleEffect = null;
+
         if (mb == null)
         {
             return null;
         }
 
         TimedBattleEffect tbe = mb.GetComponent<TimedBattleEffect>();
-
-        abbolAbilityButton = null;
-        timedBattleEffect = null;
 
         if ((tbe == null) && mb.transform.parent != null && (mb.transform.parent.parent != null))
         {
