@@ -45,15 +45,15 @@ public class objectSwitcher : MonoBehaviour
                     {
                         child.gameObject.SetActive(true);
                         found = true;
+                        foundIt = true;
                     }
                 }
                 if (!found) child.gameObject.SetActive(false);
             }
         }
 
-        // When no child matched by full name, the first child named "DEFAULT" or carrying a
-        // "DEFAULT" segment is shown and the search stops. A match on a segment only still leaves
-        // foundIt false, so a default child can be shown alongside it.
+        // When no child matched by full name or by a segment, the first child named "DEFAULT" or
+        // carrying a "DEFAULT" segment is shown and the search stops.
         if (!foundIt)
         {
             foreach (Transform child in transform)
