@@ -458,7 +458,7 @@ public class ability{
 		if (autoInWalkDirection) {
 			cast_pos = Pos() + parent.walkingDirection.normalized;
 		} else if(isRelative){
-			cast_pos = relativeClickPos - Pos();
+			cast_pos = relativeClickPos + Pos();
 		}
 		// A zero cast position means nothing has been aimed yet, so there is no target.
 		if(cast_pos == Vector2.zero) 
