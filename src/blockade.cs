@@ -90,35 +90,34 @@ public class blockade : ability, DamageChecker
 		}
 
 		isRelative=true;
-		// The arc is built only on the first cast, so later casts keep the first direction even
-		// though autoCone follows the new click.
+		// The hitbox is made on the first cast; its arc follows each cast's click, as autoCone does.
 		if(bigHitBox==null)
 		{
 
 			bigHitBox = new GameObject("BlockadeHitbox").AddComponent<EdgeCollider2D>();
 			parent.destroy_on_reset.Add(bigHitBox.gameObject);
-
-
-			// Builds a 16-point arc of radius range spanning _ANGLE, centred on the click
-			// direction. Point i is rotated by -ang/2 + ang*i/15, so the first point sits at -50°
-			// and the last at +50°.
-			Vector2[] points = new Vector2[16];
-			bigHitBox.gameObject.layer = LayerMask.NameToLayer("hitbox");
-
-			for(int i=0;i<16;i++)
-			{
-				Vector2 _dir = relativeClickPos.normalized*range;
-				
-				float ang = _ANGLE * Mathf.PI/180;
-				_dir = _dir.RotateVector(-ang/2 + ang*i/(15f));
-				
-				points[i]=_dir;
-			}
-			bigHitBox.points=points;
-			
-			bigHitBox.transform.parent=parent.transform;
-			bigHitBox.transform.localPosition=Vector3.zero;
 		}
+
+
+		// Builds a 16-point arc of radius range spanning _ANGLE, centred on the click
+		// direction. Point i is rotated by -ang/2 + ang*i/15, so the first point sits at -50°
+		// and the last at +50°.
+		Vector2[] points = new Vector2[16];
+		bigHitBox.gameObject.layer = LayerMask.NameToLayer("hitbox");
+
+		for(int i=0;i<16;i++)
+		{
+			Vector2 _dir = relativeClickPos.normalized*range;
+			
+			float ang = _ANGLE * Mathf.PI/180;
+			_dir = _dir.RotateVector(-ang/2 + ang*i/(15f));
+			
+			points[i]=_dir;
+		}
+		bigHitBox.points=points;
+		
+		bigHitBox.transform.parent=parent.transform;
+		bigHitBox.transform.localPosition=Vector3.zero;
 
 
 		if(autoCone == null)
