@@ -25,15 +25,15 @@ public class currentGame : MonoBehaviour
 	
 	void Awake()
 	{
-		if(inst == null || inst == this)
+		if((inst == null || inst == this) && gameObject.name.Length <= 5)
 			inst = this;
 		else
 		{
 			Destroy(gameObject);
 		}
 		
-		// Objects with names longer than five characters are removed as well, even when they
-		// became the instance.
+		// Objects with names longer than five characters are removed as well, and never become
+		// the instance.
 		if(gameObject.name.Length > 5)
 			Destroy(gameObject);
 		

@@ -56,4 +56,19 @@ public class LegacySaveTests : IDisposable
 		Assert.Equal(follower, currentGame.GetFollowers()[0].name);
 		Assert.Empty(StandIn.errors);
 	}
+
+	// A copy of the game object, its name longer ("game (1)"), wakes first: it is removed and the game object
+	// itself becomes the instance and stays.
+	[Fact]
+	public void ACopyWithALongerNameNeverBecomesTheInstance()
+	{
+		new GameObject("game (1)").AddComponent<currentGame>();
+		var game = new GameObject("game").AddComponent<currentGame>();
+
+		StandIn.Frame();
+
+		Assert.Same(game, currentGame.inst);
+		Assert.True(game != null);
+		Assert.Empty(StandIn.errors);
+	}
 }
