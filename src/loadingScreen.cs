@@ -231,7 +231,7 @@ public class loadingScreen : MonoBehaviour
     /// <returns></returns>
     public static bool LoadingScreenStillUp()
     {
-        return inst.a > 0;
+        return inst != null && inst.a > 0;
     }
 
     public static void AllowToFade(bool b)

@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // Slips of the first commit seen in play: a battle trigger's routine, the AI's aimed attacks, a fire patch in
-// single player, a caravan's save with every item, and the deep copy.
+// single player, a caravan's save with every item, the deep copy, the totem tooltip, a relative auto cone, a
+// blockade cast again, an object switcher and a loading-in activator with no loading screen.
 public class SlipTests : IDisposable
 {
 	readonly string dir = Directory.CreateTempSubdirectory("tslips").FullName;
@@ -187,5 +188,115 @@ public class SlipTests : IDisposable
 		Assert.NotSame(p.prevJobs, copy.prevJobs);
 		Assert.Equal((flamChar.Logan, 3), (copy.character, copy.level));
 		Assert.Equal(p.prevJobs, copy.prevJobs);
+	}
+
+	// A slot's button hovered, then a timed effect of no slot with no button under the cursor: the tooltip shows
+	// the slot's uses, then the effect's power and time with no uses.
+	[Fact]
+	public void TheTotemTooltipOverATimedEffectDropsTheUsesOfASlotHoveredBefore()
+	{
+		Battle(new Vector2(40, 48));
+		var slot = new GameObject("slot");
+		slot.transform.position = new Vector3(-100, 0, 0);
+		AbbolAbility ability = slot.AddComponent<AbbolAbility>();
+		ability.enabled = false;
+		(ability.power, ability.totalUses, ability.usesSoFar) = ("surge", 3, 1);
+		menuButton pull = NetTests.Under<menuButton>(slot, "Pull");
+		pull.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(16, 16);
+		var effect = new GameObject("effect").AddComponent<TimedBattleEffect>();
+		effect.enabled = false;
+		(effect.power, effect.time) = ("surge", 1.5f);
+
+		var go = new GameObject("totem cast info");
+		go.SetActive(false);
+		var tip = go.AddComponent<UI_TotemCastInfo>();
+		tip.timestamp = NetTests.Under<TextMesh>(go, "time");
+		tip.icon = NetTests.Under<SpriteRenderer>(go, "icon");
+		tip.nameTex = NetTests.Under<TextMesh>(go, "name").gameObject.AddComponent<readOut>();
+		tip.descriptionTex = NetTests.Under<TextMesh>(go, "description").gameObject.AddComponent<readOut>();
+		tip.usesPerBattle = NetTests.Under<TextMesh>(go, "uses");
+		tip.bg = NetTests.Under<SpriteRenderer>(go, "bg");
+		tip.bg.gameObject.AddComponent<BoxCollider2D>();
+		tip.bg.transform.position = new Vector3(500, 500, 0);
+		go.SetActive(true);
+
+		StandIn.MoveMouse(Camera.main.WorldToScreenPoint(pull.transform.position));
+		StandIn.Run(0.1f);
+		Assert.Equal("2/3", tip.usesPerBattle.text);
+		StandIn.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(-200, 0, 0)));
+		TimedBattleEffect.currentMouseOver = effect;
+		StandIn.Run(0.1f);
+		TimedBattleEffect.currentMouseOver = null;
+
+		Assert.Equal("1.5", tip.timestamp.text);
+		Assert.False(tip.usesPerBattle.gameObject.activeSelf);
+		Assert.Empty(StandIn.errors);
+	}
+
+	// An auto cone aimed relative to its caster looks for targets where it is aimed.
+	[Fact]
+	public void ARelativeAutoConeFindsTheEnemyWhereItIsAimed()
+	{
+		Battle(new Vector2(40, 48));
+		unit grunt = Enemy(EnemyType.Soldier, new[] { "stab" }, new Vector2(100, 48));
+		var aim = new stab();
+		aim.StartUp(knight);
+		(aim.fMode, aim.autoRadius, aim.isRelative) = (ability.FiringMode.Auto, 10f, true);
+		aim.relativeClickPos = grunt.truePos - knight.truePos;
+
+		Assert.Same(grunt, aim.FindInAutoCone(false));
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A blockade's hitbox arc turns with the click of each cast, as its cone does.
+	[Fact]
+	public void ABlockadeCastAgainGuardsTowardItsNewClick()
+	{
+		Battle(new Vector2(40, 48));
+		var guard = new blockade();
+		guard.StartUp(knight);
+		guard.relativeClickPos = Vector2.right * 10;
+		guard.StartAbility();
+		guard.relativeClickPos = Vector2.up * 10;
+		guard.StartAbility();
+
+		Vector2[] arc = knight.transform.Find("BlockadeHitbox").GetComponent<EdgeCollider2D>().points;
+		Assert.True(Vector2.Angle(arc[7] + arc[8], Vector2.up) < 1f);
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A child one of whose ';'-separated names is the saved value is shown, and the default is not.
+	[Fact]
+	public void AnObjectSwitcherShowsTheChildNamedForTheSavedValueAndNotTheDefault()
+	{
+		tools.CreateFromResources("fgm");
+		fgm.LoadSave(new gameSave(true, "Ann"));
+		gameSave.SetString("weather", "rain");
+		var go = new GameObject("switcher");
+		go.SetActive(false);
+		go.AddComponent<objectSwitcher>().stringToCheck = "weather";
+		GameObject wet = NetTests.Child(go, "storm;rain"), dry = NetTests.Child(go, "DEFAULT");
+
+		go.SetActive(true);
+
+		Assert.True(wet.activeSelf);
+		Assert.False(dry.activeSelf);
+		Assert.Empty(StandIn.errors);
+	}
+
+	// A scene started without the loading screen kept from the title shows its object at once.
+	[Fact]
+	public void ALoadingInActivatorWithNoLoadingScreenShowsItsObject()
+	{
+		var shown = new GameObject("cutscene");
+		shown.SetActive(false);
+		var activator = new GameObject("activator").AddComponent<loadingInActivator>();
+		activator.objectToActivate = shown;
+
+		StandIn.Run(0.1f);
+
+		Assert.True(shown.activeSelf);
+		Assert.False(activator.gameObject.activeSelf);
+		Assert.Empty(StandIn.errors);
 	}
 }
