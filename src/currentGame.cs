@@ -25,17 +25,21 @@ public class currentGame : MonoBehaviour
 	
 	void Awake()
 	{
-		if((inst == null || inst == this) && gameObject.name.Length <= 5)
+		if(inst == null || inst == this)
 			inst = this;
 		else
 		{
 			Destroy(gameObject);
 		}
 		
-		// Objects with names longer than five characters are removed as well, and never become
-		// the instance.
+		// Objects with names longer than five characters are removed as well, and give up the
+		// instance if they became it.
 		if(gameObject.name.Length > 5)
+		{
+			if(inst == this)
+				inst = null;
 			Destroy(gameObject);
+		}
 		
 		DontDestroyOnLoad(gameObject);
 	}
